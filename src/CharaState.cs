@@ -1,0 +1,42 @@
+public enum CharaState
+{
+	stNone = 0,
+	stStand,
+	stGetIn,
+	stFall,
+	stLanding,
+	stLeave,
+	stDie,
+	stDef,
+	stRun,
+	stAttackEnd,
+	stGetHit,
+	stJump,
+	stFly,
+
+	/// <summary>
+	/// Action states start at 100, separate from the basic states below it.
+	/// </summary>
+	stAttack1 = 100,
+	stAttack2,
+	stAttack3,
+	stAttack1Act,
+	stTaunt,
+	stRunNoStone,
+	stIdle,
+	stKaiSwitch,
+	stKaiHookBack,
+	stKaiLeaveScreen,
+	stAttackUp,
+	stAttackDown,
+	stWait,
+	stSkyFall,
+	stGrabAtk,
+	stFreeze,
+	stKO,
+	stKaiMove,
+	stFinalSwitch,
+	stKaiTracking,
+	stBao,
+	stLangLeave,
+}

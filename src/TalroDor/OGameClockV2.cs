@@ -1,0 +1,288 @@
+using UnityEngine;
+
+namespace TalroDor
+{
+	/// <summary>
+	/// Calendar clock: seconds cascade into minutes, hours, days, months and years through the pass
+	/// delegates.
+	/// </summary>
+	public static class OGameClockV2
+	{
+		public delegate void SecondPass();
+		public delegate void MinutePass();
+		public delegate void HourPass();
+		public delegate void DayPass();
+		public delegate void MonthPass();
+		public delegate void YearPass();
+		public delegate void SeasonPass(bool yearPassed);
+		
+		public const int Second = 0;
+		public const int Minute = 1;
+		public const int Hour = 2;
+		public const int Day = 3;
+		public const int Month = 4;
+		public const int Year = 5;
+
+		/// <summary>
+		/// Indexed by the Second..Year constants; month and day start at 1, the rest at 0.
+		/// </summary>
+		static int[] date;
+		static int timeSpeed;
+		static int[] monthDays;
+		
+		public static int GetTimeValue(int whichOne)
+		{
+			return date[whichOne];
+		}
+		
+		
+		static float rt_secCounter = 0;
+		
+		public static SecondPass secondPassList;
+		public static MinutePass minutePassList;
+		public static HourPass hourPassList;
+		public static DayPass dayPassList;
+		public static MonthPass monthPassList;
+		public static YearPass yearPassList;
+		public static SeasonPass seasonPassList;
+
+		
+		
+		/// <summary>
+		/// Registers the internal handlers that advance each field, so external listeners added
+		/// later run after them.
+		/// </summary>
+		static OGameClockV2()
+		{
+			date = new int[6];
+			date[4] = 1;
+			date[3] = 1;
+			monthDays = new int[12];
+			monthDays[0] = 31;
+			monthDays[1] = 28;
+			monthDays[2] = 31;
+			monthDays[3] = 30;
+			monthDays[4] = 31;
+			monthDays[5] = 30;
+			monthDays[6] = 31;
+			monthDays[7] = 31;
+			monthDays[8] = 30;
+			monthDays[9] = 31;
+			monthDays[10] = 30;
+			monthDays[11] = 31;
+			timeRate = 1;
+			moving = true;
+			// Overwriting these delegates with = instead of += would drop the cascade.
+			secondPassList += new SecondPass(SecondPassed);
+			minutePassList += new MinutePass(MinutePassed);
+			hourPassList += new HourPass(HourPassed);
+			dayPassList += new DayPass(DayPassed);
+			monthPassList += new MonthPass(MonthPassed);
+			yearPassList += new YearPass(YearPassed);
+			
+		}
+		static bool moving;
+		static int timeRate;
+		public static int TimeRate
+		{
+			set { timeRate = value; }
+			get { return timeRate; }
+		}
+		/// <summary>
+		/// Month is clamped to 1..12 and day to the month length; hour, minute and second wrap by
+		/// modulo, e.g. hh 25 becomes 1. Leap year here is any year divisible by 4.
+		/// </summary>
+		public static void SetNowTime(int yy, int mm, int dd, int hh, int mi, int se)
+		{
+			date[5] = yy;
+			if (yy % 4 == 0)
+			{
+				monthDays[1] = 29;
+			}
+			else
+			{
+				monthDays[1] = 28;
+			}
+			
+			date[4] = mm;
+			if (mm > 12)
+			{
+				date[4] = 12;
+			}
+			if (mm < 1)
+			{
+				date[4] = 1;
+			}
+			date[3] = dd;
+			if (dd < 1)
+			{
+				date[3] = 1;
+			}
+			if (dd > monthDays[date[4] - 1])
+			{
+				date[3] = monthDays[date[4] - 1];
+			}
+			date[2] = hh % 24;
+			date[1] = mi % 60;
+			date[0] = se % 60;
+			
+		}
+		
+		#region others:
+		
+		/// <summary>
+		/// Loops so a large jump advances several minutes, e.g. 130 seconds gives two minutes and
+		/// 10 left.
+		/// </summary>
+		static void SecondPassed()
+		{
+			while (date[0] > 59)
+			{
+				minutePassList();
+				date[0] -= 60;
+			}
+		}
+		static void MinutePassed()
+		{
+			date[1]++;
+			if (date[1] > 59)
+			{
+				hourPassList();
+				date[1] -= 60;
+			}
+		}
+		static void HourPassed()
+		{
+			date[2]++;
+			if (date[2] > 23)
+			{
+				dayPassList();
+				date[2] -= 24;
+			}
+		}
+		/// <summary>
+		/// Day rolls to 1 once it exceeds the length of the current month.
+		/// </summary>
+		static void DayPassed()
+		{
+			date[3]++;
+			if (date[3] > monthDays[date[4] - 1])
+			{
+				monthPassList();
+				date[3] = 1;
+			}
+		}
+		static void MonthPassed()
+		{
+			date[4]++;
+			if (date[4] > 12)
+			{
+				yearPassList();
+				date[4] -= 12;
+			}
+		}
+		static void YearPassed()
+		{
+			date[5]++;
+			if (date[5] % 4 == 0)
+			{
+				monthDays[1] = 29;
+			}
+			else
+			{
+				monthDays[1] = 28;
+			}
+		}
+		
+		
+		#endregion
+		
+		
+		#region Properties
+		
+		/// <summary>
+		/// Returns the live array, not a copy, so writing to it changes the clock.
+		/// </summary>
+		public static int[] NowTime
+		{
+			get
+			{
+				int[] ints = new int[6];
+				ints = date;
+				return ints;
+				
+			}
+		}
+		
+		
+		#endregion
+		
+		#region Public Function
+		
+		
+		public static void StopMe()
+		{
+			moving = false;
+		}
+		public static void Continue()
+		{
+			moving = true;
+		}
+		/// <summary>
+		/// Multiplies by timeRate again; UpdateMe already scaled by it, so real seconds count
+		/// timeRate squared.
+		/// </summary>
+		public static void PassTime(int secs)
+		{
+			if (secs > 0)
+			{
+				date[0] += secs * timeRate;
+				secondPassList();
+			}
+		}
+		public static void PassDay()
+		{
+			date[3]++;
+			dayPassList();
+		}
+		public static void PassMonth()
+		{
+			date[4]++;
+			if (date[3] > monthDays[date[4]])
+			{
+				date[3] = monthDays[date[4]];
+			}
+			dayPassList();
+			
+		}
+		public static void PassSeason()
+		{
+			date[4] += 4;
+			bool yearF = false;
+			if (date[4] > 12)
+			{
+				date[4] -= 12;
+				yearF = true;
+			}
+			seasonPassList(yearF);
+		}
+		
+		#endregion
+		
+		public static void UpdateMe()
+		{
+			if (moving)
+			{
+				rt_secCounter += Time.deltaTime * timeRate;
+				// Keeps the fractional remainder so partial seconds accumulate, e.g. 2.3 passes 2
+				// and keeps 0.3.
+				if (rt_secCounter > 1)
+				{
+					int addSecs = Mathf.FloorToInt(rt_secCounter);
+					rt_secCounter -= addSecs;
+					PassTime(addSecs);
+				}
+			}
+		}
+	}
+}
