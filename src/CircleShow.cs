@@ -29,7 +29,7 @@ public class CircleShow : MonoBehaviour
 	{
 		get { return timeAni.x < timeAni.y; }
 	}
-	public void ShowCircleAni(float time)
+	public void ShowCircleAni(float time = 0.25f)
 	{
 		timeAni.x = 0;
 		timeAni.y = time;

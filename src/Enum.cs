@@ -103,3 +103,36 @@ public struct Cmd
 	public int param;
 	public float force;
 }
+
+/// <summary>
+/// StageMgr.GameResult values from Win up are cleared stages: 11, 12 and 13 by stars.
+/// </summary>
+public enum GameOverType
+{
+    Win = 11
+}
+
+/// <summary>
+/// Curve types of GD.GetInterRate, numbered after its own types 0 to 3.
+/// </summary>
+public enum EaseCurve
+{
+    InOutCubic = 4
+}
+
+/// <summary>
+/// Indices into SoundMnger.seList, beside the enemy death sounds 25 and 27.
+/// </summary>
+public enum SoundName
+{
+    sndPuff = 26,
+    sndRunDown = 28
+}
+
+/// <summary>
+/// Indices into SoundMnger.seList, as ints for PlaySoundEffect.
+/// </summary>
+public static class SE
+{
+    public const int PBall_hithard = 24;
+}

@@ -79,6 +79,7 @@ public class MapNode : MonoBehaviour
 	public void SetNodeState(int newState)
 	{
 		// State -1 shrinks the image to 0.001 and gives the bounds zero size.
+		nodeState = newState;
 		if(newState == -1)
 		{
 			imageTm.localScale = new Vector3(0.001f,0.001f,0.001f);
@@ -94,8 +95,7 @@ public class MapNode : MonoBehaviour
 	Vector2 timeSizeAni;
 	public void NodePopOut()
 	{
-		// Pops out only a node whose state was -1 when initialised; SetNodeState does not change
-		// this.
+		// Pops out only a node whose state is -1 (hidden).
 		if(nodeState != -1){return;}
 		timeSizeAni.x = 0;
 		timeSizeAni.y = 0.5f;

@@ -3,14 +3,6 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// 框切割点
-/// </summary>
-public struct MyPoint{
-	public Vector3 point;
-	public float k;
-}
-
-/// <summary>
 /// Starts as a zero-size quad; the first swipe hides it, splits it into two child pieces and
 /// disables this script, so each instance is cut at most once.
 /// </summary>

@@ -24,7 +24,7 @@ public class NumShower : MonoBehaviour {
 	
 	private float maxSize;
 	
-	public void BigAni(float plusSize, float inTime) {
+	public void BigAni(float plusSize = 0.6f, float inTime = 0.35f) {
 		maxSize = plusSize;
 		timeSize.x = 0;
 		timeSize.y = inTime;

@@ -95,8 +95,7 @@ public class NvRen : Enemy
         // re-arms the volley window.
         if (rate > 0.8f && !flagSpellEnd) {
             ResPool.Me.AddBattleEfx(11, NowPos + new Vector3(0, 2f, 0));
-            // RandomFloat is given (3, -3.5) with min above max; the result depends on how
-            // GD.RandomFloat handles reversed bounds.
+            // RandomFloat takes its bounds in either order, so (3, -3.5) gives -3.5 to 3.
             NowPos = new Vector3(GD.RandomFloat(-8, 8), GD.RandomFloat(3, -3.5f), 15);
             ChangeState(CharaState.stAttack1);
             flagSpelling = false;

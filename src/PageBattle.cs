@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UI.Grid;
 using UnityEngine.UI;
-using UI;
 
 /// <summary>
 /// 战斗时显示的页面

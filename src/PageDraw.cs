@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using UI;
 using DataTransfer;
 using System.Collections.Generic;
 

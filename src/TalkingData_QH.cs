@@ -1,6 +1,33 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+public class TDGAAccount
+{
+	public static void setGender(Gender gender)
+	{
+        if (QH_SDK.ajo == null)
+            return;
+
+        QH_SDK.ajo.Call("setGender", (int)gender);
+	}
+
+	public static void setAge(int age)
+	{
+        if (QH_SDK.ajo == null)
+            return;
+
+        QH_SDK.ajo.Call("setAge", age);
+	}
+
+	public static void setLevel(int level)
+	{
+        if (QH_SDK.ajo == null)
+            return;
+
+        QH_SDK.ajo.Call("setLevel", level);
+	}
+}
+
 public class TDGAItem
 {
 	public static void onPurchase(string item, int itemNumber, double priceInVirtualCurrency)

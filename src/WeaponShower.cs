@@ -29,7 +29,7 @@ public class WeaponShower : MonoBehaviour {
 	public void SetBuyBtn(){
 		enhanceActionBtn.flagBuy = true;
 	}
-	public void InitMe(IPageSelectIcon page,List<WeaponInfo> wpList,List<int> itemIdList){
+	public void InitMe(IPageSelectIcon page,List<WeaponInfo> wpList,List<int> itemIdList = null){
 		enhanceEfx.SetActive(false);
 		nowItemIndex = 0;
 		weaponList = wpList;
@@ -48,7 +48,7 @@ public class WeaponShower : MonoBehaviour {
 			equipCircle.gameObject.SetActive(false);
 		}
 	}
-	public void RefreshMe(List<WeaponInfo> wpList,List<int> itemIdList){
+	public void RefreshMe(List<WeaponInfo> wpList,List<int> itemIdList = null){
 		// Skips the rebuild when the counts match the last build, so a list whose contents change
 		// but whose length stays the same keeps its old icons.
 		if(wpList.Count == wpCount && itemIdList != null && itemIdList.Count == itemCount){

@@ -3,12 +3,6 @@ using UnityEngine;
 namespace TalroDor
 {
 	/// <summary>
-	/// Zero means this section saw no began, moved or ended phase this frame; UpdateTouch resets to
-	/// it first.
-	/// </summary>
-	public enum TouchStep { Zero, Touching, Holding, Ended }
-
-	/// <summary>
 	/// Touch section.
 	/// only used by inputManager, this one section can track one touch's state.
 	/// </summary>
@@ -45,12 +39,12 @@ namespace TalroDor
 		public TouchStep TouchState { get { return flagState; } }
 		#endregion
 		/// <summary>
-		/// Called once per frame. A Stationary or Canceled phase leaves the state at Zero, so such
+		/// Called once per frame. A Stationary or Canceled phase leaves the state at None, so such
 		/// a finger is not counted by InputMgr.
 		/// </summary>
 		public void UpdateTouch()
 		{
-			flagState = TouchStep.Zero;
+			flagState = TouchStep.None;
 			if (Touches == null)
 			{
 				return;
@@ -65,7 +59,7 @@ namespace TalroDor
 			// zero because no move has happened yet.
 			if (Touches[flagWhichOne].phase == TouchPhase.Began)
 			{
-				flagState = TouchStep.Touching;
+				flagState = TouchStep.FirstDown;
 				lastTouchPos = Touches[flagWhichOne].position;
 				nowTouchPos = lastTouchPos;
 				StartTouch = nowTouchPos;
@@ -79,7 +73,7 @@ namespace TalroDor
 				{
 					// Ended keeps StartTouch and flagMoved, so callers can still read the total
 					// offset and whether it was a drag on the release frame.
-					flagState = TouchStep.Ended;
+					flagState = TouchStep.LastUp;
 					lastTouchPos = nowTouchPos;
 					nowTouchPos = Touches[flagWhichOne].position;
 					LastStep = Vector3.zero;
@@ -89,7 +83,7 @@ namespace TalroDor
 					if (Touches[flagWhichOne].phase == TouchPhase.Moved)
 					{
 						flagMoved = true;
-						flagState = TouchStep.Holding;
+						flagState = TouchStep.Moving;
 						lastTouchPos = nowTouchPos;
 						nowTouchPos = Touches[flagWhichOne].position;
 						// Per-frame movement, e.g. from (100,200) to (104,195) gives (4,-5).
@@ -239,16 +233,16 @@ namespace TalroDor
 				flagHaveTouch = false;
 				nowTouchCount = 0;
 				// Touches is refreshed only on Android and iOS; elsewhere it stays null or as last
-				// set, and every section reads Zero when null.
+				// set, and every section reads None when null.
 				if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 				{
 					TouchSection.Touches = Input.touches;
 				}
-				// Counts sections in any non-Zero state, including the Ended frame.
+				// Counts sections in any state but None, including the LastUp frame.
 				for (int i = 0; i < touchSections.Length; i++)
 				{
 					touchSections[i].UpdateTouch();
-					if (touchSections[i].TouchState != TouchStep.Zero)
+					if (touchSections[i].TouchState != TouchStep.None)
 					{
 						nowTouchCount++;
 					}
@@ -269,7 +263,7 @@ namespace TalroDor
 				return -1;
 			for (int i = 0; i < touchSections.Length; i++)
 			{
-				if (touchSections[i].TouchState != TouchStep.Zero)
+				if (touchSections[i].TouchState != TouchStep.None)
 				{
 					return i;
 				}

@@ -11,8 +11,10 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        /// <summary>One frame lasts 1/30 s of unscaled time.</summary>
-        public const float FrameTime = 1f / 30f;
+        /// <summary>One frame lasts 1/30 s of unscaled time, and a microsecond: a device's frames
+        /// never land exactly on the target rate, and the game's timers, which test with '>',
+        /// would stall on a sum that hits their limit exactly.</summary>
+        public const float FrameTime = 1f / 30f + 1e-6f;
 
         /// <summary>Where Debug.Log lines go.</summary>
         public static Action<string> Log = Console.WriteLine;

@@ -52,8 +52,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             if (other == null) return IsNull(this);
-            Object o = other as Object;
-            return !ReferenceEquals(o, null) && this == o;
+            return ReferenceEquals(this, other);
         }
 
         public override int GetHashCode()
