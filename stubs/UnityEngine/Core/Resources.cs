@@ -44,7 +44,8 @@ namespace UnityEngine
 
         public static void LogError(object message)
         {
-            Engine.Log("Error: " + (message == null ? "Null" : message.ToString()));
+            Exception e = message as Exception;
+            Engine.Log("Error: " + (message == null ? "Null" : e != null ? e.GetType().Name + ": " + e.Message : message.ToString()));
         }
 
         public static void LogException(Exception exception)

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Android;
+
+/// <summary>A run of the game through the player, as a user types it: a fresh data folder (or
+/// the one of an earlier run), the player's scene and prefabs, its commands and its output.</summary>
+public sealed class GameRun : IDisposable
+{
+    public readonly string Dir;
+    readonly StringBuilder log = new StringBuilder();
+    readonly bool ownsDir;
+    public readonly Player Player;
+
+    public GameRun() : this(null)
+    {
+    }
+
+    public GameRun(string dir)
+    {
+        ownsDir = dir == null;
+        Dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        SignInService.Account = "device-user";
+        SignInService.NextLogin = LoginAnswer.Token;
+        SignInService.PaySucceeds = false;
+        Player = new Player(Dir, new StringWriter(log), 1);
+    }
+
+    /// <summary>Runs the commands and returns what they printed.</summary>
+    public string Run(params string[] commands)
+    {
+        int start = log.Length;
+        foreach (string c in commands) Player.Run(c);
+        return log.ToString(start, log.Length - start);
+    }
+
+    public string Output
+    {
+        get { return log.ToString(); }
+    }
+
+    public T Show<T>(string path)
+    {
+        return (T)Player.Resolve(path);
+    }
+
+    /// <summary>The page stack, top first, as `pages` prints it.</summary>
+    public string Pages()
+    {
+        return Run("pages");
+    }
+
+    /// <summary>Cover, login and loading, up to the main page.</summary>
+    public GameRun ToMain()
+    {
+        Run("tap StartGame", "wait 60");
+        return this;
+    }
+
+    public void Dispose()
+    {
+        Player.Dispose();
+        if (ownsDir && Directory.Exists(Dir)) Directory.Delete(Dir, true);
+    }
+}
