@@ -19,6 +19,8 @@ public class MapEvent : MonoBehaviour
     const float WayShowTime = 0.5f;
     // A release further than this from the press (1920x1080 units) is a drag, not a tap.
     const float TapRange = 30f;
+    // The camera's z on the map, where PageMap.HideMe puts it back: before the nodes at z = -5.
+    const float CamZ = -10f;
 
     private static MapEvent me;
     public static MapEvent Me { get { return me; } }
@@ -137,7 +139,7 @@ public class MapEvent : MonoBehaviour
         }
         mapRect = new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
         Vector3 camPos = playerAtNode.transform.position;
-        camPos.z = GameMgr.Me.NowCamPos.z;
+        camPos.z = CamZ;
         GameMgr.Me.SetMapMode(camPos);
 
         // Back from a won level: its PassLevel events run, CompleteLevel ones too at three stars,
@@ -160,7 +162,8 @@ public class MapEvent : MonoBehaviour
 
     void Update()
     {
-        if (flagLinking || GameMgr.Me.FlagScripting || UiMgr.Me.NowPage == null)
+        // The guide locks the map through the camera while its hand points at a node.
+        if (flagLinking || GameMgr.Me.FlagScripting || !GameMgr.Me.GameCam.FlagCanOperate || UiMgr.Me.NowPage == null)
         {
             return;
         }
@@ -277,7 +280,8 @@ public class MapEvent : MonoBehaviour
 
     /// <summary>
     /// The node becomes PosNode, its shop starts empty for its ShopWeapon and ShopItem events, and
-    /// its GetinNode events not yet completed go to GameMgr, which then asks for the node menu.
+    /// its GetinNode events not yet completed go to GameMgr, which then asks for the node menu. A
+    /// village or event node is no longer new once reached; a battle node is when its fight starts.
     /// </summary>
     void ArriveAt(MapNode node)
     {
@@ -535,7 +539,7 @@ public class MapEvent : MonoBehaviour
             Destroy(efx, 1f);
         }
         Vector3 camPos = node.transform.position;
-        camPos.z = GameMgr.Me.NowCamPos.z;
+        camPos.z = CamZ;
         GameMgr.Me.NowCamPos = camPos;
         flagLinking = false;
         ArriveAt(node);

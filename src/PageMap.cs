@@ -41,8 +41,9 @@ public class PageMap : Page {
 	}
 
 	public override void RefreshMe() {
-		GameMgr.Me.ShowGuide(GuideStep.GuideMapMove);
+		// Operable first, so that the guide's map step can lock the camera.
 		GameMgr.Me.GameCam.FlagCanOperate = true;
+		GameMgr.Me.ShowGuide(GuideStep.GuideMapMove);
 	}
 
 	public override void HideMe() {

@@ -4,8 +4,8 @@ namespace TalroDor
 {
     /// <summary>
     /// Drives a Camera from a position that moves toward camPos.ToValue, and keeps a distance
-    /// along the view direction within limits. Each UpdateMe runs BaseUpdate, then UpdateOperate
-    /// unless FlagLockOperate is set, then puts the camera at the position.
+    /// along the view direction within limits. Each UpdateMe runs BaseUpdate, then UpdateOperate,
+    /// then puts the camera at the position.
     /// </summary>
     public class CameraBase
     {
@@ -123,7 +123,8 @@ namespace TalroDor
         }
 
         /// <summary>
-        /// While set, UpdateMe skips UpdateOperate.
+        /// Locks the base camera's own operation. A subclass that brings its own operation in
+        /// UpdateOperate (CameraNinja, with its FlagCanOperate) gates it itself.
         /// </summary>
         public bool FlagLockOperate
         {
@@ -149,10 +150,7 @@ namespace TalroDor
         public void UpdateMe()
         {
             BaseUpdate();
-            if (!flagLockOperate)
-            {
-                UpdateOperate();
-            }
+            UpdateOperate();
             cameraTm.position = camPos.Value;
         }
 
@@ -165,10 +163,11 @@ namespace TalroDor
         }
 
         /// <summary>
-        /// Input and effects; nothing here.
+        /// Input and effects. The base camera has no operation of its own beyond the lock.
         /// </summary>
         protected virtual void UpdateOperate()
         {
+            if (flagLockOperate) return;
         }
 
         /// <summary>

@@ -3,11 +3,12 @@ using System.IO;
 using TalroDor;
 using Xunit;
 
-// Database and Application.persistentDataPath are process-wide, so these run one at a time.
-[Collection("PersistentDataPath")]
 public class DatabaseTests : IDisposable
 {
     private readonly string dir;
+    // Both are process-wide; the game's runs in other tests need theirs back.
+    private readonly string oldPath = UnityEngine.Engine.PersistentDataPath;
+    private readonly string oldFile = Database.DbFileName;
 
     public DatabaseTests()
     {
@@ -19,6 +20,8 @@ public class DatabaseTests : IDisposable
 
     public void Dispose()
     {
+        UnityEngine.Engine.PersistentDataPath = oldPath;
+        Database.DbFileName = oldFile;
         Directory.Delete(dir, true);
     }
 
