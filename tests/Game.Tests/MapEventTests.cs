@@ -5,7 +5,7 @@ using Xunit;
 
 // The rules MapEvent carries, on the map of data/data.sql as a new player sees it (nodes 0 and 1
 // shown, way 0 between them open): which nodes a way reaches, what the event handlers record in
-// PlayerInfo, and a tap that walks the player to a node.
+// PlayerInfo, and a touch or the guide that walks the player to a node.
 public class MapEventTests
 {
     const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
