@@ -276,6 +276,7 @@ public static partial class Prefabs
         PageMain main = PageOf<PageMain>("Main");
         Len(main, "packBtns", 2);
         main.BgAni = Make("BgAni", false, typeof(MainPageCharaMover));
+        main.boxTransform.gameObject.AddComponent<Image>();
         foreach (string h in new[] { "ShowEquip", "ShowShop", "ShowChara", "ShowSetup", "ShowActive", "OnBtnDown" }) Wire(main, h);
         WireTo(main, Button(main.packBtns[0], "GetPacks(true)"), "GetPacks", true);
         WireTo(main, Button(main.packBtns[1], "GetPacks(false)"), "GetPacks", false);
@@ -289,29 +290,44 @@ public static partial class Prefabs
 
         PageEquip equip = PageOf<PageEquip>("Equip");
         Len(equip, "pages", 2);
-        Len(equip, "tabs", 2);
+        Tabs(equip, "tabs", 2);
         for (int i = 0; i < 2; i++) Wire(equip, "PickTab", i);
-        Wire(equip, "ShowDraw");
         Wire(equip, "Close");
         WeaponShowerParts(equip.wShower);
-        Wire(equip.wShower, "EquipItem");
-        WireTo(equip.wShower, equip.wShower.EnhanceBtn, "EnhanceItem");
+        // Tab 0 shows the weapons; tab 1, hidden until picked, holds the draw.
+        WeaponShower ws = equip.wShower;
+        ws.transform.SetParent(equip.pages[0].transform);
+        Wire(equip, "ShowDraw").transform.SetParent(equip.pages[1].transform);
+        equip.pages[1].SetActive(false);
+        // EquipBtn is the equip button; the enhance button carries the EquipEnhanceBtn that shows
+        // its cost and greys it at full level. The page's own copies of these fields are unused.
+        WireTo(ws, Button(ws.EquipBtn.gameObject, "EquipItem"), "EquipItem");
+        foreach (Component c in new Component[] { ws.EnhanceBtn, ws.enhanceActionBtn.btnMsg, equip.EnhanceBtn, equip.EquipBtn, equip.enhanceActionBtn }) c.gameObject.SetActive(false);
+        ws.EnhanceBtn = WireTo(ws, Button(ws.enhanceActionBtn.gameObject, "EnhanceItem"), "EnhanceItem");
 
         PageShop shop = PageOf<PageShop>("Shop");
-        Len(shop, "tabBtnList", 3);
+        Tabs(shop, "tabBtnList", 3);
         for (int i = 0; i < 3; i++) Wire(shop, "ShowTab", i);
-        Wire(shop, "Buy");
+        WireTo(shop, Button(shop.shopCtr.ActBtn, "Buy"), "Buy");
         CloseButton(shop);
 
         PageChara chara = PageOf<PageChara>("Chara");
         Len(chara, "AbilityList", 4);
-        Len(chara, "tabBtns", 2);
+        Tabs(chara, "tabBtns", 2);
         Len(chara, "tabPanels", 2);
         chara.charaIconObj = Make("CharaIcon", true, typeof(CharaIcon));
+        // The icon and the pick circle move themselves: rttm is their own RectTransform.
+        CharaIcon charaIcon = chara.charaIconObj.GetComponent<CharaIcon>();
+        charaIcon.rttm = (RectTransform)charaIcon.transform;
+        chara.RollPickCircle.rttm = (RectTransform)chara.RollPickCircle.transform;
         for (int i = 0; i < 2; i++) Wire(chara, "ShowTab", i);
-        WireTo(chara, chara.EnhanceBtn.GetComponent<Button>(), "EnhanceChara");
-        WireTo(chara, chara.skillUpgrade.GetComponent<Button>(), "EnhanceSkill");
+        WireTo(chara, Button(chara.EnhanceBtn.gameObject, "EnhanceChara"), "EnhanceChara");
+        WireTo(chara, Button(chara.skillUpgrade.gameObject, "EnhanceSkill"), "EnhanceSkill");
         foreach (string h in new[] { "PickChara", "EquipSkill", "UnlockChara" }) Wire(chara, h);
+        // Panel 0 shows the character, panel 1 (hidden until tab 1) the skills.
+        foreach (Component c in new Component[] { chara.RollRoot, chara.EnhanceBtn, chara.enhanceText, FindDeep(chara.transform, "PickChara"), FindDeep(chara.transform, "UnlockChara") }) c.transform.SetParent(chara.tabPanels[0].transform);
+        foreach (Component c in new Component[] { chara.skillSlotRoot, chara.skillListRoot, chara.skillListSelect, chara.skillSlotSelect, chara.skillName, chara.skillDesc, chara.skillUpgrade, FindDeep(chara.transform, "EquipSkill") }) c.transform.SetParent(chara.tabPanels[1].transform);
+        chara.tabPanels[1].SetActive(false);
         CloseButton(chara);
 
         PageSetup setup = PageOf<PageSetup>("Setup");
@@ -328,7 +344,8 @@ public static partial class Prefabs
         WireTo(gain, gain.gameObject.AddComponent<Button>(), "CloseMe");
 
         PageMap map = PageOf<PageMap>("Map");
-        Wire(map, "BackMain");
+        // Bottom left, where the guide's GuideReturnMain step points its hand.
+        Wire(map, "BackMain").transform.localPosition = new Vector3(-867f, -451f, 0f);
 
         PageTalk talk = PageOf<PageTalk>("Talk");
         Wire(talk, "Next");
@@ -352,6 +369,8 @@ public static partial class Prefabs
         PageLevelInfo levelInfo = PageOf<PageLevelInfo>("LevelInfo");
         Len(levelInfo, "Stars", 3);
         Wire(levelInfo, "Close");
+        // Shown by InitMe for a stage of two or more stars only.
+        levelInfo.mopLevelBtn.gameObject.SetActive(false);
 
         PagePacks first = PageOf<PagePacks>("FPacks");
         Packs(first, 6, new[] { 10001, 1000, 1001 }, new[] { 60, 2, 2 });
@@ -364,8 +383,20 @@ public static partial class Prefabs
 
         PageBattle battle = PageOf<PageBattle>("Battle");
         Len(battle, "RageSprites", 4);
+        battle.BattleHpBar = Make("BattleHpBar", true, typeof(BarFiller));
+        battle.comboItem.Num.text = "0";
+        battle.killItem.Num.text = "0";
         Wire(battle, "Pause");
-        for (int i = 0; i < 3; i++) Wire(battle, "UseSkill", i);
+        // One skill button per slot: the slot's icon, shown when a skill sits in the slot.
+        foreach (string f in new[] { "skillIcon", "effect", "skillMask", "skillAni" }) Len(battle, f, PlayerInfo.SkillSlotCount);
+        for (int i = 0; i < PlayerInfo.SkillSlotCount; i++)
+        {
+            WireTo(battle, Button(battle.skillIcon[i].gameObject, "UseSkill(" + i + ")"), "UseSkill", i);
+            battle.skillIcon[i].gameObject.SetActive(false);
+            Len(battle.skillAni[i], "frames", 2);
+            battle.skillAni[i].frameTime = 0.1f;
+            battle.skillAni[i].flagLoop = true;
+        }
 
         PageTimeLine timeLine = PageOf<PageTimeLine>("TimeLine");
         foreach (string h in new[] { "LoadLevel", "StagePlay", "NextFrame", "PrevFrame" }) Wire(timeLine, h);
@@ -406,6 +437,13 @@ public static partial class Prefabs
         CloseButton(page);
     }
 
+    /// <summary>Tab buttons, each with its two looks: 0 open, 1 closed.</summary>
+    static void Tabs(Component page, string field, int n)
+    {
+        Len(page, field, n);
+        foreach (TabBtn tab in (IList)Get(page, field)) Len(tab, "states", 2);
+    }
+
     static void WeaponShowerParts(WeaponShower shower)
     {
         Len(shower, "wpForces", 4);
@@ -432,6 +470,7 @@ public static partial class Prefabs
         ResPool pool = Make("ResPool", false, typeof(ResPool)).GetComponent<ResPool>();
         pool.ItemIconObj = ItemIconPrefab;
         pool.CirclePickObj = Make("CirclePick", true, typeof(CircleShow));
+        pool.CirclePickObj.GetComponent<CircleShow>().rttm = (RectTransform)pool.CirclePickObj.transform;
         Len(pool, "ResIcons", 5);
         Len(pool, "CharaIcons", 4);
         Len(pool, "MapCharaIcons", 4);
@@ -480,11 +519,198 @@ public static partial class Prefabs
     /// <summary>The map background (MapEvent beside MapBgCtr), its node and line prefabs.</summary>
     static void RegisterMap()
     {
+        // A node: MapNode and its BoxCollider on the root, the image first, then the "new" bounce.
+        GameObject node = new GameObject("MapNode");
+        node.AddComponent<BoxCollider>();
+        Fill(node.AddComponent<MapNode>(), false, 0);
+        Child(node, "Image", false).AddComponent<SpriteRenderer>();
+        Child(node, "NewSmall_jump", false).AddComponent<SpriteRenderer>();
+
+        // A way: LineCtr drawing its own 4-vertex mesh, its box on its own object.
+        GameObject line = new GameObject("Line");
+        LineCtr lc = line.AddComponent<LineCtr>();
+        lc.tm = line.transform;
+        lc.mf = line.AddComponent<MeshFilter>();
+        Prepare(lc.mf);
+        line.AddComponent<MeshRenderer>();
+        lc.bbox = line.AddComponent<BoxCollider>();
+
+        // The map background at the origin, scale 1, with the ways' root as a child at 0.
+        GameObject bg = new GameObject("MapBg");
+        MapBgCtr bgCtr = bg.AddComponent<MapBgCtr>();
+        bgCtr.mf = bg.AddComponent<MeshFilter>();
+        Prepare(bgCtr.mf);
+        bg.AddComponent<MeshRenderer>();
+        MapEvent map = bg.AddComponent<MapEvent>();
+        map.lineRoot = Child(bg, "LineRoot", false).transform;
+        map.NodePrefab = node;
+        map.LinePrefab = line;
+        map.PlayerMarkPrefab = new GameObject("PlayerMark");
+        map.PlayerMarkPrefab.AddComponent<SpriteRenderer>();
+
+        PageMap page = Resources.Load<GameObject>("Pages/Map").GetComponent<PageMap>();
+        page.mapBg = bg;
+        // Node icons by MapNode type code: village, battle, boss, event.
+        Items(page, "Icons", MapIcon("IconVillage"), MapIcon("IconBattle"), MapIcon("IconBoss"), MapIcon("IconEvent"));
+
+        // Map effects: 0 the teleport flash, 1 the beacon the map events show and hide.
+        ResPool pool = Resources.Load<GameObject>("Prefabs/ResPool").GetComponent<ResPool>();
+        Items(pool, "MapEfxList", MapIcon("EfxTeleport").AddComponent<ParticleSystem>().gameObject, MapIcon("EfxBeacon").AddComponent<ParticleSystem>().gameObject);
+        pool.MapEfxList[1].transform.localPosition = new Vector3(4f, 0.5f, -6f);
+    }
+
+    static GameObject MapIcon(string name)
+    {
+        GameObject g = new GameObject(name);
+        g.AddComponent<SpriteRenderer>();
+        return g;
     }
 
     /// <summary>StageMgr, the player, enemies, bullets, levels and battle effects.</summary>
     static void RegisterBattle()
     {
         StageMgrPrefab = Make("StageMgr", false, typeof(StageMgr));
+
+        // The player: child 0 carries PlayerCharaV2 and is named "Player" too, so its HitBody (the
+        // triggers test other.name == "Player") answers to the name the root gets at spawn.
+        PlayerCharaV2 player = Chara<PlayerCharaV2>("Player", "Player", new Vector3(0f, 1.5f, 0f), new Vector3(1.2f, 3f, 1.5f), new Vector3(0f, 2.5f, 0f));
+        player.HitBody = player.GetComponent<BoxCollider>();
+        Len(player, "EyesPs", 2);
+        Resources_Register("Player", player.transform.parent.gameObject);
+
+        // Enemies, one prefab per Enemy.Name: child 0 carries the script, its attack box, the
+        // animator and the hit boxes. Those standing on the ground have the root at their feet,
+        // the hovering ninjas at the body's middle (as BlueNinja's own landing box has it).
+        Vector3 feet = new Vector3(0f, 1.5f, 0f), size = new Vector3(1.6f, 3f, 2f), head = new Vector3(0f, 2.5f, 0f);
+        Enemy<BlueNinja>("BlueNinja", new Vector3(-0.5f, -0.2f, 0f), new Vector3(2f, 3f, 2.2f), new Vector3(-0.5f, 0.5f, 0f));
+        Enemy<GoldNinja>("GoldNinja", feet, size, head);
+        Gui gui = Enemy<Gui>("Gui", new Vector3(0f, 1.8f, 0f), new Vector3(2f, 3.6f, 2f), head);
+        Len(gui, "maces", 2);
+        Len(gui, "handsTm", 2);
+        gui.handsTm[0].localPosition = new Vector3(-1f, 0.8f, 0f);
+        gui.handsTm[1].localPosition = new Vector3(1f, 0.8f, 0f);
+        gui.headTm.localPosition = new Vector3(0f, 3.4f, 0f);
+        Enemy<Juli>("Juli", feet, size, head);
+        Enemy<KuangRe>("KuangRe", feet, size, head);
+        Len(Enemy<Lang>("Lang", new Vector3(0f, 0.8f, 0f), new Vector3(2.4f, 1.6f, 2f), new Vector3(-0.9f, 1.1f, 0f)), "maps", 2);
+        Enemy<NvRen>("NvRen", feet, size, head);
+        Enemy<PangDun>("PangDun", new Vector3(0f, 1.75f, 0f), new Vector3(2.4f, 3.5f, 2f), new Vector3(0f, 3f, 0f));
+        Enemy<TrashObj>("TrashObj", Vector3.zero, new Vector3(1.5f, 1.5f, 2f), Vector3.zero).DropItemName = "tong";
+        Kai kai = Enemy<Kai>("Kai", new Vector3(0f, 2f, 0f), new Vector3(2f, 4f, 2f), new Vector3(0f, 3.5f, 0f));
+        // The hook hangs at the shoulder, its right pointing back along the body's facing (the hook
+        // is thrown along -right); the arm bone beside it is aimed by Kai's LateUpdate.
+        kai.ArmRoot.localPosition = kai.HookRoot.localPosition = new Vector3(0.5f, 2.5f, 0f);
+        kai.HookRoot.localRotation = Quaternion.Euler(0f, -90f, 0f);
+        kai.SwordRoot.localPosition = new Vector3(-0.5f, 2f, 0f);
+        kai.KaiHookPrefab = HookPrefab();
+        kai.SpikeObj = new GameObject("Spike");
+
+        // Bullets, BulletMgr's types 0..7, each with its BoxCollider on the same object.
+        Bullet<BulletObj>("Mace", 1);
+        Bullet<BulletObj>("Stone", 1);
+        GameObject blast = Make("BlastEfx", false, typeof(SelfDestroyObj));
+        blast.GetComponent<SelfDestroyObj>().CountDownTime = 1f;
+        Bullet<Bomb>("Bomb", 1).BlastEfx = blast;
+        LaserLine laser = Bullet<LaserLine>("LaserRay", 0);
+        laser.maxLength = 20;
+        laser.StopTime = 0.5f;
+        Bullet<Shuriken>("Shuriken", 1);
+        Bullet<Kunai>("Kunai", 2);
+        Bullet<BulletObj>("KaiHook", 1);
+        Bullet<KaiSpike>("KaiSpike", 2);
+
+        // Backgrounds: two scrolling tiles and a layer of random props.
+        foreach (string level in new[] { "Level1", "Level2", "Level3" }) Resources_Register("Levels/" + level, Level(level));
+
+        // Battle effects: 0-19 and 46 EfxObj, 20-45 the body parts (PartDropper); the slash trail.
+        ResPool pool = Resources.Load<GameObject>("Prefabs/ResPool").GetComponent<ResPool>();
+        GameObject[] efx = new GameObject[47];
+        for (int i = 0; i < efx.Length; i++) efx[i] = Make("Efx" + i, false, i >= 20 && i <= 45 ? typeof(PartDropper) : typeof(EfxObj));
+        pool.BattleEfxList = efx;
+        pool.StrokeObj = new GameObject("Stroke");
+        pool.StrokeObj.AddComponent<TrailRenderer>();
+        pool.StrokeObj.AddComponent<SelfDestroyObj>().CountDownTime = 1f;
+    }
+
+    /// <summary>A chara: the root the chara moves, and child 0 carrying the script, a BoxCollider
+    /// on the body, an Animator with StateRate (as the animator controller puts it there), the model
+    /// and the hit boxes: the body, and a weak point of 1 x 1 (the head).</summary>
+    static T Chara<T>(string name, string body, Vector3 center, Vector3 size, Vector3 weakCenter) where T : Chara
+    {
+        GameObject g = Child(new GameObject(name), body, false);
+        BoxCollider box = g.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.center = center;
+        box.size = size;
+        Animator ani = g.AddComponent<Animator>();
+        ani.AddBehaviour(new StateRate());
+        Child(g, "Model", false).AddComponent<SkinnedMeshRenderer>();
+        T c = g.AddComponent<T>();
+        c.ani = ani;
+        c.BodyCenter = center;
+        c.BodySize = size;
+        c.WeakPtCenter = weakCenter;
+        c.WeakPtSize = new Vector3(1f, 1f, size.z);
+        Fill(c, false, 0);
+        return c;
+    }
+
+    static T Enemy<T>(string name, Vector3 center, Vector3 size, Vector3 weakCenter) where T : Enemy
+    {
+        T e = Chara<T>(name, name + "Body", center, size, weakCenter);
+        Resources_Register("Prefabs/Enemy/" + name, e.transform.parent.gameObject);
+        return e;
+    }
+
+    /// <summary>A bullet: its script and a BoxCollider on one object, with the model.</summary>
+    static T Bullet<T>(string name, int spd) where T : BulletObj
+    {
+        GameObject g = new GameObject(name);
+        g.AddComponent<BoxCollider>().isTrigger = true;
+        g.AddComponent<MeshFilter>().sharedMesh = Quad();
+        g.AddComponent<MeshRenderer>();
+        T b = g.AddComponent<T>();
+        b.spd = spd;
+        b.minRotZ = 5;
+        b.maxRotZ = 15;
+        Fill(b, false, 0);
+        Resources_Register("Prefabs/Bullets/" + name, g);
+        return b;
+    }
+
+    /// <summary>Kai's hook: the rope mesh on the root, the tip (AttackObj) with the grab trigger,
+    /// the rope end (RopeObj).</summary>
+    static GameObject HookPrefab()
+    {
+        GameObject g = new GameObject("KaiHook");
+        KaiHook hook = g.AddComponent<KaiHook>();
+        hook.mf = g.AddComponent<MeshFilter>();
+        hook.mf.sharedMesh = Quad();
+        g.AddComponent<MeshRenderer>();
+        hook.AttackObj = Child(g, "AttackObj", false).transform;
+        hook.AttackObj.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        hook.GrabLogic = hook.AttackObj.gameObject.AddComponent<HookLogic>();
+        hook.RopeObj = Child(g, "RopeObj", false).transform;
+        hook.RopeWidth = 0.1f;
+        hook.backSpd = 10f;
+        hook.OneRopeSize = 1f;
+        return g;
+    }
+
+    /// <summary>A battle background: two tiles scrolling by GameLayer and a layer of props.</summary>
+    static GameObject Level(string name)
+    {
+        GameObject g = new GameObject(name);
+        GameLayer layer = g.AddComponent<GameLayer>();
+        Transform a = Child(g, "Tile0", false).transform, b = Child(g, "Tile1", false).transform;
+        b.localPosition = new Vector3(20f, 0f, 0f);
+        Items(layer, "bgList", a, b);
+        Items(layer, "bgSizeList", 20f, 20f);
+        GameLayerRndObj props = Child(g, "Props", false).AddComponent<GameLayerRndObj>();
+        GameObject prop = new GameObject(name + "Prop");
+        prop.AddComponent<SpriteRenderer>();
+        props.ObjList = new[] { prop };
+        props.LiveCt = 3;
+        return g;
     }
 }

@@ -10,6 +10,9 @@ public static class Scene
     {
         GameObject camObj = new GameObject("Main Camera");
         camObj.tag = "MainCamera";
+        // Looking along z from 10 before the origin (where the map page puts it back), so the
+        // battle plane (z = 15) and the touch box GameMgr casts on (z = 0) lie ahead of it.
+        camObj.transform.position = new Vector3(0f, 0f, -10f);
         Camera cam = camObj.AddComponent<Camera>();
         cam.orthographic = true;
         cam.orthographicSize = 5f;

@@ -67,13 +67,13 @@ public class Enemy : Chara {
 		typeID = ac.TypeCode;
 		startFrame = ac.Frame;
 		int[] cData = DataTransfer.ODB.GetEnemyData(ac.TypeCode);
-		// Stat i sits at cData[i+1]. HP is scaled, floored and kept at least 1 so the enemy is
-		// Live on spawn, e.g. 10 * 0.95 gives 9.
+		// HP sits at cData[1], Atk and Def at cData[2] and cData[3] (EnemyTable's columns). HP is
+		// scaled, floored and kept at least 1 so the enemy is Live on spawn, e.g. 10 * 0.95 gives 9.
 		data[eNowHP] = Mathf.FloorToInt(cData[eNowHP + 1] * GameMgr.Me.HpRate);
 		if(data[eNowHP] < 1) data[eNowHP] = 1;
 		data[eMaxHP] = data[eNowHP];
-		data[eAtk] = Mathf.FloorToInt(cData[eAtk + 1] * GameMgr.Me.AtkRate);
-		data[eDef] = Mathf.FloorToInt(cData[eDef + 1] * GameMgr.Me.DefRate);
+		data[eAtk] = Mathf.FloorToInt(cData[eAtk] * GameMgr.Me.AtkRate);
+		data[eDef] = Mathf.FloorToInt(cData[eDef] * GameMgr.Me.DefRate);
 		ChangeColor(new Color(0.5f, 0.5f, 0.5f), 0f);
 		attackBox = GetComponent<BoxCollider>();
 		attackBox.enabled = false;

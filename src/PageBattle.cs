@@ -194,6 +194,7 @@ public class PageBattle : Page {
 		int[] skillDatas = DataTransfer.ODB.GetSkillDatas(skillIndex, id);
 		StartCoroutine(SkillTime(skillDatas));
 		StartCoroutine(SkillBtnEffect(index, skillDatas[4] * 0.01f));
+		StageMgr.Me.SkillCounter++;
 	}
 	IEnumerator SkillBtnEffect(int index,float cd) {
 		skillMask[index].gameObject.SetActive(true);

@@ -71,7 +71,7 @@ public class PageSetup : Page {
 		// Resets and saves at once, then requests the guide again.
 		PlayerInfo.Me.NewPlayer();
 		PlayerInfo.Me.SavePlayer();
-		PageGuide.Me.NeedGuide();
+		if (PageGuide.Me != null) PageGuide.Me.NeedGuide();
 	}
 
 	public override void UpdateMe() {

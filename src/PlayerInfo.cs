@@ -627,13 +627,12 @@ public class PlayerInfo : MonoBehaviour
 		if(weaponList[index].Lv<1)
 			return false;
 		
-		// Max level and cost are looked up by list index, not by weaponList[index].ID, so this
-		// relies on each list position matching its weapon table ID.
-		int maxLv = DataTransfer.ODB.GetWeaponData(index, 5);
+		// Max level and cost are looked up by the weapon's table ID.
+		int maxLv = DataTransfer.ODB.GetWeaponData(weaponList[index].ID, 5);
 		if(weaponList[index].Lv >= maxLv)
 			return false;
 		
-		int cost = DataTransfer.ODB.GetWeaponData(index, 11);
+		int cost = DataTransfer.ODB.GetWeaponData(weaponList[index].ID, 11);
 		if(Money < cost)
 			return false;
 

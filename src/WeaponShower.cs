@@ -111,8 +111,8 @@ public class WeaponShower : MonoBehaviour {
 			weaponName.text = ODB.GetWeaponName(wpID);
 			weaponDesc.text = ODB.GetWeaponDesc(wpID);
 			int maxEn = ODB.GetWeaponData(now.ID,5);
-			// Past the maximum enhance level the button shows a cost of 0.
-			if(wpLv > maxEn){
+			// At the maximum enhance level the button shows a cost of 0.
+			if(wpLv >= maxEn){
 				enhanceActionBtn.SetMe(ODB.GetWeaponData(now.ID,7),0);
 			}else if(EquipBtn != null){
 				enhanceActionBtn.SetMe(ODB.GetWeaponData(now.ID,7),ODB.GetWeaponData(now.ID,11));
@@ -216,7 +216,7 @@ public class WeaponShower : MonoBehaviour {
 		WeaponInfo wp = PlayerInfo.Me.GetWeapon(nowItemIndex);
 		int maxEn = ODB.GetWeaponData(wp.ID,5);
 		int spendType = ODB.GetWeaponData(wp.ID,7);
-		if(wp.Lv > maxEn){
+		if(wp.Lv >= maxEn){
 			enhanceActionBtn.SetMe(spendType,0);
 		}else{
 			enhanceActionBtn.SetMe(spendType,ODB.GetWeaponData(wp.ID,11));

@@ -4,63 +4,18 @@ using UnityEngine;
 using Xunit;
 
 // The rules MapEvent carries, on the map of data/data.sql as a new player sees it (nodes 0 and 1
-// shown, way 0 between them open): which nodes a way reaches, what the event handlers record in
-// PlayerInfo, and a touch or the guide that walks the player to a node.
+// shown, way 0 between them open): which nodes a way reaches and what the event handlers record in
+// PlayerInfo. Touches, the guide's walk and the events run from the data are in MapTests.
 public class MapEventTests
 {
     const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
-    /// <summary>The map background with its node, line and player marker prefabs, as the
-    /// catalogue would hold them, on the map page.</summary>
-    static void UseMapPrefabs()
-    {
-        Engine.MakingAssets = true;
-        try
-        {
-            GameObject node = new GameObject("MapNode");
-            node.AddComponent<BoxCollider>();
-            node.AddComponent<MapNode>();
-            Prefabs.Child(node, "Image", false);
-            Prefabs.Child(node, "NewSmall_jump", false);
-
-            GameObject line = new GameObject("Line");
-            LineCtr lc = line.AddComponent<LineCtr>();
-            lc.mf = line.AddComponent<MeshFilter>();
-            lc.mf.sharedMesh = Prefabs.Quad();
-            lc.tm = line.transform;
-            lc.bbox = line.AddComponent<BoxCollider>();
-
-            GameObject bg = new GameObject("MapBg");
-            MapEvent map = bg.AddComponent<MapEvent>();
-            bg.AddComponent<MapBgCtr>().mf = bg.AddComponent<MeshFilter>();
-            bg.GetComponent<MeshFilter>().sharedMesh = Prefabs.Quad();
-            map.lineRoot = Prefabs.Child(bg, "LineRoot", false).transform;
-            map.NodePrefab = node;
-            map.LinePrefab = line;
-            map.PlayerMarkPrefab = new GameObject("PlayerMark");
-
-            Resources.Load<GameObject>("Pages/Map").GetComponent<PageMap>().mapBg = bg;
-        }
-        finally
-        {
-            Engine.MakingAssets = false;
-        }
-    }
 
     /// <summary>From the main page to the map (the guide, a new player's, points at node 1).</summary>
     static GameRun OpenMap(GameRun game)
     {
         game.ToMain();
-        UseMapPrefabs();
         game.Run("tap GameBtn", "wait 30");
         return game;
-    }
-
-    /// <summary>A touch on the screen where the node is.</summary>
-    static string Touch(GameRun game, int node)
-    {
-        Vector3 ui = MapEvent.Me.GetNodeUiPosition(node);
-        return game.Run("touch " + (ui.x + 960f) + " " + (ui.y + 540f));
     }
 
     static MapNode Node(int id)
@@ -142,57 +97,6 @@ public class MapEventTests
             MapEvent.Me.HideMapParticle(new[] { 1 });
             Assert.Empty(pi.ParticleStateList);
             Assert.Equal(0, Engine.ExceptionCount);
-        }
-    }
-
-    [Fact]
-    public void TheGuideWalksToNode1AndATouchWaitsWhileItsPageIsOnTop()
-    {
-        using (GameRun game = OpenMap(new GameRun()))
-        {
-            Assert.False(GameMgr.Me.GameCam.FlagCanOperate);
-            Touch(game, 1);
-            game.Run("wait 30");
-            Assert.Equal(0, PlayerInfo.Me.PosNode.ID);
-
-            game.Run("tap OnClick", "wait 2");
-            Assert.True(MapEvent.Me.FlagLinking);
-            game.Run("wait 30");
-            Assert.False(MapEvent.Me.FlagLinking);
-            Assert.Equal(1, PlayerInfo.Me.PosNode.ID);
-            Assert.Contains("LevelInfo", game.Pages());
-            Assert.Equal(1, MapEvent.Me.NodeMenuShowCt);
-            Assert.Equal(0, Engine.ExceptionCount);
-        }
-    }
-
-    [Fact]
-    public void ATouchOnANodeAnOpenWayReachesWalksThereAndOpensItsMenu()
-    {
-        using (GameRun first = new GameRun())
-        {
-            first.ToMain();
-            PlayerPrefs.SetInt("GuideComplete", 1);
-            first.Run("quit");
-            using (GameRun game = OpenMap(new GameRun(first.Dir)))
-            {
-                Assert.StartsWith("  Map", game.Pages());
-                Touch(game, 2);
-                game.Run("wait 30");
-                Assert.Equal(0, PlayerInfo.Me.PosNode.ID);
-
-                Touch(game, 1);
-                game.Run("wait 2");
-                Assert.True(MapEvent.Me.FlagLinking);
-                Assert.Equal(0, PlayerInfo.Me.PosNode.ID);
-                game.Run("wait 30");
-                Assert.False(MapEvent.Me.FlagLinking);
-                Assert.Equal(1, PlayerInfo.Me.PosNode.ID);
-                Assert.Equal("S1Level1", PlayerInfo.Me.PosNodeName);
-                Assert.StartsWith("  LevelInfo", game.Pages());
-                Assert.Equal(1, MapEvent.Me.NodeMenuShowCt);
-                Assert.Equal(0, Engine.ExceptionCount);
-            }
         }
     }
 }
