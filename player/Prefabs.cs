@@ -410,7 +410,8 @@ public static partial class Prefabs
         Len(result, "stars", 3);
         Len(result, "starsBg", 3);
         Wire(result, "GoMainPage");
-        for (int i = 0; i < 3; i++) Wire(result, "AddStarRotSpd", i);
+        // Each star spins on a tap of its own image, shown only when earned.
+        for (int i = 0; i < 3; i++) WireTo(result, Button(result.stars[i].gameObject, "AddStarRotSpd(" + i + ")"), "AddStarRotSpd", i);
 
         PagePauseMenu pause = PageOf<PagePauseMenu>("PauseMenu");
         Wire(pause, "OnBtnDown");

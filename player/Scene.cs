@@ -16,7 +16,6 @@ public static class Scene
         Camera cam = camObj.AddComponent<Camera>();
         cam.orthographic = true;
         cam.orthographicSize = 5f;
-        camObj.transform.position = new Vector3(0f, 0f, -10f);
 
         GameObject gm = new GameObject("GameMgr");
         GameMgr gameMgr = gm.AddComponent<GameMgr>();

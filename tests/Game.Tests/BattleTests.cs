@@ -238,7 +238,12 @@ public class BattleTests
             // exp = GainExp 100 x 5 kills / 10; money = GainMoney 50 x combo 5 (all four swipes hit) / 10
             Assert.Equal(50, PageResult.Me.gainExp);
             Assert.Equal(25, PageResult.Me.gainMoney);
-            game.Run("wait 60", "tap GoMainPage", "wait 60");
+            // an earned star spins on a tap once the page has played in
+            game.Run("wait 120");
+            Quaternion still = PageResult.Me.stars[2].transform.localRotation;
+            game.Run("tap AddStarRotSpd(2)");
+            Assert.InRange(Vector3.Angle(still * Vector3.right, PageResult.Me.stars[2].transform.localRotation * Vector3.right), 5f, 10f);
+            game.Run("tap GoMainPage", "wait 60");
             Assert.Equal(money + 25, PlayerInfo.Me.Money);
             Assert.Equal(2, PlayerInfo.Me.NowCharaLv());
             Assert.StartsWith("  LevelUp", game.Pages());
@@ -302,16 +307,15 @@ public class BattleTests
             gui.HighPt = new Vector3(0f, -1f, 15f);
             StageMgr.Me.SpawnEnemy(gui);
             Enemy e = Enemies[3][0];
-            // Gui: HP 40, Def 3 (Stage1 scales by 100 %)
+            // Gui: HP 40, Def 3 (Stage1 scales by 100 %); hits pool until GetHits takes them off
             Assert.Equal(3, e.NowDef);
-            Assert.Equal(10 * 3 - 3, e.AddPreHit(10, true, Vector3.left, 1f));
             Assert.Equal(10 - 3, e.AddPreHit(10, false, Vector3.left, 1f));
             Assert.Equal(1, e.AddPreHit(2, false, Vector3.left, 1f));
+            e.GetHits();
+            Assert.Equal(40 - 7 - 1, Field<int[]>(e, "data")[0]);
+            Assert.Equal(10 * 3 - 3, e.AddPreHit(10, true, Vector3.left, 1f));
             // the parry skill's factor scales the damage of a hit on armour
             Assert.Equal(14, e.AddPreHit(10, true, Vector3.left, 0.5f));
-            e.GetHits();
-            Assert.Equal(40 - 27 - 7 - 1 - 14, Field<int[]>(e, "data")[0]);
-            e.AddPreHit(10, true, Vector3.left, 1f);
             e.GetHits();
             Assert.False(e.Live);
         }
