@@ -15,10 +15,6 @@ public class BattleTests
     /// tutorial done.</summary>
     static GameRun Returning(GameRun first)
     {
-        // GD's statics as a new process starts them (earlier runs in this one may have paused the
-        // stage or stamped a slow motion on their clock)
-        GD.GlobleSpd = 1.5f;
-        GD.TimeChangedFrom = 0f;
         first.ToMain().Run("quit");
         GameRun game = new GameRun(first.Dir);
         PlayerPrefs.SetInt("GuideComplete", 1);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Android;
@@ -24,6 +25,17 @@ public sealed class GameRun : IDisposable
         SignInService.Account = "device-user";
         SignInService.NextLogin = LoginAnswer.Token;
         SignInService.PaySucceeds = false;
+        // The game's statics as a new process starts them (no singletons yet): an earlier run may have paused a stage or
+        // stamped a slow motion on its clock.
+        GD.GlobleSpd = 1.5f;
+        GD.TimeChangedFrom = 0f;
+        foreach (Type t in typeof(GameMgr).Assembly.GetTypes())
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+            }
+        }
         Player = new Player(Dir, new StringWriter(log), 1);
     }
 

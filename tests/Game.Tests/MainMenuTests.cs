@@ -185,8 +185,6 @@ public class MainMenuTests
             game.Run("key Equals", "quit");
             PlayerPrefs.SetInt("GuideComplete", 1);
             PlayerPrefs.Save();
-            // A new start of the app: no guide page has been made in this process.
-            typeof(PageGuide).GetField("me", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             using (GameRun again = new GameRun(game.Dir))
             {
                 again.ToMain();
