@@ -403,7 +403,7 @@ public static partial class Prefabs
         timeLine.timeCt.onEndEdit.AddPersistentListener(timeLine, "SetStageTime");
         timeLine.frameSlider.onValueChanged.AddPersistentListener(timeLine, "SetFrame");
         Child(timeLine.PickBtn, "Label", true).AddComponent<Text>();
-        WireTo(timeLine.PickBtn.AddComponent<PickClick>(), timeLine.PickBtn.AddComponent<Button>(), "Pick");
+        WireTo(timeLine.PickBtn.AddComponent<PickClick>(), Button(timeLine.PickBtn, "Pick"), "Pick");
 
         PageResult result = PageOf<PageResult>("Result");
         Len(result, "resultList", 7);
@@ -603,6 +603,9 @@ public static partial class Prefabs
         kai.ArmRoot.localPosition = kai.HookRoot.localPosition = new Vector3(0.5f, 2.5f, 0f);
         kai.HookRoot.localRotation = Quaternion.Euler(0f, -90f, 0f);
         kai.SwordRoot.localPosition = new Vector3(-0.5f, 2f, 0f);
+        // They are bones of his rig: the animator poses them every frame, over what scripts set in
+        // Update (the hook's swing moves HookRoot to the rope end).
+        foreach (Transform bone in new[] { kai.ArmRoot, kai.HookRoot, kai.SwordRoot }) kai.ani.AddBone(bone);
         kai.KaiHookPrefab = HookPrefab();
         kai.SpikeObj = new GameObject("Spike");
 
@@ -693,7 +696,10 @@ public static partial class Prefabs
         hook.GrabLogic = hook.AttackObj.gameObject.AddComponent<HookLogic>();
         hook.RopeObj = Child(g, "RopeObj", false).transform;
         hook.RopeWidth = 0.1f;
-        hook.backSpd = 10f;
+        // It reels in as fast as Kai throws it: a let-go hook's tip starts at its anchor, up to a
+        // throw's frame step (30/s) above the height it anchors at, and must get below it in one
+        // frame, or it anchors again.
+        hook.backSpd = 30f;
         hook.OneRopeSize = 1f;
         return g;
     }

@@ -153,6 +153,10 @@ public class StageMgr: MonoBehaviour {
 		if (sceneBg != null) {
 			Destroy (sceneBg);
 		}
+		// StartStage spawns a new player, so a reload drops the old one.
+		if (player != null) {
+			player.DestroyMe ();
+		}
 		// start new stage
 		StartStage (PlayerInfo.Me.PosNode.ID, index);
 	}

@@ -13,7 +13,7 @@ public class BattleTests
 
     /// <summary>A returning player: the first start makes the save, the second loads it with the
     /// tutorial done.</summary>
-    static GameRun Returning(GameRun first)
+    internal static GameRun Returning(GameRun first)
     {
         first.ToMain().Run("quit");
         GameRun game = new GameRun(first.Dir);
@@ -23,7 +23,7 @@ public class BattleTests
 
     /// <summary>The map, node 1 and its briefing, then the start button; for another stage the
     /// player is put on its node before the start.</summary>
-    static void Fight(GameRun game, int node)
+    internal static void Fight(GameRun game, int node)
     {
         if (PageMap.Me == null) game.Run("tap GameBtn", "wait 30");
         Vector3 ui = MapEvent.Me.GetNodeUiPosition(1);
@@ -37,13 +37,13 @@ public class BattleTests
         Until(game, 1);
     }
 
-    static void Until(GameRun game, int frame)
+    internal static void Until(GameRun game, int frame)
     {
         for (int i = 0; i < 3000 && (StageMgr.Me == null || StageMgr.Me.NowFrame < frame); i++) game.Run("wait 1");
     }
 
     /// <summary>The screen point of a point of the battle plane (z = 15).</summary>
-    static string At(float x, float y)
+    internal static string At(float x, float y)
     {
         Vector3 v = GameMgr.Me.CamObj.WorldToViewportPoint(new Vector3(x, y, 15f));
         return (v.x * 1920f) + " " + (v.y * 1080f);
@@ -54,7 +54,7 @@ public class BattleTests
         return "drag " + At(x1, y1) + " " + At(x2, y2);
     }
 
-    static T Field<T>(object o, string name)
+    internal static T Field<T>(object o, string name)
     {
         for (System.Type t = o.GetType(); t != null; t = t.BaseType)
         {
@@ -69,7 +69,7 @@ public class BattleTests
         get { return Field<int[]>(PlayerCharaV2.Me, "data")[0]; }
     }
 
-    static Dictionary<int, List<Enemy>> Enemies
+    internal static Dictionary<int, List<Enemy>> Enemies
     {
         get { return Field<Dictionary<int, List<Enemy>>>(StageMgr.Me, "enemyList"); }
     }
@@ -288,6 +288,34 @@ public class BattleTests
         }
         // maces, stones, bombs, NvRen's marks and kunai, Kai's spikes
         Assert.Equal(new[] { 0, 1, 2, 3, 5, 7 }, new SortedSet<int>(bullets));
+    }
+
+    [Fact]
+    public void KaisHookCatchesThePlayerAndLetsGoSoHisExitSwingBringsHimBack()
+    {
+        using (GameRun first = new GameRun())
+        using (GameRun game = Returning(first))
+        {
+            // Stage4's Kai: a round of grab throws at the player, then the exit (swings to the
+            // left, a wait, a swing back in from the right); each released hook reels in.
+            Fight(game, 4);
+            bool caught = false, waited = false, back = false;
+            for (int f = 0; f < 900 && !back; f++)
+            {
+                game.Run("wait 1");
+                string s = Enemies.ContainsKey(8) ? Field<CharaState>(Enemies[8][0], "nowState").ToString() : "";
+                caught |= s == "stGrabAtk";
+                waited |= s == "stWait";
+                back = waited && s == "stKaiSwitch";
+            }
+            Assert.True(caught);
+            Assert.True(back);
+            game.Run("wait 20");
+            KaiHook hook = Field<KaiHook>(Enemies[8][0], "hookObj");
+            Assert.False(hook.FlagGrabbed);
+            Assert.Equal(KaiHook.StateIdle, hook.State);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 
     [Fact]

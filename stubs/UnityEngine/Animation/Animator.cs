@@ -1,4 +1,4 @@
-// Stands in for Unity's Animator: one layer of one-second states entered by trigger name, float parameters, speed, pause, and the StateMachineBehaviours on it.
+// Stands in for Unity's Animator: one layer of one-second states entered by trigger name, float parameters, speed, pause, the StateMachineBehaviours on it, and the bones its clips pose (held at one pose).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -42,6 +42,9 @@ namespace UnityEngine
         [NonSerialized] AnimatorStateInfo current = StateFor(EntryState);
         [NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
         BehaviourList behaviours = new BehaviourList();
+        List<Transform> bones = new List<Transform>();
+        List<Vector3> bonePositions = new List<Vector3>();
+        List<Quaternion> boneRotations = new List<Quaternion>();
 
         static AnimatorStateInfo StateFor(string name)
         {
@@ -55,6 +58,15 @@ namespace UnityEngine
         public void AddBehaviour(StateMachineBehaviour behaviour)
         {
             if (!IsNull(behaviour)) behaviours.list.Add(behaviour);
+        }
+
+        /// <summary>Host side: a bone the controller's clips pose, held at its present local pose
+        /// (the clips' pose here): every frame, after Update, the animator writes it back.</summary>
+        public void AddBone(Transform bone)
+        {
+            bones.Add(bone);
+            bonePositions.Add(bone.localPosition);
+            boneRotations.Add(bone.localRotation);
         }
 
         public float speed
@@ -120,10 +132,16 @@ namespace UnityEngine
             return unchecked((int)~crc);
         }
 
-        /// <summary>One frame: time moves on by speed × deltaTime, then every behaviour gets
-        /// OnStateUpdate for the current state.</summary>
+        /// <summary>One frame: the bones take their pose, time moves on by speed × deltaTime, then
+        /// every behaviour gets OnStateUpdate for the current state.</summary>
         internal void Step()
         {
+            for (int i = 0; i < bones.Count; i++)
+            {
+                if (IsNull(bones[i])) continue;
+                bones[i].localPosition = bonePositions[i];
+                bones[i].localRotation = boneRotations[i];
+            }
             if (paused) return;
             current.time += playSpeed * Time.deltaTime;
             foreach (StateMachineBehaviour b in behaviours.list.ToArray())
