@@ -21,7 +21,6 @@ public static partial class Prefabs
     {
         RegisterPages();
         RegisterManagers(dbPath);
-        RegisterMain();
         RegisterMap();
         RegisterBattle();
     }
@@ -510,11 +509,6 @@ public static partial class Prefabs
             }
         }
         return keys;
-    }
-
-    /// <summary>What the main-menu pages need beyond their fields.</summary>
-    static void RegisterMain()
-    {
     }
 
     /// <summary>The map background (MapEvent beside MapBgCtr), its node and line prefabs.</summary>
