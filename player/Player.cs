@@ -145,7 +145,7 @@ public sealed class Player : IDisposable
     {
         Button b = FindActive<Button>(name);
         if (b == null) throw new ArgumentException("no active button named '" + name + "'; active buttons: " + ButtonNames());
-        if (!b.interactable)
+        if (!b.interactable || b.onClick == null)
         {
             Print("tap: '" + name + "' is not interactable");
             return;

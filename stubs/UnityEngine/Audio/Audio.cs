@@ -7,18 +7,8 @@ namespace UnityEngine
     {
         float seconds = 1f;
 
-        /// <summary>Host side: a silent placeholder clip one second long.</summary>
-        public AudioClip()
+        AudioClip()
         {
-        }
-
-        /// <summary>A clip of lengthSamples samples per channel at frequency samples a second.</summary>
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            AudioClip c = new AudioClip();
-            c.name = name;
-            c.seconds = frequency > 0 ? (float)lengthSamples / frequency : 0f;
-            return c;
         }
 
         /// <summary>Host side: a silent placeholder clip of the given name and length in seconds.</summary>

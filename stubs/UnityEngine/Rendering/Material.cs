@@ -1,4 +1,4 @@
-// Stands in for Unity's Material (and Shader, by name only): named shader properties stored as values; nothing is drawn.
+// Stands in for Unity's Material: named shader properties stored as values; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -13,20 +13,12 @@ namespace UnityEngine
             props.colors["_Color"] = Color.white;
         }
 
-        /// <summary>A blank material (white "_Color", no texture) using that shader.</summary>
-        public Material(Shader shader) : this()
-        {
-            this.shader = shader;
-            if (!IsNull(shader)) name = shader.name;
-        }
-
         /// <summary>A copy of another material with all its property values. A missing source gives
         /// a blank material.</summary>
         public Material(Material source) : this()
         {
             if (IsNull(source)) return;
             name = source.name;
-            shader = source.shader;
             props = source.props.Copy();
         }
 
@@ -37,8 +29,6 @@ namespace UnityEngine
             m.name = name;
             return m;
         }
-
-        public Shader shader { get; set; }
 
         public Color color
         {
@@ -63,7 +53,7 @@ namespace UnityEngine
             props.colors[propertyName] = value;
         }
 
-        public Color GetColor(string propertyName)
+        Color GetColor(string propertyName)
         {
             Color c;
             return props.colors.TryGetValue(propertyName, out c) ? c : default(Color);
@@ -74,48 +64,26 @@ namespace UnityEngine
             props.floats[propertyName] = value;
         }
 
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return props.floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
-
-        public void SetTexture(string propertyName, Texture value)
+        void SetTexture(string propertyName, Texture value)
         {
             props.textures[propertyName] = value;
         }
 
-        public Texture GetTexture(string propertyName)
+        Texture GetTexture(string propertyName)
         {
             Texture t;
             return props.textures.TryGetValue(propertyName, out t) ? t : null;
         }
 
-        public void SetTextureOffset(string propertyName, Vector2 offset)
+        void SetTextureOffset(string propertyName, Vector2 offset)
         {
             props.offsets[propertyName] = offset;
         }
 
-        public Vector2 GetTextureOffset(string propertyName)
+        Vector2 GetTextureOffset(string propertyName)
         {
             Vector2 v;
             return props.offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
-        }
-    }
-
-    /// <summary>A shader, known by name only.</summary>
-    public sealed class Shader : Object
-    {
-        Shader()
-        {
-        }
-
-        /// <summary>The shader of that name (any name is found).</summary>
-        public static Shader Find(string name)
-        {
-            Shader s = new Shader();
-            s.name = name;
-            return s;
         }
     }
 

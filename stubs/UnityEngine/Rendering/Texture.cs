@@ -45,7 +45,7 @@ namespace UnityEngine
     {
         Texture2D tex;
         Rect area;
-        float ppu = 100f;
+        const float ppu = 100f;
 
         Sprite()
         {
@@ -53,26 +53,13 @@ namespace UnityEngine
             area = new Rect(0f, 0f, 100f, 100f);
         }
 
-        /// <summary>A sprite cut from a texture (the pivot only matters for drawing).</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            Sprite s = new Sprite();
-            if (!IsNull(texture)) s.tex = texture;
-            s.area = rect;
-            s.ppu = pixelsPerUnit > 0f ? pixelsPerUnit : 100f;
-            return s;
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
         /// <summary>Host side: a blank placeholder sprite of the given name and pixel size on its own
         /// texture, 100 pixels per unit.</summary>
         public static Sprite Blank(string name, int width = 100, int height = 100)
         {
-            Sprite s = Create(new Texture2D(width, height), new Rect(0f, 0f, width, height), new Vector2(0.5f, 0.5f), 100f);
+            Sprite s = new Sprite();
+            s.tex = new Texture2D(width, height);
+            s.area = new Rect(0f, 0f, width, height);
             s.name = name;
             s.tex.name = name;
             return s;

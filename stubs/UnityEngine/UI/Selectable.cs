@@ -33,15 +33,6 @@ namespace UnityEngine.UI
             get { return m_OnClick; }
             set { m_OnClick = value; }
         }
-
-        /// <summary>Host side: a click, as a tap on the button. It fires onClick when the button is
-        /// active, enabled and interactable and onClick is set; says whether it fired.</summary>
-        public bool Click()
-        {
-            if (!IsActive() || !IsInteractable() || m_OnClick == null) return false;
-            m_OnClick.Invoke();
-            return true;
-        }
     }
 
     public class Slider : Selectable
@@ -136,14 +127,6 @@ namespace UnityEngine.UI
                 shown = v;
                 if (m_OnValueChange != null) m_OnValueChange.Invoke(shown);
             }
-        }
-
-        /// <summary>Host side: the user types this text and ends editing: onValueChange if it changed,
-        /// then onEndEdit.</summary>
-        public void Submit(string value)
-        {
-            text = value;
-            if (m_OnEndEdit != null) m_OnEndEdit.Invoke(shown);
         }
     }
 

@@ -38,21 +38,6 @@ namespace UnityEngine.Events
             persistent.Add(call);
         }
 
-        public int GetPersistentEventCount()
-        {
-            return persistent.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return persistent[index].target;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return persistent[index].methodName;
-        }
-
         /// <summary>Removes the runtime listeners; persistent calls stay.</summary>
         public void RemoveAllListeners()
         {
