@@ -11,16 +11,6 @@ public class BattleTests
 {
     const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
-    /// <summary>A returning player: the first start makes the save, the second loads it with the
-    /// tutorial done.</summary>
-    internal static GameRun Returning(GameRun first)
-    {
-        first.ToMain().Run("quit");
-        GameRun game = new GameRun(first.Dir);
-        PlayerPrefs.SetInt("GuideComplete", 1);
-        return game.ToMain();
-    }
-
     /// <summary>The map, node 1 and its briefing, then the start button; for another stage the
     /// player is put on its node before the start.</summary>
     internal static void Fight(GameRun game, int node)
@@ -77,8 +67,7 @@ public class BattleTests
     [Fact]
     public void ASwipeAcrossAHoveringNinjaKillsItAndCostsStamina()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             Fight(game, 1);
             Until(game, 82);
@@ -98,8 +87,7 @@ public class BattleTests
     [Fact]
     public void ASwipeThroughTwoNinjasSlowsTimeDown()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             Fight(game, 1);
             // the first two flew off, and their pooled bodies come back standing higher
@@ -116,8 +104,7 @@ public class BattleTests
     [Fact]
     public void ANinjasAttackBoxLandingOnThePlayerHurtsHimOnce()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             Fight(game, 1);
             Until(game, 90);
@@ -136,8 +123,7 @@ public class BattleTests
     [Fact]
     public void TheInvincibleSkillFromTheBattlePageKeepsHitsOff()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             PlayerInfo.Me.GetSkillList()[5001] = 1;
             PlayerInfo.Me.EquipSkill(PlayerInfo.Me.GetAllSkillList().IndexOf(5001), 0);
@@ -159,8 +145,7 @@ public class BattleTests
     [Fact]
     public void PauseHoldsTheStageResumeGoesOnAndQuitLosesAnActionPoint()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             int points = PlayerInfo.Me.ActionPt;
             Fight(game, 1);
@@ -182,8 +167,7 @@ public class BattleTests
     [Fact]
     public void AKilledPlayerRevivesOnceThenEndsTheGameWithoutRewards()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             int points = PlayerInfo.Me.ActionPt, money = PlayerInfo.Me.Money;
             Fight(game, 1);
@@ -210,8 +194,7 @@ public class BattleTests
     [Fact]
     public void KillingAllFiveNinjasWinsThreeStarsAndTheRewardsLevelUpOnTheWayToTheMap()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             int money = PlayerInfo.Me.Money;
             Fight(game, 1);
@@ -258,8 +241,7 @@ public class BattleTests
         // PangDun; Stage4: Kai
         foreach (int[] stage in new[] { new[] { 2, 1350 }, new[] { 3, 900 }, new[] { 4, 600 } })
         {
-            using (GameRun first = new GameRun())
-            using (GameRun game = Returning(first))
+            using (GameRun game = GameRun.Returning())
             {
                 Fight(game, stage[0]);
                 for (int f = 0; f < stage[1]; f++)
@@ -293,8 +275,7 @@ public class BattleTests
     [Fact]
     public void KaisHookCatchesThePlayerAndLetsGoSoHisExitSwingBringsHimBack()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             // Stage4's Kai: a round of grab throws at the player, then the exit (swings to the
             // left, a wait, a swing back in from the right); each released hook reels in.
@@ -321,8 +302,7 @@ public class BattleTests
     [Fact]
     public void DamageIsAttackTripledOnTheWeakPointLessDefenceAndAtLeastOne()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             Fight(game, 1);
             DataTransfer.StageAction gui = new DataTransfer.StageAction();
@@ -348,8 +328,7 @@ public class BattleTests
     [Fact]
     public void ATouchNeedsTheMoveCostAndATapWithoutASlashPaysOnlyIt()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             Fight(game, 1);
             Until(game, 60);
@@ -370,8 +349,7 @@ public class BattleTests
     [Fact]
     public void AStageLeftAloneEndsAfterItsTimeOnceTheNinjasHaveFlownWithOneStar()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             int points = PlayerInfo.Me.ActionPt;
             Fight(game, 1);

@@ -10,9 +10,9 @@ using Xunit;
 // BlueNinja at frame 30 from (10,-8) towards (3,1). Rows are read back from the run's data.db.
 public class EditorTests
 {
-    static GameRun Battle(GameRun first)
+    static GameRun Battle()
     {
-        GameRun game = BattleTests.Returning(first);
+        GameRun game = GameRun.Returning();
         BattleTests.Fight(game, 1);
         return game;
     }
@@ -61,8 +61,7 @@ public class EditorTests
     [Fact]
     public void TheMenuKeysBackUpAndRestoreTheSaveStartANewPlayerAndScaleTime()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = BattleTests.Returning(first))
+        using (GameRun game = GameRun.Returning())
         {
             int money = PlayerInfo.Me.Money;
             game.Run("key F5");
@@ -116,8 +115,7 @@ public class EditorTests
     [Fact]
     public void TheBattleKeysToggleEditModeFireAHookAndWinTheStage()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Battle(first))
+        using (GameRun game = Battle())
         {
             game.Run("key F2");
             Assert.True(BattleTests.Field<bool>(StageMgr.Me, "flagEditMode"));
@@ -137,8 +135,7 @@ public class EditorTests
     [Fact]
     public void F12ShowsTheTimeLineWhosePickButtonsAndNumberKeysChooseTheEnemyType()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Battle(first))
+        using (GameRun game = Battle())
         {
             game.Run("key F12");
             Assert.StartsWith("  TimeLine", game.Pages());
@@ -165,8 +162,7 @@ public class EditorTests
     [Fact]
     public void ADragOnThePausedStagePlacesTheEnemyAndInsertsItsRow()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Battle(first))
+        using (GameRun game = Battle())
         {
             Paused(game);
             int frame = StageMgr.Me.NowFrame;
@@ -181,8 +177,7 @@ public class EditorTests
     [Fact]
     public void ATouchSelectsAPausedEnemyAndTheArrowsMoveItAndItsRow()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Battle(first))
+        using (GameRun game = Battle())
         {
             BattleTests.Until(game, 40);
             Paused(game);
@@ -200,8 +195,7 @@ public class EditorTests
     [Fact]
     public void DeleteRemovesTheSelectedEnemyAndItsRow()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Battle(first))
+        using (GameRun game = Battle())
         {
             BattleTests.Until(game, 40);
             Paused(game);
@@ -218,8 +212,7 @@ public class EditorTests
     [Fact]
     public void TheTimeLineWritesTheStageTimeToSettingsAndStepsAndPlaysTheStage()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Battle(first))
+        using (GameRun game = Battle())
         {
             Paused(game);
             Assert.Equal("Play", PageTimeLine.Me.playBtnText.text);
@@ -242,8 +235,7 @@ public class EditorTests
     [Fact]
     public void LoadLevelRestartsStage1WithASinglePlayer()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = Battle(first))
+        using (GameRun game = Battle())
         {
             BattleTests.Until(game, 40);
             game.Run("key F12", "tap LoadLevel");

@@ -11,7 +11,7 @@ public sealed class GameRun : IDisposable
 {
     public readonly string Dir;
     readonly StringBuilder log = new StringBuilder();
-    readonly bool ownsDir;
+    bool ownsDir;
     public readonly Player Player;
 
     public GameRun() : this(null)
@@ -61,6 +61,24 @@ public sealed class GameRun : IDisposable
     public string Pages()
     {
         return Run("pages");
+    }
+
+    /// <summary>A returning player past the tutorial: a first start makes the save, the next one
+    /// loads it.</summary>
+    public static GameRun Returning()
+    {
+        string dir;
+        using (GameRun first = new GameRun())
+        {
+            dir = first.Dir;
+            first.ToMain();
+            PlayerPrefs.SetInt("GuideComplete", 1);
+            first.Run("quit");
+            first.ownsDir = false;
+        }
+        GameRun game = new GameRun(dir);
+        game.ownsDir = true;
+        return game.ToMain();
     }
 
     /// <summary>Cover, login and loading, up to the main page.</summary>

@@ -12,13 +12,10 @@ using Xunit;
 public class MapTests
 {
     /// <summary>A player past the guide (its first battle), on the map at S1Village1.</summary>
-    static GameRun OnMap(GameRun first)
+    static GameRun OnMap()
     {
-        first.ToMain();
-        PlayerPrefs.SetInt("GuideComplete", 1);
-        first.Run("quit");
-        GameRun game = new GameRun(first.Dir);
-        game.ToMain().Run("tap GameBtn", "wait 30");
+        GameRun game = GameRun.Returning();
+        game.Run("tap GameBtn", "wait 30");
         return game;
     }
 
@@ -88,8 +85,7 @@ public class MapTests
     [Fact]
     public void ATouchWalksOverOpenWaysToAShownNodeAndOpensItsMenuAndBackMainLeavesTheMap()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = OnMap(first))
+        using (GameRun game = OnMap())
         {
             Assert.Equal(0, PlayerInfo.Me.PosNode.ID);
             Vector3 cam = GameMgr.Me.NowCamPos;
@@ -126,8 +122,7 @@ public class MapTests
     [Fact]
     public void ArrivalEventsRunWhenTheirConditionsPassAndOnceDoneNotAgain()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = OnMap(first))
+        using (GameRun game = OnMap())
         {
             Go(game, 1);
             game.Run("tap Close");
@@ -161,8 +156,7 @@ public class MapTests
     [Fact]
     public void EveryEventKindOfTheMapDoesItsPartOnItsNode()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = OnMap(first))
+        using (GameRun game = OnMap())
         {
             // Master (Lv 2), slot (a node menu shown before) and awake (a boss event done) wait.
             Assert.Equal("Talk 3|ShopWeapon 2,3|ShopItem 1000,1002,1003|OpenNode 3|OpenWay 3|ShowParticle 1", Ran(ToVillage2(game)));
@@ -201,8 +195,7 @@ public class MapTests
     [Fact]
     public void ATalkTypesItsLinesNextFinishesALineThenMovesOnAndTheLastOneEndsTheScript()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = OnMap(first))
+        using (GameRun game = OnMap())
         {
             Go(game, 1);
             Won(game, 2);
@@ -232,8 +225,7 @@ public class MapTests
     [Fact]
     public void TheVillageShopSellsAWeaponForDiamondsAndAnItemForCoinsAndRefusesWhatCantBePaid()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = OnMap(first))
+        using (GameRun game = OnMap())
         {
             ToVillage2(game);
             game.Run("tap ShowVillageShop");
@@ -264,8 +256,7 @@ public class MapTests
     [Fact]
     public void TheBriefingTakesThePickedBoostsIntoTheBattleAndWantsAnActionPoint()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = OnMap(first))
+        using (GameRun game = OnMap())
         {
             Go(game, 1);
             Won(game, 2);
@@ -302,8 +293,7 @@ public class MapTests
     [Fact]
     public void AStageOfTwoOrMoreStarsCanBeMoppedUpForItsRewardAndAnActionPoint()
     {
-        using (GameRun first = new GameRun())
-        using (GameRun game = OnMap(first))
+        using (GameRun game = OnMap())
         {
             Go(game, 1);
             Assert.False(PageLevelInfo.Me.mopLevelBtn.gameObject.activeSelf);
@@ -330,18 +320,14 @@ public class MapTests
     [Fact]
     public void AQuitKeepsTheMapStateForTheNextStart()
     {
-        using (GameRun first = new GameRun())
+        string[] state = { "show PlayerInfo.Me.PosNodeName", "show PlayerInfo.Me.NodeStateList", "show PlayerInfo.Me.LineStateList",
+            "show PlayerInfo.Me.ParticleStateList", "show PlayerInfo.Me.newNodeList", "show PlayerInfo.Me.completeEventList" };
+        using (GameRun game = OnMap())
         {
-            string[] state = { "show PlayerInfo.Me.PosNodeName", "show PlayerInfo.Me.NodeStateList", "show PlayerInfo.Me.LineStateList",
-                "show PlayerInfo.Me.ParticleStateList", "show PlayerInfo.Me.newNodeList", "show PlayerInfo.Me.completeEventList" };
-            string saved;
-            using (GameRun game = OnMap(first))
-            {
-                ToVillage2(game);
-                saved = game.Run(state);
-                game.Run("quit");
-            }
-            using (GameRun again = new GameRun(first.Dir))
+            ToVillage2(game);
+            string saved = game.Run(state);
+            game.Run("quit");
+            using (GameRun again = new GameRun(game.Dir))
             {
                 again.ToMain().Run("tap GameBtn", "wait 30");
                 Assert.Equal(saved, again.Run(state));
