@@ -42,8 +42,8 @@ CREATE TABLE Stage1(ID INTEGER NOT NULL,Frame INTEGER NOT NULL,Action INTEGER,St
 INSERT INTO Stage1 (ID,Frame,Action,StartPtX,StartPtY,HighPtX,HighPtY,EnemyType,HP,Atk,Def,GType) VALUES
  (1,30,0,10.0,-8.0,3.0,1.0,1,0,0,0,0),
  (2,60,0,11.0,-8.0,5.0,2.0,1,0,0,0,0),
- (3,190,0,10.0,-8.0,2.0,1.0,1,0,0,0,0),
- (4,200,0,12.0,-8.0,5.0,1.5,1,0,0,0,0),
+ (3,190,0,10.0,-8.0,0.0,-0.8,1,0,0,0,0),
+ (4,200,0,12.0,-8.0,3.0,-0.8,1,0,0,0,0),
  (5,300,0,10.0,-8.0,3.0,2.0,1,0,0,0,0);
 CREATE TABLE Stage2(ID INTEGER NOT NULL,Frame INTEGER NOT NULL,Action INTEGER,StartPtX REAL,StartPtY REAL, HighPtX REAL, HighPtY REAL,EnemyType INTEGER,HP INTEGER,Atk INTEGER,Def INTEGER,GType INTEGER);
 INSERT INTO Stage2 (ID,Frame,Action,StartPtX,StartPtY,HighPtX,HighPtY,EnemyType,HP,Atk,Def,GType) VALUES

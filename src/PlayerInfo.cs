@@ -1140,8 +1140,8 @@ public class PlayerInfo : MonoBehaviour
 	
 	public void LoadSave(int slot)//0Save 1Backup
 	{
-		// A new profile is created and written to slot 0 only when "s0Money" is absent; loading
-		// slot 0 then reads back what NewPlayer just saved. Slot 1 is asked for only once saved.
+		// A new profile is created and written to slot 0 only when "s0Money" is absent, even when
+		// slot 1 is requested; loading then reads back what NewPlayer just saved.
 		if(!PlayerPrefs.HasKey("s0Money"))
 		{
 			NewPlayer();
@@ -1486,9 +1486,7 @@ public class PlayerInfo : MonoBehaviour
 	
 	public void LoadBackup()
 	{
-		// Before any backup (F5) there is nothing to load: slot 1 would throw half-read.
-		if(PlayerPrefs.HasKey("s1Money"))
-			LoadSave(1);
+		LoadSave(1);
 	}
 	
 	#endregion

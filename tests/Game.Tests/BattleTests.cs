@@ -5,8 +5,8 @@ using Xunit;
 
 // J16 battle and J17 level-up after a won battle, through the stage as player/ builds it: a
 // returning player (past the tutorial) goes over the map to node 1's briefing and starts Stage1
-// with its start button; Stage1 sends BlueNinjas at frames 30 (to 3,1), 60 (5,2), 190 (2,1),
-// 200 (5,1.5) and 300 (3,2), each hovering there about 25 frames after 45 frames of flight.
+// with its start button; Stage1 sends BlueNinjas at frames 30 (to 3,1), 60 (5,2), 190 (0,-0.8),
+// 200 (3,-0.8) and 300 (3,2), each hovering there about 25 frames after 45 frames of flight.
 public class BattleTests
 {
     const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -62,6 +62,24 @@ public class BattleTests
     internal static Dictionary<int, List<Enemy>> Enemies
     {
         get { return Field<Dictionary<int, List<Enemy>>>(StageMgr.Me, "enemyList"); }
+    }
+
+    [Fact]
+    public void TheTutorialsDemoSlashesKillOneNinjaThenTwoAtOnceAndTheStageIsWon()
+    {
+        using (GameRun game = new GameRun())
+        {
+            // the map guide to node 1's briefing and its start, then a tap for each guide step
+            game.ToMain().Run("tap OnClick", "wait 30", "tap OnClick", "wait 30", "tap OnClick", "wait 60");
+            for (int i = 0; i < 30 && PageGuide.Me.NowStep != GuideStep.GuideDemoDoubleKill; i++) game.Run("tap OnClick", "wait 30");
+            Assert.Equal(250, StageMgr.Me.NowFrame);
+            Assert.Equal(1, StageMgr.Me.KillCounter);
+            game.Run("tap OnClick", "wait 20");
+            Assert.Equal(3, StageMgr.Me.KillCounter);
+            game.Run("wait 400");
+            Assert.StartsWith("  Result", game.Pages());
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 
     [Fact]
@@ -203,7 +221,7 @@ public class BattleTests
             Until(game, 110);
             game.Run(Swipe(3f, 2f, 7f, 2f));
             Until(game, 250);
-            game.Run(Swipe(0f, 1.5f, 6f, 1.5f));
+            game.Run(Swipe(-2f, 0f, 5f, 0f));
             Until(game, 350);
             game.Run(Swipe(0f, 2f, 5f, 2f));
             Assert.Equal(5, StageMgr.Me.KillCounter);

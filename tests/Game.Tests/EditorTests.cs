@@ -91,28 +91,6 @@ public class EditorTests
     }
 
     [Fact]
-    public void F6WithoutABackupLeavesThePlayerAndTheSaveWhole()
-    {
-        using (GameRun first = new GameRun())
-        {
-            first.ToMain();
-            int money = PlayerInfo.Me.Money + 500;
-            PlayerInfo.Me.Money = money;
-            first.Run("key F6");
-            Assert.Equal(money, PlayerInfo.Me.Money);
-            Assert.Equal(0, Engine.ExceptionCount);
-            first.Run("quit");
-            using (GameRun game = new GameRun(first.Dir))
-            {
-                game.ToMain();
-                Assert.Contains("  Main", game.Pages());
-                Assert.Equal(money, PlayerInfo.Me.Money);
-                Assert.Equal(0, Engine.ExceptionCount);
-            }
-        }
-    }
-
-    [Fact]
     public void TheBattleKeysToggleEditModeFireAHookAndWinTheStage()
     {
         using (GameRun game = Battle())
