@@ -110,7 +110,7 @@ public class BattleTests
             Fight(game, 1);
             // the first two flew off, and their pooled bodies come back standing higher
             Until(game, 250);
-            game.Run(Swipe(0f, 2.5f, 6f, 2.5f), "wait 3");
+            game.Run(Swipe(-2f, 1f, 5f, 1f), "wait 3");
             Assert.Equal(2, StageMgr.Me.KillCounter);
             Assert.Equal(2, StageMgr.Me.MaxCombo);
             Assert.Equal(0.5f, Time.timeScale);
