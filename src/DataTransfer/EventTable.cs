@@ -25,8 +25,11 @@ namespace DataTransfer{
         /// fifth column in the table.
         /// </summary>
         public const int ColAction = 3;
-        public const int ColP1 = 4;
-        public const int ColRepeat = 5;        
+        /// <summary>
+        /// P1 is not an int column: it is loaded as the name, read it with GetEventName.
+        /// </summary>
+        public const int ColP1 = -1;
+        public const int ColRepeat = 4;        
 
         //Load all scene data from SqliteDB
         public void LoadData()
@@ -85,7 +88,7 @@ namespace DataTransfer{
                 int repeat = 0;
                 if (ge.FlagRepeat)
                     repeat = 1;
-                sql = string.Format(sqlAddEvent,i,nodeID,(int)ge.When,EscapeSql(cond),(int)ge.Do,EscapeSql(GD.GetAsceParas(ge.p1)), repeat);                
+                sql = string.Format(sqlAddEvent,eventStartID + i,nodeID,(int)ge.When,EscapeSql(cond),(int)ge.Do,EscapeSql(GD.GetAsceParas(ge.p1)), repeat);                
                 DoSql(sql);
             }            
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using TalroDor;
 
 namespace DataTransfer{
@@ -87,9 +88,9 @@ namespace DataTransfer{
                     links += (mn.Links[i].ToString() + ",");
             if (links.Length > 0)
                 links = links.Substring(0,links.Length-1);
-            // Positions are formatted with the current culture, so a comma decimal separator would
-            // change the SQL.
-            sql = string.Format(sqlAddNode, mn.ID,EscapeSql(mn.NodeName),EscapeSql(mn.NodeDesc),mn.Pos.x,mn.Pos.y,mn.TypeCode,mn.LevelID,links);
+            // Positions are formatted with the invariant culture, so the decimal separator is
+            // always a point.
+            sql = string.Format(CultureInfo.InvariantCulture, sqlAddNode, mn.ID,EscapeSql(mn.NodeName),EscapeSql(mn.NodeDesc),mn.Pos.x,mn.Pos.y,mn.TypeCode,mn.LevelID,links);
             DoSql(sql);
             
         }        

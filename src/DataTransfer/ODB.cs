@@ -257,8 +257,8 @@ namespace DataTransfer{
 
        public static void SaveNodeEvents(int nodeID, int startID, List<GameEvent> events)
        {
-           // Rows are written with IDs from 0, so callers saving several nodes should clear first
-           // or IDs will repeat.
+           // Rows are written with IDs from startID, so callers saving several nodes give each
+           // node its own start.
            eventTable.AddEvent(nodeID, startID, events);
        }
 

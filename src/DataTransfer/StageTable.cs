@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using TalroDor;
 
@@ -205,7 +206,7 @@ namespace DataTransfer
         public void AddEnemy(StageAction sa)
         {
             string tbName =string.Format("Stage{0}",nowStageIndex);
-            string sql = string.Format(sqlAddEnemy, tbName, sa.ID, sa.Frame, ActSpawnEnemy,
+            string sql = string.Format(CultureInfo.InvariantCulture, sqlAddEnemy, tbName, sa.ID, sa.Frame, ActSpawnEnemy,
                         sa.StartPt.x, sa.StartPt.y, sa.HighPt.x,
                         sa.HighPt.y, sa.TypeCode,sa.HP,sa.Atk,sa.Def,sa.GType);
             DoSql(sql);
@@ -214,7 +215,7 @@ namespace DataTransfer
         public void MoveEnemy(int actionID,Vector3 nsp,Vector3 nhp)
         {
             string tbName = string.Format("Stage{0}", nowStageIndex);
-            string sql = string.Format(sqlEditPoints, tbName, actionID, nsp.x, nsp.y, nhp.x, nhp.y);
+            string sql = string.Format(CultureInfo.InvariantCulture, sqlEditPoints, tbName, actionID, nsp.x, nsp.y, nhp.x, nhp.y);
             DoSql(sql);
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
@@ -167,6 +168,25 @@ public class EditorTests
             game.Run("hold UpArrow 5", "hold LeftArrow 2");
             Assert.Equal(new Vector3(9.8f, -7.5f, 22f).ToString(), ninja.StartPos.ToString());
             Assert.Equal(new[] { "9.8|-7.5|2.8|1.5" }, Rows(game, "select round(StartPtX,2),round(StartPtY,2),round(HighPtX,2),round(HighPtY,2) from Stage1 where ID = 1"));
+        }
+    }
+
+    [Fact]
+    public void UnderACommaDecimalCultureThePlacedAndMovedPointsAreStoredWhole()
+    {
+        using (GameRun game = Battle())
+        {
+            BattleTests.Until(game, 40);
+            Paused(game);
+            Vector3 c = EnemyOfRow(1).BBox.center;
+            string drag = "drag " + BattleTests.At(-3f, -1f) + " " + BattleTests.At(-1f, 2f), touch = "touch " + BattleTests.At(c.x, c.y);
+            // a device whose locale writes 1,5 (the player starts in the invariant culture)
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            game.Run("key Alpha3", drag);
+            Assert.Equal(new[] { "-3|-1|-1|2" }, Rows(game, "select round(StartPtX,2),round(StartPtY,2),round(HighPtX,2),round(HighPtY,2) from Stage1 where ID = 6"));
+            game.Run(touch, "hold UpArrow 5");
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            Assert.Equal(new[] { "10|-7.5|3|1.5" }, Rows(game, "select round(StartPtX,2),round(StartPtY,2),round(HighPtX,2),round(HighPtY,2) from Stage1 where ID = 1"));
         }
     }
 
