@@ -147,7 +147,7 @@ public class GameMgr : MonoBehaviour
 
     public void StartLevel()
     {
-        GameObject stageGo = new GameObject("StageMgr");
+        GameObject stageGo = Instantiate(StageMgrObj) as GameObject;
         StageMgr.Me.PlayMe();
     }
     /// <summary>

@@ -80,7 +80,7 @@ public class LineCtr : MonoBehaviour
         flagBlocked = false;
 
         if (beginNode == null)
-            SetWay(0);
+            SetWay(1);
         else
         {
             if (beginNode == startNode)                     // grow the link from the node it starts at

@@ -212,8 +212,8 @@ public class PageBattle : Page {
 		skillAni[index].enabled = true;
 	}
 	/// <summary>
-	/// Starts the effect tied to the skill id and waits for the duration. When the wait ends, every
-	/// skill effect is reset, not only the one that started it.
+	/// Starts the effect tied to the skill id and waits for the duration. When the wait ends, only
+	/// that skill's effect is reset, so another skill still running keeps its own.
 	/// </summary>
 	IEnumerator SkillTime(int[] datas) {
 		PlayerInfo.Me.UseSkillInStage(datas, true);
@@ -241,11 +241,23 @@ public class PageBattle : Page {
 		}
 		yield return new WaitForSeconds(time);
 		PlayerInfo.Me.UseSkillInStage(datas, false);
-		PlayerCharaV2.Me.isSpCost = true;
-		skillAddition = 0;
-		isOutLine = false;
-		PlayerCharaV2.Me.jiansheng.Stop(true);
-		PlayerCharaV2.Me.guijia.Stop();
+		switch (id) {
+			case 5001:
+				isOutLine = false;
+				break;
+			case 5003:
+				PlayerCharaV2.Me.jiansheng.Stop(true);
+				break;
+			case 5004:
+				PlayerCharaV2.Me.guijia.Stop();
+				break;
+			case 5006:
+				PlayerCharaV2.Me.isSpCost = true;
+				break;
+			case 5007:
+				skillAddition = 0;
+				break;
+		}
 	}
 	IEnumerator Highlight() {
 		float rate = 0f;

@@ -61,6 +61,11 @@ public class PageChara : Page,IPageSelectIcon {
 	public void InitSkillTab () {
 		Dictionary<int,int> equipedSkills = PlayerInfo.Me.GetSkillList();
 		List<int> skillWhole = PlayerInfo.Me.GetAllSkillList();
+		// The icons of an earlier visit to the tab go before the new set is built.
+		if(skillSlotList != null){
+			for(int i=0;i<skillSlotList.Count;i++) Destroy(skillSlotList[i].gameObject);
+			for(int i=0;i<learnSkillList.Count;i++) Destroy(learnSkillList[i].gameObject);
+		}
 		skillSlotList = new List<ItemIcon>();
 		learnSkillList = new List<ItemIcon>();
 

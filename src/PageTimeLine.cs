@@ -83,7 +83,7 @@ public class PageTimeLine : Page
             // The slider counts frames, so 10 seconds at a frame rate of 30 gives a maximum of
             // 300.
             frameSlider.maxValue = time * GD.FrameRate;
-            nowFrame.text = newTime;
+            timeCt.text = newTime;
         }
     }
 

@@ -252,8 +252,8 @@ public class PlayerInfo : MonoBehaviour
 	public void AddNewSkillSlot(int[] t)
 	{//addskillslot,2(ct)
 
-		// One empty slot (-1) is added per element of t; the values themselves are ignored.
-		for(int i = 0; i<t.Length;i++)
+		// t[0] empty slots (-1) are added.
+		for(int i = 0; i<t[0];i++)
 		skillSlots.Add(-1);//空着的没有技能
 		GameMgr.Me.FlagScripting = false;
 	}
@@ -1102,8 +1102,8 @@ public class PlayerInfo : MonoBehaviour
 				flag = co.CheckMe(Money);
 				break;
             case CheckItem.NodeState:
-			    // Throws if the node has no state entry.
-			    flag = co.CheckMe(NodeStateList[co.ItemParam].Y);
+			    // A node not yet played has no entry and counts as state 0.
+			    flag = co.CheckMe(GetLevelScore(co.ItemParam).Y);
 				break;
             case CheckItem.NodeMenuShowCt:
                 flag = co.CheckMe(MapEvent.Me.NodeMenuShowCt);
@@ -1141,13 +1141,16 @@ public class PlayerInfo : MonoBehaviour
 	public void LoadSave(int slot)//0Save 1Backup
 	{
 		// A new profile is created and written to slot 0 only when "s0Money" is absent, even when
-		// slot 1 is requested; loading then reads back what NewPlayer just saved.
+		// slot 1 is requested; loading slot 0 then reads back what NewPlayer just saved.
 		if(!PlayerPrefs.HasKey("s0Money"))
 		{
 			NewPlayer();
 		}
 		
 		string sl = "s"+slot;
+		// A slot never saved, such as a backup before any SaveBackup, leaves the player as it is.
+		if(!PlayerPrefs.HasKey(sl+"Money"))
+			return;
 		
 		isBuyFirstPacks = PlayerPrefs.GetString(sl+"pack") =="True";
 		//--
@@ -1433,10 +1436,6 @@ public class PlayerInfo : MonoBehaviour
 			charaExpList.Add(0);
 			charaEnhanceList.Add(0);
 			charaLvList.Add(1);
-			// Each pass adds two entries to charaExpList, so it ends with eight; LoadSave and
-			// SavePlayer only ever use indices 0 to 3, so index 1 of the saved list is a random
-			// value, not character 1's starting experience.
-			charaExpList.Add(UnityEngine.Random.Range(0, 100000));
 		}
 		flagLanAwake = 0;
 		

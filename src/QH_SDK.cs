@@ -13,7 +13,7 @@ public class QH_SDK : MonoBehaviour {
 		}
 	}
 
-	public string server_url="http://203.0.113.10/shz/check_login.php";
+	public string server_url="https://203.0.113.10/shz/check_login.php";
 	private string token=string.Empty;
 	public string id=string.Empty;
 	public string nickname=string.Empty;

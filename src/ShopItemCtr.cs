@@ -90,8 +90,8 @@ public class ShopItemCtr : MonoBehaviour
 	public void UpdateSelectItem()
 	{
 		ItemIcon icon=iconList[nowIndex].GetComponent<ItemIcon>();
-		// The ID passed is 1000 plus the index, whatever type is showing.
-		icon.SetCount(PlayerInfo.Me.GetItemCt(1000 + nowIndex));
+		// Item IDs are type × 1000 + slot, as InitMe gives its icons.
+		icon.SetCount(PlayerInfo.Me.GetItemCt(nowShowType * 1000 + nowIndex));
 	}
 	public void UnlockSelected()
 	{

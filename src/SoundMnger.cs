@@ -106,6 +106,7 @@ public class SoundMnger : MonoBehaviour {
 				tmpList[ i ] = newBgms[ i ];
 			}
 		}
+		bgmList = tmpList;
 	}
 	public void ReplaceSe( AudioClip[] newSes ){
 		int tmpLength = newSes.Length;
@@ -124,6 +125,13 @@ public class SoundMnger : MonoBehaviour {
 			if( newSes[i] != null ){
 				tmpList[ i ] = newSes[ i ];
 			}
+		}
+		seList = tmpList;
+		// Effects past the old end get the expired 0.5 s cooldown that Awake gives the others.
+		int cdLength = seCdList.Length;
+		Array.Resize( ref seCdList, seList.Length );
+		for( int i=cdLength; i < seList.Length; i ++ ){
+			seCdList[ i ] = new Vector2( 0.5f, 0.5f );
 		}
 	}
 	

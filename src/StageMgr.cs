@@ -143,9 +143,7 @@ public class StageMgr: MonoBehaviour {
 
 		Dictionary<string, object> eventValues = new Dictionary<string, object>();
 		eventValues.Add ("StageLevel", index);
-		// Dictionary.ToString returns the type name, not the contents, so the event value holds no
-		// stage level.
-		TalkingDataGA.onEvent("Battle", new string[]{"Battle"}, new string[]{eventValues.ToString()});
+		TalkingDataGA.onEvent("Battle", new string[]{"Battle"}, new string[]{eventValues["StageLevel"].ToString()});
 
 		Debug.Log ("StageIndex:" + index);
 		// clear if needed
@@ -239,10 +237,11 @@ public class StageMgr: MonoBehaviour {
 
 	public void ClearStage()
 	{
-		// Enemies are pooled in place and their objects stay alive; EndStage destroys them.
+		// The list is dropped, so the enemies' objects go with it.
 		foreach (KeyValuePair<int ,List<Enemy>> kv in enemyList) {
 			for (int i = 0; i < kv.Value.Count; i++) {
 				kv.Value [i].ClearMe ();
+				kv.Value [i].DestroyMe ();
 			}
 		}
 		enemyList.Clear ();
@@ -854,9 +853,9 @@ public class StageMgr: MonoBehaviour {
 		pExpRate = GetRate (datas[5]);
 		pAtkRate = GetRate (datas[6]);
 		pDefRate = GetRate (datas[7]);
-		pHpRate = GetRate (datas[7]);
-		pStaminaRate = GetRate (datas[7]);
-		pRageRate = GetRate (datas[7]);
+		pHpRate = GetRate (datas[8]);
+		pStaminaRate = GetRate (datas[9]);
+		pRageRate = GetRate (datas[10]);
 	}
 
 	private float GetRate(int value)

@@ -295,28 +295,34 @@ public class UiMgr : MonoBehaviour {
     public void FloatMe(IPage pageObj)
     {
         Stack<IPage> tmp = new Stack<IPage>();
-        // Throws if pageObj is not on the stack; shiftFlags stay where they are, so pages and
-        // flags can stop lining up.
+        Stack<PageShiftType> sTmp = new Stack<PageShiftType>();
+        // Throws if pageObj is not on the stack; shiftFlags move with their pages, so each page
+        // keeps its own flag.
         while (pageStack.Peek() != pageObj)
         {
             tmp.Push(pageStack.Pop());
+            sTmp.Push(shiftFlags.Pop());
         }
 
         pageStack.Pop();
+        PageShiftType flag = shiftFlags.Pop();
 
         while (tmp.Count > 0)
         {
             pageStack.Push(tmp.Pop());
+            shiftFlags.Push(sTmp.Pop());
         }
 
         pageStack.Push(pageObj);
+        shiftFlags.Push(flag);
     }
 
     public void HideNowPage()
     {
         SoundMnger.Me.PlaySoundEffect(52);
-        // A locked top page stays open, though the close sound still plays.
-        if (NowPage.FlagLock) return;
+        // With no page nothing closes, and a locked top page stays open, though the close sound
+        // still plays.
+        if (NowPage == null || NowPage.FlagLock) return;
         if (shiftFlags.Pop() == PageShiftType.AddExclusive)
         {
             mask.SetActive(false);

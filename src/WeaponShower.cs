@@ -184,8 +184,7 @@ public class WeaponShower : MonoBehaviour {
 		if(wpData[12] != 0){
 			forceDesc.Add(3,wpData[12] + wpData[13]*baseLv + wpInfo.StaminaFix);
 		}
-		// Only three slots are cleared, while up to four stats can be filled.
-		for(int i=0;i<3;i++){
+		for(int i=0;i<wpForces.Length;i++){
 			wpForces[i].gameObject.SetActive(false);
 		}
 		int n = 0;

@@ -161,6 +161,27 @@ public class BattleTests
     }
 
     [Fact]
+    public void ASkillEndingLeavesAnotherSkillsEffectRunning()
+    {
+        using (GameRun game = GameRun.Returning())
+        {
+            PlayerInfo.Me.GetSkillList()[5001] = 1;
+            PlayerInfo.Me.GetSkillList()[5007] = 1;
+            PlayerInfo.Me.GetSkillSlotInfo().Add(-1);
+            PlayerInfo.Me.EquipSkill(PlayerInfo.Me.GetAllSkillList().IndexOf(5001), 0);
+            PlayerInfo.Me.EquipSkill(PlayerInfo.Me.GetAllSkillList().IndexOf(5007), 1);
+            Fight(game, 1);
+            // the outline for 3 s, then from 1 s on the score bonus for 5 s
+            game.Run("tap UseSkill(0)", "wait 30", "tap UseSkill(1)", "wait 75");
+            Assert.False(Field<bool>(PageBattle.Me, "isOutLine"));
+            Assert.Equal(0.2f, Field<float>(PageBattle.Me, "skillAddition"), 3);
+            game.Run("wait 90");
+            Assert.Equal(0f, Field<float>(PageBattle.Me, "skillAddition"));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+    }
+
+    [Fact]
     public void PauseHoldsTheStageResumeGoesOnAndQuitLosesAnActionPoint()
     {
         using (GameRun game = GameRun.Returning())

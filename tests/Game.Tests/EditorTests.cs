@@ -65,6 +65,10 @@ public class EditorTests
         using (GameRun game = GameRun.Returning())
         {
             int money = PlayerInfo.Me.Money;
+            // F6 before any backup leaves the player as it is
+            game.Run("key F6");
+            Assert.Equal(money, PlayerInfo.Me.Money);
+            Assert.Equal(0, Engine.ExceptionCount);
             game.Run("key F5");
             Assert.Equal(money, PlayerPrefs.GetInt("s1Money"));
             PlayerInfo.Me.Money += 500;

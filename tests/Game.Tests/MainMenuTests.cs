@@ -58,7 +58,13 @@ public class MainMenuTests
     {
         using (GameRun game = new GameRun())
         {
-            game.ToMain().Run("tap ShowEquip", "wait 10", "tap IconButton#1", "tap EquipItem");
+            // weapon 1 shows four stats, weapon 0 its attack alone
+            game.ToMain().Run("tap ShowEquip", "wait 10", "tap IconButton#1");
+            Assert.True(PageEquip.Me.wShower.wpForces[3].gameObject.activeSelf);
+            game.Run("tap IconButton#0");
+            Assert.False(PageEquip.Me.wShower.wpForces[1].gameObject.activeSelf);
+            Assert.False(PageEquip.Me.wShower.wpForces[3].gameObject.activeSelf);
+            game.Run("tap IconButton#1", "tap EquipItem");
             Assert.Equal(1, game.Show<int>("PlayerInfo.Me.EquipWeapon"));
             Assert.Equal(18, game.Show<int>("PlayerInfo.Me.NowAtkValue"));
             game.Run("tap EnhanceItem", "tap EnhanceItem");
@@ -170,6 +176,10 @@ public class MainMenuTests
             Assert.Equal(49400, game.Show<int>("PlayerInfo.Me.Money"));
             Assert.Contains("not interactable", game.Run("tap EnhanceSkill"));
             Assert.Equal(new List<int> { 5001 }, game.Show<List<int>>("PlayerInfo.Me.skillSlots"));
+            // back to the tab: one icon a skill and a slot, as before
+            game.Run("tap ShowTab(0)", "tap ShowTab(1)", "wait 1");
+            Assert.Equal(7, PageChara.Me.skillListRoot.GetComponentsInChildren<ItemIcon>().Length);
+            Assert.Equal(2, PageChara.Me.skillSlotRoot.GetComponentsInChildren<ItemIcon>().Length);
             Assert.Equal(0, Engine.ExceptionCount);
         }
     }
@@ -291,6 +301,11 @@ public class MainMenuTests
                 Assert.Equal(1, again.Show<List<int>>("PlayerInfo.Me.charaEnhanceList")[0]);
                 Assert.Equal(50, again.Show<int>("PlayerInfo.Me.Money"));
                 Assert.DoesNotContain("Guide", again.Pages());
+                // the guide floated over the character page and the sign-in page under it, which
+                // keeps its mask when the character page closes
+                again.Run("tap CloseMe", "wait 10");
+                Assert.StartsWith("  Signin", again.Pages());
+                Assert.True(UiMgr.Me.mask.activeSelf);
                 Assert.True(PlayerPrefs.HasKey("GuideComplete"));
                 Assert.Equal(0, Engine.ExceptionCount);
             }

@@ -126,8 +126,9 @@ public class MapTests
         {
             Go(game, 1);
             game.Run("tap Close");
-            // The elder waits for a star on S1Level1.
+            // The elder waits for a star on S1Level1; S1Boss, not played yet, has none either.
             Assert.Equal("", Ran(Go(game, 0)));
+            Assert.False(PlayerInfo.Me.CheckCondition(new[] { new OCondition("2,4,3,1") }));
             Assert.StartsWith("  Village", game.Pages());
             game.Run("tap CloseMe");
             Go(game, 1);
@@ -164,6 +165,9 @@ public class MapTests
             // The shop lists come again on every arrival; the menu shown lets the slot in.
             Assert.Equal("ShopWeapon 2,3|ShopItem 1000,1002,1003|AddSkillSlot 1", Ran(Go(game, 5)));
             Assert.Equal(new List<int> { -1, -1 }, PlayerInfo.Me.GetSkillSlotInfo());
+            // the count is its parameter: two more slots
+            PlayerInfo.Me.AddNewSkillSlot(new[] { 2 });
+            Assert.Equal(new List<int> { -1, -1, -1, -1 }, PlayerInfo.Me.GetSkillSlotInfo());
             game.Run("tap CloseMe");
 
             Assert.Equal("Talk 4|LostMoney 30|LostItem 1", Ran(Go(game, 3)));

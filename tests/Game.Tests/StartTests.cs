@@ -23,6 +23,10 @@ public class StartTests
             Assert.Equal(100, game.Show<int>("PlayerInfo.Me.Money"));
             Assert.Equal(10, game.Show<int>("PlayerInfo.Me.ActionPt"));
             Assert.Equal("100", game.Show<string>("PageInfoTitle.Me.NumMoney.numTex.text"));
+            // each of the four characters starts with no experience, at level 1
+            Assert.Equal("0,0,0,0", PlayerPrefs.GetString("s0Ce"));
+            Assert.Equal(1, PlayerInfo.Me.CharaLv(1));
+            Assert.Equal(1, PlayerInfo.Me.CharaLv(3));
             Assert.Equal(0, Engine.ExceptionCount);
         }
     }
