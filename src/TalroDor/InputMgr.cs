@@ -55,6 +55,7 @@ namespace TalroDor
 				return;
 			}
 
+			downTime += Time.deltaTime;
 			// Began resets every field so offsets are measured from the press point; LastStep is
 			// zero because no move has happened yet.
 			if (Touches[flagWhichOne].phase == TouchPhase.Began)
@@ -206,9 +207,7 @@ namespace TalroDor
 			}
 			float dpi = Screen.dpi;
 			scrFix.x = scrWidth / Screen.width;
-			// Screen.width/Screen.height is integer division, so on a portrait screen it is 0 and
-			// scrFix.y becomes 0; on 1920x1080 it is 1.
-			scrFix.y = (scrHeight / Screen.height) * (Screen.width/Screen.height);
+			scrFix.y = scrHeight / Screen.height;
 			if (dpi == 0f)
 				oneUnitSize = 1f;
 			else

@@ -30,4 +30,14 @@ public class InputMgrTests
         InputMgr.UpdateMe();
         Assert.Equal(TouchStep.None, InputMgr.SecStep(0));
     }
+
+    [Fact]
+    public void OnAScreenWiderThanTwiceItsHeightAVerticalSwipeScalesLikeTheHeight()
+    {
+        Engine.Reset(1);
+        Engine.SetScreen(2400, 1080);
+        InputMgr.InitMe(3, 1920, 1080);
+        Engine.SetScreen(1920, 1080);
+        Assert.Equal(new Vector3(0f, 100f, 0f), InputMgr.FixTouchDis(new Vector3(0f, 100f, 0f)));
+    }
 }
