@@ -229,30 +229,27 @@ namespace TalroDor
 			moving = true;
 		}
 		/// <summary>
-		/// Multiplies by timeRate again; UpdateMe already scaled by it, so real seconds count
-		/// timeRate squared.
+		/// Adds game seconds as given; UpdateMe has already scaled real seconds by timeRate.
 		/// </summary>
 		public static void PassTime(int secs)
 		{
 			if (secs > 0)
 			{
-				date[0] += secs * timeRate;
+				date[0] += secs;
 				secondPassList();
 			}
 		}
 		public static void PassDay()
 		{
-			date[3]++;
 			dayPassList();
 		}
 		public static void PassMonth()
 		{
-			date[4]++;
-			if (date[3] > monthDays[date[4]])
+			monthPassList();
+			if (date[3] > monthDays[date[4] - 1])
 			{
-				date[3] = monthDays[date[4]];
+				date[3] = monthDays[date[4] - 1];
 			}
-			dayPassList();
 			
 		}
 		public static void PassSeason()
@@ -263,8 +260,12 @@ namespace TalroDor
 			{
 				date[4] -= 12;
 				yearF = true;
+				yearPassList();
 			}
-			seasonPassList(yearF);
+			if (seasonPassList != null)
+			{
+				seasonPassList(yearF);
+			}
 		}
 		
 		#endregion
