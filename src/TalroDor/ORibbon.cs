@@ -233,6 +233,7 @@ namespace TalroDor
 				nowPos = trackObj.localPosition;
 				
 				Positions.Insert(0, nowPos);
+				Rights.Insert(0, trackObj.right);
 				
 				// down4
 				Vector3 initRight = trackObj.right * halfWidth;
@@ -268,6 +269,7 @@ namespace TalroDor
 				nowPos = trackObj.localPosition;
 				
 				Positions.Insert(0, nowPos);
+				Rights.Insert(0, trackObj.right);
 				
 				Vector3 initRight = trackObj.right * halfWidth;
 				ribbonVertices[0] = nowPos - initRight;
@@ -512,7 +514,7 @@ namespace TalroDor
 			float fRatio, fRatio2;
 			// The longer side moves faster in proportion, so both sides of a mitred corner reach
 			// zero together. For example, with sides 4 and 2, side one moves shrinkDis*2 per
-			// frame. If the shorter side has length zero, the ratio divides by zero.
+			// frame. If the shorter side has length zero, the ratio is infinite and both snap shut.
 			if(remainLength > remainLength2)
 			{
 				fRatio = remainLength / remainLength2;
@@ -525,9 +527,9 @@ namespace TalroDor
 			}
 			
 			bool flagNeedZero = false;
-			// The tail edge moves toward the head by shrinkDis each frame. Once a side is shorter
-			// than that, it snaps shut and the part is dropped.
-			if(remainLength > shrinkDis)
+			// The tail edge moves toward the head by shrinkDis (times its ratio) each frame. Once a
+			// side is shorter than its step, it snaps shut and the part is dropped.
+			if(remainLength > shrinkDis * fRatio)
 			{
 				ribbonVertices[index - 2] += dstVt.normalized * shrinkDis * fRatio;
 			}
@@ -537,7 +539,7 @@ namespace TalroDor
 				ribbonVertices[index - 2] = ribbonVertices[index - 4];
 			}
 			
-			if(remainLength2 > shrinkDis)
+			if(remainLength2 > shrinkDis * fRatio2)
 			{
 				ribbonVertices[index - 1] += dstVt2.normalized * shrinkDis * fRatio2;
 			}
@@ -565,7 +567,7 @@ namespace TalroDor
 			Vector3 diffV;
 			// U runs 0 to 1 along the whole trail, split by each part's length along its left
 			// edge. For example, parts of length 3 and 1 get U ranges 0–0.75 and 0.75–1. If the
-			// total length is zero, the division produces NaN.
+			// total length is zero, U stays 0.
 			float[] lengthArray = new float[nowPart];
 			// 加總整條 trail 長度 
 			for(int i = 0 ; i < nowPart ; i ++)
@@ -586,7 +588,7 @@ namespace TalroDor
 					newUV.y = 1;
 					ribbonUvs[i * 4 + 1] = newUV;
 					
-					sumRatio += lengthArray[i] / totalLength;
+					sumRatio += totalLength > 0 ? lengthArray[i] / totalLength : 0;
 					
 					newUV.x = sumRatio;
 					newUV.y = 0;
@@ -680,9 +682,9 @@ namespace TalroDor
 		
 		public void Reset(Vector3 Origin, Quaternion rot)
 		{
-			// After a reset, two parts are live and every stored position sits at Origin, so the
-			// mesh collapses to a point until the object moves.
-			nowPart = 2;
+			// After a reset, two parts are live (one while the buffers hold only one) and every
+			// stored position sits at Origin, so the mesh collapses to a point until the object moves.
+			nowPart = maxPart < 2 ? maxPart : 2;
 			for(int i = 0 ; i < Positions.Count ; i ++)
 			{
 				Positions[i] = Origin;
