@@ -45,12 +45,16 @@ namespace TalroDor
 		
 		/// <summary>
 		/// This is a linear scan for the first row whose idColIndex column equals id, and it
-		/// returns -1 if none matches. Row 0 is read before any bounds check, so an empty table
-		/// throws. Callers that index with the result throw on -1.
+		/// returns -1 if none matches or the table is empty. Callers that index with the result
+		/// throw on -1.
 		/// </summary>
 		protected int GetRowByID(int id, int idColIndex)
 		{
 			int Return = 0;
+			if(Table.Count == 0)
+			{
+				return -1;
+			}
 			while(Table[Return].Datas[idColIndex] != id)
 			{
 				Return ++;
@@ -280,10 +284,10 @@ namespace TalroDor
 		{
 			int numOfRow = Table.Count;
 			ORowData tempR;
+			string tempS;
 			
-			// This is a selection-style sort in ascending order of idCol, O(n²). Only the Datas
-			// rows move, while NameList and DescList keep their order, so names stop matching rows
-			// after any swap.
+			// This is a selection-style sort in ascending order of idCol, O(n²). Names and
+			// descriptions move with their rows, where the row has them.
 			for(int Pass = 0; Pass < numOfRow-1; Pass++)
 			{
 				for(int ExtPass = Pass; ExtPass < numOfRow; ExtPass++)
@@ -294,6 +298,18 @@ namespace TalroDor
 						tempR = Table[Pass].CopyMe();
 						Table[Pass] = Table[ExtPass].CopyMe();
 						Table[ExtPass] = tempR;
+						if(ExtPass < NameList.Count)
+						{
+							tempS = NameList[Pass];
+							NameList[Pass] = NameList[ExtPass];
+							NameList[ExtPass] = tempS;
+						}
+						if(ExtPass < DescList.Count)
+						{
+							tempS = DescList[Pass];
+							DescList[Pass] = DescList[ExtPass];
+							DescList[ExtPass] = tempS;
+						}
 					}
 				}
 			}
@@ -315,13 +331,23 @@ namespace TalroDor
 			ORowData newRow = GetRowDatas(datas, nameString, descString);
 			if(index == -1)
 			{
-				newRow.Datas[colID] = Table[Table.Count - 1].Datas[colID] + 1;
+				// A new row takes the next ID after the last row; the first row keeps its own.
+				if(Table.Count > 0)
+				{
+					newRow.Datas[colID] = Table[Table.Count - 1].Datas[colID] + 1;
+				}
 				Table.Add(newRow);
+				rowCount = Table.Count;
 			}
 			else
 			{
 				Table.RemoveAt(index);
 				Table.Insert(index, newRow);
+				// GetRowDatas appended the name and description; they belong to the replaced row.
+				NameList.RemoveAt(NameList.Count - 1);
+				DescList.RemoveAt(DescList.Count - 1);
+				NameList[index] = nameString;
+				DescList[index] = descString;
 			}
 		}
 		
@@ -460,14 +486,13 @@ namespace TalroDor
 				return new List<OFixerString>();
 			}
 			
-			// The shorter list's length sets the outer loop. Each element of the longer list at
-			// those indices absorbs every matching-X element of the other list. The longer list is
-			// changed and returned.
+			// Each element of the longer list absorbs every matching-X element of the shorter
+			// list. The longer list is changed and returned.
 			if(a.Count >= b.Count)
 			{
-				for(int i = 0 ; i < b.Count ; i ++)
+				for(int i = 0 ; i < a.Count ; i ++)
 				{
-					for(int j = 0 ; j < a.Count ; j ++)
+					for(int j = 0 ; j < b.Count ; j ++)
 					{
 						a[i] += b[j];
 					}
@@ -476,9 +501,9 @@ namespace TalroDor
 			}
 			else
 			{
-				for(int i = 0 ; i < a.Count ; i ++)
+				for(int i = 0 ; i < b.Count ; i ++)
 				{
-					for(int j = 0 ; j < b.Count ; j ++)
+					for(int j = 0 ; j < a.Count ; j ++)
 					{
 						b[i] += a[j];
 					}
@@ -496,9 +521,9 @@ namespace TalroDor
 			
 			if(a.ListValue.Count >= b.ListValue.Count)
 			{
-				for(int i = 0 ; i < b.ListValue.Count ; i ++)
+				for(int i = 0 ; i < a.ListValue.Count ; i ++)
 				{
-					for(int j = 0 ; j < a.ListValue.Count ; j ++)
+					for(int j = 0 ; j < b.ListValue.Count ; j ++)
 					{
 						a.ListValue[i] += b.ListValue[j];
 					}
@@ -507,9 +532,9 @@ namespace TalroDor
 			}
 			else
 			{
-				for(int i = 0 ; i < a.ListValue.Count ; i ++)
+				for(int i = 0 ; i < b.ListValue.Count ; i ++)
 				{
-					for(int j = 0 ; j < b.ListValue.Count ; j ++)
+					for(int j = 0 ; j < a.ListValue.Count ; j ++)
 					{
 						b.ListValue[i] += a.ListValue[j];
 					}
