@@ -73,23 +73,22 @@ namespace TalroDor
 			return System.BitConverter.ToSingle(GetDataBuff(GetKeyIndex(key)), 0);
 		}
 		/// <summary>
-		/// Returns the stored bytes as hyphen-separated hex, not decoded ASCII text; loaded strings
-		/// carry no length prefix, added ones do.
+		/// Decodes the stored ASCII text, without its length prefix.
 		/// </summary>
 		public string GetStringData(string key)
 		{
-			return System.BitConverter.ToString(GetDataBuff(GetKeyIndex(key)), 0);
+			return System.Text.Encoding.ASCII.GetString(GetByteArrayData(GetDataBuff(GetKeyIndex(key))));
 		}
 		
 		/// <summary>
-		/// Expects a length-prefixed buffer as built by AddData. Missing trailing bytes are left as
-		/// zero, e.g. prefix 5 with 3 bytes copies 3.
+		/// Expects a buffer with a four-byte length prefix as built by AddData. Missing trailing
+		/// bytes are left as zero, e.g. prefix 5 with 3 bytes copies 3.
 		/// </summary>
 		public byte[] GetByteArrayData(byte[] buf)
 		{
-			int length = buf[0];
+			int length = System.BitConverter.ToInt32(buf, 0);
 			byte[] getBuf = new byte[length];
-			System.Array.Copy(buf, 1, getBuf, 0, System.Math.Min(length, buf.Length - 1));
+			System.Array.Copy(buf, 4, getBuf, 0, System.Math.Min(length, buf.Length - 4));
 			return getBuf;
 		}
 		
@@ -133,16 +132,16 @@ namespace TalroDor
 		}
 		
 		/// <summary>
-		/// ASCII encoding; the one-byte length prefix wraps for strings over 255 bytes.
+		/// ASCII encoding, after a four-byte length prefix.
 		/// </summary>
 		public void AddData(string key, string b)
 		{
 			keyList.Add(key);
 			
 			byte[] d = System.Text.Encoding.ASCII.GetBytes(b);
-			byte[] f = new byte[d.Length + 1];
-			f[0] = (byte)d.Length;
-			d.CopyTo(f, 1);
+			byte[] f = new byte[d.Length + 4];
+			System.BitConverter.GetBytes(d.Length).CopyTo(f, 0);
+			d.CopyTo(f, 4);
 			dataList.Add(f);
 			
 			typeList.Add(DataTypeCode.String);
@@ -150,9 +149,9 @@ namespace TalroDor
 		public void AddData(string key, byte[] b)
 		{
 			keyList.Add(key);
-			byte[] d = new byte[b.Length+1];
-			d[0] = (byte)b.Length;
-			b.CopyTo(d,1);
+			byte[] d = new byte[b.Length+4];
+			System.BitConverter.GetBytes(b.Length).CopyTo(d, 0);
+			b.CopyTo(d,4);
 			dataList.Add(d);
 			typeList.Add(DataTypeCode.ByteArray);
 		}
@@ -168,7 +167,7 @@ namespace TalroDor
 		/// </summary>
 		public void SaveFile(string fileName)
 		{
-			fileName = "jar:file://" + Application.persistentDataPath + "!/assets//" + fileName;
+			fileName = Application.persistentDataPath + "/" + fileName;
 			Debug.Log("Save file name:" + fileName);
 			// FileMode.Create overwrites an existing file.
 			FileStream fs = new FileStream(fileName, FileMode.Create);
@@ -192,7 +191,7 @@ namespace TalroDor
 		/// </summary>
 		public bool LoadFile(string fileName)
 		{
-			fileName = "jar:file://" + Application.persistentDataPath + "!/assets//" + fileName;
+			fileName = Application.persistentDataPath + "/" + fileName;
 			Debug.Log("Load file name:" + fileName);
 			if (!File.Exists(fileName))
 			{
@@ -201,51 +200,63 @@ namespace TalroDor
 			
 			
 			FileStream fs = new FileStream(fileName, FileMode.Open);
-			BinaryReader reader = new BinaryReader(fs);
-			
-			
-			int l = reader.ReadInt32();
-			for (int i = 0; i < l; i++)
+			try
 			{
-				string k = reader.ReadString();
-				keyList.Add(k);
-				DataTypeCode c = (DataTypeCode)reader.ReadByte();
-				typeList.Add(c);
-				
-				switch (c)
+				BinaryReader reader = new BinaryReader(fs);
+			
+			
+				int l = reader.ReadInt32();
+				for (int i = 0; i < l; i++)
 				{
-					case DataTypeCode.Byte:
-						dataList.Add(reader.ReadBytes(1));
-						break;
-					case DataTypeCode.Int:
-						dataList.Add(reader.ReadBytes(4));
-						break;
-					case DataTypeCode.Uint:
-						dataList.Add(reader.ReadBytes(4));
-						break;
-					case DataTypeCode.Long:
-						dataList.Add(reader.ReadBytes(8));
-						break;
-					case DataTypeCode.Ulong:
-						dataList.Add(reader.ReadBytes(8));
-						break;
-					case DataTypeCode.Float:
-						dataList.Add(reader.ReadBytes(4));
-						break;
-					case DataTypeCode.String:
-						// Reads the length prefix but keeps only the payload, so loaded buffers
-						// differ from freshly added ones.
-						int length = (int)reader.ReadByte();
-						dataList.Add(reader.ReadBytes(length));
-						break;
+					string k = reader.ReadString();
+					keyList.Add(k);
+					DataTypeCode c = (DataTypeCode)reader.ReadByte();
+					typeList.Add(c);
+				
+					switch (c)
+					{
+						case DataTypeCode.Byte:
+							dataList.Add(reader.ReadBytes(1));
+							break;
+						case DataTypeCode.Int:
+							dataList.Add(reader.ReadBytes(4));
+							break;
+						case DataTypeCode.Uint:
+							dataList.Add(reader.ReadBytes(4));
+							break;
+						case DataTypeCode.Long:
+							dataList.Add(reader.ReadBytes(8));
+							break;
+						case DataTypeCode.Ulong:
+							dataList.Add(reader.ReadBytes(8));
+							break;
+						case DataTypeCode.Float:
+							dataList.Add(reader.ReadBytes(4));
+							break;
+						case DataTypeCode.String:
+							// Keeps the length prefix, so a loaded buffer reads and saves back like a
+							// freshly added one.
+							int length = reader.ReadInt32();
+							byte[] buf = new byte[length + 4];
+							System.BitConverter.GetBytes(length).CopyTo(buf, 0);
+							reader.ReadBytes(length).CopyTo(buf, 4);
+							dataList.Add(buf);
+							break;
 						
-					case DataTypeCode.ByteArray:
-						length = (int)reader.ReadByte();
-						dataList.Add(reader.ReadBytes(length));
-						break;
+						case DataTypeCode.ByteArray:
+							length = reader.ReadInt32();
+							buf = new byte[length + 4];
+							System.BitConverter.GetBytes(length).CopyTo(buf, 0);
+							reader.ReadBytes(length).CopyTo(buf, 4);
+							dataList.Add(buf);
+							break;
+					}
 				}
 			}
-			fs.Close();
+			finally
+			{
+				fs.Close();
+			}
 			Debug.Log("Load ok.");
 			return true;
 		}
