@@ -81,8 +81,8 @@ namespace TalroDor {
 		}
 		
 		/// <summary>
-		/// A time of zero or less snaps both ends to tv. The flag is still set, so the next
-		/// UpdateMe ends it and fires TimeEndDo.
+		/// A time of zero or less snaps both ends to tv and ends any running change. The flag is
+		/// still set, so the next UpdateMe ends it and fires TimeEndDo.
 		/// </summary>
 		public void FromToValue(T fv, T tv, float time) {
 			flagTimeUpdate = true;
@@ -93,6 +93,8 @@ namespace TalroDor {
 				from = fv;
 				target = tv;
 			} else {
+				nTime = 0f;
+				inTime = 0f;
 				from = tv;
 				target = tv;
 			}
