@@ -122,6 +122,7 @@ public class Gui : Enemy
             if (ySpd > 0.01f)
             {
                 yPos += ySpd;
+                nPos.y = yPos;
                 ySpd *= 0.9f;
                 fallStartY = yPos;
             }

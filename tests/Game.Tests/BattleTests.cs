@@ -403,4 +403,27 @@ public class BattleTests
             Assert.Equal(points, PlayerInfo.Me.ActionPt);
         }
     }
+
+    [Fact]
+    public void AShotOnGuisHandArmourKicksHimUpBeforeHeFalls()
+    {
+        using (GameRun game = GameRun.Returning())
+        {
+            Fight(game, 1);
+            DataTransfer.StageAction spawn = new DataTransfer.StageAction();
+            spawn.ID = 99;
+            spawn.TypeCode = 3;
+            spawn.HighPt = new Vector3(0f, -1f, 15f);
+            StageMgr.Me.SpawnEnemy(spawn);
+            Gui gui = (Gui)Enemies[3][0];
+            game.Run("wait 1");
+            float y = gui.NowPos.y;
+            // a slash across the armour box standing on his left hand
+            Vector3 hand = gui.handsTm[0].position;
+            Assert.True(gui.HitArmor(new Ray(new Vector3(hand.x - 2f, hand.y + 1f, 15f), Vector3.right), 10f, Vector3.right));
+            game.Run("wait 10");
+            Assert.Equal("stDef", Field<CharaState>(gui, "nowState").ToString());
+            Assert.True(gui.NowPos.y > y + 0.8f);
+        }
+    }
 }
