@@ -529,6 +529,7 @@ public class Kai : Enemy
                     flyCt = 0;
                     if (flagFinalStep == false)
                     {
+                        ResetAnchor();
                         ChangeState(CharaState.stKaiSwitch);
                         flagCanHit = false;
                     }
@@ -611,6 +612,7 @@ public class Kai : Enemy
             // flyCt marks the next swing as the return, so LeaveScreenProcess ends it with a
             // switch instead of another fall.
             flyCt = 1;
+            ResetAnchor();
             NowPos = new Vector3(12, -2, 15);
             ChangeState(CharaState.stSkyFall);
             SetAnchorToArm();

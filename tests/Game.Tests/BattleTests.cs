@@ -426,4 +426,30 @@ public class BattleTests
             Assert.True(gui.NowPos.y > y + 0.8f);
         }
     }
+
+    [Fact]
+    public void KaisModelStaysOneAnchorOffAfterHisExitWaitAndReturn()
+    {
+        using (GameRun game = GameRun.Returning())
+        {
+            // Stage4's Kai anchors at his arm for each attack and for the exit; the model is set
+            // back by that one offset, through the wait off screen and the swing back in, until
+            // his next attack has anchored again.
+            Fight(game, 4);
+            bool waited = false, again = false;
+            for (int f = 0; f < 1000 && !again; f++)
+            {
+                game.Run("wait 1");
+                if (!Enemies.ContainsKey(8)) continue;
+                Kai kai = (Kai)Enemies[8][0];
+                string s = Field<CharaState>(kai, "nowState").ToString();
+                waited |= s == "stWait";
+                again = waited && (s == "stAttack3" || s == "stKaiMove");
+                if (s == "stGetIn" || s == "stNone") continue;
+                Vector3 off = kai.transform.localPosition + Field<Vector3>(kai, "anchorFix");
+                Assert.True(off.magnitude < 0.01f, s + " " + off);
+            }
+            Assert.True(again);
+        }
+    }
 }
