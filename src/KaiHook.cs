@@ -82,8 +82,8 @@ public class KaiHook : MonoBehaviour {
 	private float targetY;
 	
 	/// <summary>
-	/// Builds the rope triangles once, 0-1-2 and 2-1-3 forming one quad; UpdateRope fills in the
-	/// vertices.
+	/// Builds the rope triangles once, 0-1-2 and 2-1-3 forming one quad, over four blank vertices
+	/// (the mesh takes no index past its vertices); UpdateRope fills them in.
 	/// </summary>
 	public void InitMe(Transform p, Vector3 sPos, Vector3 dir, float tarY, float ejectSpd) {
 		tm.SetParent(p);
@@ -108,6 +108,7 @@ public class KaiHook : MonoBehaviour {
 		tris.Add(1);
 		tris.Add(3);
 		
+		mf.mesh.vertices = ropeVertices;
 		mf.mesh.triangles = tris.ToArray();
 		
 		flagGrabbed = false;
@@ -204,7 +205,7 @@ public class KaiHook : MonoBehaviour {
 				
 				flagGrabbed = true;
 				
-				tm.localPosition = AttackObj.position;
+				tm.position = AttackObj.position;
 				ResPool.Me.AddBattleEfx(15, tm.position);
 				
 				AttackObj.localPosition = Vector3.zero;
