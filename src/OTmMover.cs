@@ -210,13 +210,14 @@ public class OTmMover : MonoBehaviour {
 	void Update () {
 		UpdateMove();
 		UpdateVelocity();
+		UpdateScale();
 		if( flagUpdatePos ){
 			tm.localPosition = originPos + offsetPos;
 		}
 		
-		// The queue advances only once time has passed the end; a move that ends exactly on its
-		// duration, or one made by StopMove, never pulls the next action.
-		if( timeMove.x > timeMove.y ){
+		// The queue advances once time reaches the end, so a move that ends exactly on its
+		// duration, a zero-time move and one ended by StopMove all pull the next action.
+		if( timeMove.x >= timeMove.y ){
 			DoAction();
 		}
 		
@@ -232,7 +233,7 @@ public class OTmMover : MonoBehaviour {
 		else{
 			// A zero or negative time jumps straight to the target.
 			if( inTime <= 0 ){
-				originPos = para;
+				OriginPos = para;
 			}
 			timeMove.x = 0;
 			timeMove.y = inTime;

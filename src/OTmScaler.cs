@@ -97,13 +97,13 @@ public class OTmScaler : MonoBehaviour {
 			timeScale.x += Time.deltaTime;
 			// Snaps to the target on the last frame so rounding cannot leave it short.
 			if( timeScale.x > timeScale.y ){
-				tm.localScale = targetScale;
+				NowScale = targetScale;
 			}
 			else{
 				// Always linear; scaleInterType is stored but not read here.
 				tmpRate = timeScale.x/timeScale.y;
 				Vector3 sz = ( targetScale - fromScale) * tmpRate ;
-				tm.localScale = fromScale + sz;
+				NowScale = fromScale + sz;
 			}
 			
 		}
@@ -122,9 +122,9 @@ public class OTmScaler : MonoBehaviour {
 	void Update () {
 		UpdateScale();
 
-		// The queue only advances after time passes the end; stopping sets the end to 0, so an
-		// unfinished run never pulls the next action.
-		if( timeScale.x > timeScale.y ){
+		// The queue advances once time reaches the end, so a zero-time action pulls the next one
+		// too; stopping sets the end to 0, which counts as the end.
+		if( timeScale.x >= timeScale.y ){
 			DoAction();
 		}
 		
@@ -140,12 +140,11 @@ public class OTmScaler : MonoBehaviour {
 		else{
 			// A zero or negative time jumps to the target.
 			if( inTime <= 0 ){
-				nowScale = para;
+				NowScale = para;
 			}
 			timeScale.x = 0;
 			timeScale.y = inTime;
-			// Starts from nowScale, which the animation does not update, so it may differ from the
-			// scale actually shown.
+			// Starts from nowScale, which the animation keeps at the scale shown.
 			fromScale = nowScale;
 			targetScale = para;	
 		}
