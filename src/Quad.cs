@@ -26,10 +26,10 @@ public class Quad : MonoBehaviour {
 		tex = sp.texture;
 		Vector2 texSize = tex.texelSize;
 		rtSp = sp.rect;
-		rtSp.x /= texSize.x;
-		rtSp.y /= texSize.y;
-		rtSp.width /= texSize.x;
-		rtSp.height /= texSize.y;
+		rtSp.x *= texSize.x;
+		rtSp.y *= texSize.y;
+		rtSp.width *= texSize.x;
+		rtSp.height *= texSize.y;
 
 		// 0, 1, 2, 1, 3, 2
 		Vector3 [] v = { new Vector3 (-uvSize.x, uvSize.y, 0),
@@ -49,21 +49,21 @@ public class Quad : MonoBehaviour {
 		bool bOneCut = bUpDown || bLeftRight;
 		if (bOneCut) {
 			if (bUpDown) {
-                Mesh m1 = GetQuadMesh (v [0], v [1], cut3, cut4);
+                Mesh m1 = GetQuadMesh (v [0], cut1, v [2], cut2);
 				Vector2 [] uv = { new Vector2 (rtSp.xMin, rtSp.yMax),
-								new Vector2 (rtSp.xMax, rtSp.yMax),
-								new Vector2 (rtSp.xMin + rtSp.width * GetRate (v [0].x, v [1].x, cut3.x),
-												rtSp.yMin + rtSp.height * (1f - GetRate (v [0].y, v [2].y, cut3.y))),
-								new Vector2 (rtSp.xMin + rtSp.width * GetRate (v [0].x, v [1].x, cut4.x),
-									rtSp.yMin + rtSp.height * (1f - GetRate (v [0].y, v [2].y, cut4.y)))
+								new Vector2 (rtSp.xMin + rtSp.width * GetRate (v [0].x, v [1].x, cut1.x),
+												rtSp.yMin + rtSp.height * (1f - GetRate (v [0].y, v [2].y, cut1.y))),
+								new Vector2 (rtSp.xMin, rtSp.yMin),
+								new Vector2 (rtSp.xMin + rtSp.width * GetRate (v [0].x, v [1].x, cut2.x),
+									rtSp.yMin + rtSp.height * (1f - GetRate (v [0].y, v [2].y, cut2.y)))
 							      };
                 m1.uv = uv;
 				oneMf.mesh = m1;
 				
-				Mesh m2 = GetQuadMesh (cut3, cut4, v [2], v [3]);
+				Mesh m2 = GetQuadMesh (cut1, v [1], cut2, v [3]);
 				otherMf.mesh = m2;
 			} else if (bLeftRight) {
-				mf.mesh = GetQuadMesh (v [0], v [1], v [2], v [3], cut3, cut4);
+				oneMf.mesh = GetQuadMesh (v [0], v [1], v [2], v [3], cut3, cut4);
 			}
 		} else {
 		}
@@ -71,10 +71,10 @@ public class Quad : MonoBehaviour {
 		mf = gameObject.AddComponent<MeshFilter> ();
 		mr = gameObject.AddComponent<MeshRenderer> ();
 		mf.mesh = GetMesh (uvSize, -uvSize * 0.5f);
-		mf.mesh.uv = new Vector2[] { new Vector2 (rtSp.xMin, rtSp.yMax),
+		mf.mesh.uv = new Vector2[] { new Vector2 (rtSp.xMin, rtSp.yMin),
+									 new Vector2 (rtSp.xMax, rtSp.yMin),
 									 new Vector2 (rtSp.xMax, rtSp.yMax),
-									 new Vector2 (rtSp.xMin, rtSp.yMin),
-									 new Vector2 (rtSp.xMax, rtSp.yMin)
+									 new Vector2 (rtSp.xMin, rtSp.yMax)
 		};
 		mr.material.mainTexture = tex;
 	}
@@ -198,10 +198,10 @@ public class Quad : MonoBehaviour {
 		// 交点
 		Vector3 p1, p2, cut1, cut2, cut3, cut4;
 		bool b12, b34, b13, b24;
-		b12 = GetIntersectPoint (p [0], p [1], start, end, out cut1);
-		b34 = GetIntersectPoint (p [2], p [3], start, end, out cut2);
-		b13 = GetIntersectPoint (p [0], p [2], start, end, out cut3);
-		b24 = GetIntersectPoint (p [1], p [3], start, end, out cut4);
+		b12 = GetIntersectPoint (p [3], p [2], start, end, out cut1);
+		b34 = GetIntersectPoint (p [0], p [1], start, end, out cut2);
+		b13 = GetIntersectPoint (p [3], p [0], start, end, out cut3);
+		b24 = GetIntersectPoint (p [2], p [1], start, end, out cut4);
 		bool bUpDown = b12 && b34;
 		bool bLeftRight = b13 && b24;
 		bool bOneCut = bUpDown || bLeftRight;
@@ -209,10 +209,10 @@ public class Quad : MonoBehaviour {
 			// 要剪开，并且只剪开1刀
 			if (bUpDown) {
 				// 产生两片：上短下长；左短右长(顶上无交点，被割的2点+与地面的2个交点)
-				mf.mesh = GetQuadMesh (p [2], p [0], p [3], p [1], cut2, cut1);
+				mf.mesh = GetQuadMesh (p [0], p [3], p [1], p [2], cut2, cut1);
 			} else if (bLeftRight) {
 				// 产生两片：左短右长(无交点，上面割的2点+与右侧的2个交点)
-				mf.mesh = GetQuadMesh (p [0], p [1], p [2], p [3], cut3, cut4);
+				mf.mesh = GetQuadMesh (p [3], p [2], p [0], p [1], cut3, cut4);
 			}
 		} else {
 			// 在2端各有一个交点
