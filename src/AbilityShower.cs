@@ -32,9 +32,8 @@ public class AbilityShower : MonoBehaviour
 		// Returns early when both targets are unchanged, so the running animation is not
 		// restarted.
 		if (tBaseNum == num && tFixNum == fix) return;
-		// This builds a new iterator and stops nothing already running, so an older animation may
-		// keep going alongside the new one.
-		StopCoroutine(RefreshNum());
+		// Stops an older animation, so only the new one advances the shared timer.
+		StopAllCoroutines();
 		timeNumAni.x = 0;
 		timeNumAni.y = inTime;
 		tBaseNum = num;

@@ -122,8 +122,8 @@ public class CameraNinja : CameraBase
             hValue = 0.1f;
         }
 
-        // Keyboard pans only when a vertical and a horizontal key are both held.
-        if(0 != hValue && 0 != vValue)
+        // Keyboard pans while a vertical or a horizontal key is held, diagonally with both.
+        if(0 != hValue || 0 != vValue)
             MoveAlignViewPlane(hValue, vValue, 0.1f);
 
         // Touch pan only with exactly one touch outside UI, while the map exists and isn't

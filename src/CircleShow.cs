@@ -33,6 +33,7 @@ public class CircleShow : MonoBehaviour
 	{
 		timeAni.x = 0;
 		timeAni.y = time;
+		StopAllCoroutines();
 		StartCoroutine(UpdateCircle());
 	}
 

@@ -43,7 +43,7 @@ public class FlashAniShower : MonoBehaviour
 
 		gameObject.SetActive(false);
 		gameObject.SetActive(true);
-		// A count of exactly 10 matches no branch, so the look from the previous hit stays.
+		// Under 10, 10 to 20, 21 to 30 and over 30 each have their own look.
 		if (nowNum < 10)
 		{
 			blood2.SetActive(false);
@@ -61,7 +61,7 @@ public class FlashAniShower : MonoBehaviour
 			Num.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
 			Num.transform.localPosition = new Vector3(-25, 24);
 		}
-		else if (nowNum > 10 && nowNum <= 20)
+		else if (nowNum >= 10 && nowNum <= 20)
 		{
 			blood2.SetActive(false);
 			blood2.SetActive(true);

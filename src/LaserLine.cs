@@ -115,6 +115,7 @@ public class LaserLine : BulletObj
     public void StopMove()
     {
         spd = 0;
+        StopAllCoroutines();
         StartCoroutine(ShrinkLine());
     }
 
@@ -140,6 +141,7 @@ public class LaserLine : BulletObj
             }
             lineWidth = 0.25f * GD.GetInterRate(timeShrink, 1);
             UpdateMeshUv(GD.GetInterRate(timeShrink, 1));
+            UpdateMesh();
             yield return null;
         }
         

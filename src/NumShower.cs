@@ -10,6 +10,7 @@ public class NumShower : MonoBehaviour {
 	
 	private Vector2 timeChange;
 	private Vector2 timeSize;
+	private Coroutine numCo, scaleCo;
 	
 	public Text numTex;
 	
@@ -30,8 +31,9 @@ public class NumShower : MonoBehaviour {
 		timeSize.y = inTime;
 		
 		
-		
-		StartCoroutine(ScaleIE());
+		// A new pulse replaces a running one, so only one advances timeSize.
+		if (scaleCo != null) StopCoroutine(scaleCo);
+		scaleCo = StartCoroutine(ScaleIE());
 	}
 	
 	IEnumerator ScaleIE() {
@@ -79,7 +81,9 @@ public class NumShower : MonoBehaviour {
 		
 		// A coroutine cannot start on an inactive object, so the text then keeps its old value.
 		if (gameObject.activeSelf ) {
-			StartCoroutine(NumIE());
+			// Replaces a running count, so only one advances timeChange.
+			if (numCo != null) StopCoroutine(numCo);
+			numCo = StartCoroutine(NumIE());
 		}
 		
 		

@@ -103,13 +103,13 @@ public class NvRen : Enemy
             ResPool.Me.AddBattleEfx(9, nPos + new Vector3(-0.3f, -0.5f, 0));
         }
 
-        if (flagJieYin == false) {
+        if (flagJieYin == false && rate <= 0.653f) {
             flagJieYin = true;
             OpenJieYin();
         }
 
-        // The effect opens on the first frame of the attack and closes past 0.653, so it reopens
-        // on the next cycle after flagJieYin resets.
+        // The effect opens on the first frame of the attack and closes past 0.653, and stays
+        // closed until the next cycle starts the rate again.
         if (rate > 0.653f && flagJieYin) {
             flagJieYin = false;
             CloseJieYin();
