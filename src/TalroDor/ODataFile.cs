@@ -234,18 +234,11 @@ namespace TalroDor
 							dataList.Add(reader.ReadBytes(4));
 							break;
 						case DataTypeCode.String:
+						case DataTypeCode.ByteArray:
 							// Keeps the length prefix, so a loaded buffer reads and saves back like a
 							// freshly added one.
 							int length = reader.ReadInt32();
 							byte[] buf = new byte[length + 4];
-							System.BitConverter.GetBytes(length).CopyTo(buf, 0);
-							reader.ReadBytes(length).CopyTo(buf, 4);
-							dataList.Add(buf);
-							break;
-						
-						case DataTypeCode.ByteArray:
-							length = reader.ReadInt32();
-							buf = new byte[length + 4];
 							System.BitConverter.GetBytes(length).CopyTo(buf, 0);
 							reader.ReadBytes(length).CopyTo(buf, 4);
 							dataList.Add(buf);
