@@ -108,7 +108,7 @@ public class BlueNinja : Enemy {
 	{
 		if(other.name == "Player")
 		{
-			GameMgr.Me.PlayerHit(data[Chara.eAtk]);
+			GameMgr.Me.PlayerHit(data[eAtk]);
 		}
 	}
 

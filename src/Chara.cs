@@ -38,8 +38,8 @@ public class Chara : MonoBehaviour
 	protected float highOffset;	//just for naruto
 	protected Parabora track;
 	protected Vector2 timeMove;
-	public int NowAtk { get { return data[2]; } }
-	public int NowDef { get { return data[3]; } }
+	public int NowAtk { get { return data[eAtk]; } }
+	public int NowDef { get { return data[eDef]; } }
 	protected float freeState;
 	public Animator ani;
 	protected Transform rootTm;

@@ -210,11 +210,11 @@ public class Gui : Enemy
             // runs every frame past rate 0.5.
             if (flagHaveBullet)
             {
-                GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, 0, data[2]);
+                GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, 0, data[eAtk]);
                 Vector3 vOffsetTemp = new Vector3(0, GD.RandomFloat(-2.0f, 2.0f), 0);
                 // The second mace aims 2 left and 2 above the player and starts up to 2 units off
                 // vertically, so the two throws spread apart.
-                GameMgr.Me.AddBullet(nPos + PivotPos-vOffsetTemp, GameMgr.Me.PlayerPos+new Vector3(-2.0f,2,0), 0, data[2]);
+                GameMgr.Me.AddBullet(nPos + PivotPos-vOffsetTemp, GameMgr.Me.PlayerPos+new Vector3(-2.0f,2,0), 0, data[eAtk]);
                 maces[0].SetActive(false);
                 maces[1].SetActive(false);
                 flagHaveBullet = false;
@@ -336,7 +336,7 @@ public class Gui : Enemy
             flagClampInScreen = true;
         int addHp = base.AddPreHit(atk, hitWeak, pOffset,factor);
 
-        if (addHp < data[0] 
+        if (addHp < data[eNowHP] 
             && nowState == CharaState.stFall
             && nowState!=CharaState.stLeave)
         {
@@ -361,7 +361,7 @@ public class Gui : Enemy
     {
         if (other.name == "Player")
         {
-            GameMgr.Me.PlayerHit(data[2]);
+            GameMgr.Me.PlayerHit(data[eAtk]);
             Debug.Log("Hit player");
         }
     }

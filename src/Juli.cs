@@ -160,7 +160,7 @@ public class Juli : Enemy
         Debug.Log("4988============================ stone");
         if (flagHaveStone)
         {
-            GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, 1, data[2]);
+            GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, 1, data[eAtk]);
             flagHaveStone = false;
             stone.SetActive(false);
         }
@@ -244,7 +244,7 @@ public class Juli : Enemy
         {
             // Contact damage is 1.5 times the attack value, rounded down; for example, 5 becomes
             // 7.
-            GameMgr.Me.PlayerHit(Mathf.FloorToInt(data[2] * 1.5f));
+            GameMgr.Me.PlayerHit(Mathf.FloorToInt(data[eAtk] * 1.5f));
             Debug.Log("Hit player");
         }
     }

@@ -365,8 +365,8 @@ public class Kai : Enemy
                 hookObj.GrabLogic.FlagCanGrab = true;
 
                 // Two bullets, each aimed 2 units above the body with a random x offset.
-                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), 2, data[2]);
-                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), 2, data[2]);
+                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), 2, data[eAtk]);
+                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), 2, data[eAtk]);
                 Debug.Log("Shoot");
             }          
         }
@@ -491,7 +491,7 @@ public class Kai : Enemy
             {
                 Vector3 dir = SwordRoot.forward;
                 dir.z = 0;
-                GameMgr.Me.AddBullet(SwordRoot.position, SwordRoot.position - rootTm.forward * 15, 7, data[2]);
+                GameMgr.Me.AddBullet(SwordRoot.position, SwordRoot.position - rootTm.forward * 15, 7, data[eAtk]);
                 flagShootSpike = true;
                 spikeSpawned.SetActive(false);
                 shootStep++;
@@ -593,7 +593,7 @@ public class Kai : Enemy
         // grabAtkStep makes the damage and release happen once per grab, at 60%.
         if (stateRate > 0.6f && grabAtkStep ==0)
         {
-            StageMgr.Me.PlayerHit(data[2]);
+            StageMgr.Me.PlayerHit(data[eAtk]);
             grabAtkStep++;
             StageMgr.Me.ReleasePlayer();
         }
@@ -661,15 +661,15 @@ public class Kai : Enemy
     public override void GetHits()
     {
         // Hits are ignored when already dead or when no damage is pending.
-        if (data[0] < 1)
+        if (data[eNowHP] < 1)
             return;
         if (preDamage < 1)
             return;
-		data[0] -= preDamage;
+		data[eNowHP] -= preDamage;
         if (hpBar.FlagShow == false)
             hpBar.FlagShow = true;
         // Fraction of the starting HP; for example 450 of 1000 gives 0.45.
-        hpBar.SetTo((float)data[0] * 1.0f / data[1]);
+        hpBar.SetTo((float)data[eNowHP] * 1.0f / data[eMaxHP]);
         hitCt = 0;
         if (anchorFix != Vector3.zero)
         { 
@@ -683,9 +683,9 @@ public class Kai : Enemy
         preDamage = 0;
         // The death check comes first, so a killing blow never enters the final phase. The final
         // phase starts only once, for example at 299 of 1000.
-        if (data[0] < 1)
+        if (data[eNowHP] < 1)
             ChangeState(CharaState.stDie);
-        else if (data[0] < data[1] * 0.3f && flagFinalStep == false)
+        else if (data[eNowHP] < data[eMaxHP] * 0.3f && flagFinalStep == false)
         {            
             //final setp
             ResetAnchor();
@@ -771,7 +771,7 @@ public class Kai : Enemy
     {
         if (other.name == "Player")
         {
-            GameMgr.Me.PlayerHit(data[2]);
+            GameMgr.Me.PlayerHit(data[eAtk]);
         }
     }
 }

@@ -26,12 +26,12 @@ public class KuangRe : Enemy
         actionID = ac.ID;
         typeID = ac.TypeCode;
         int[] d = DataTransfer.ODB.GetEnemyData(ac.TypeCode);
-        // data[0] is HP and data[1] keeps its starting value. For example, base 100 with HpRate
+        // HP is scaled and data[eMaxHP] keeps its starting value. For example, base 100 with HpRate
         // 1.5 gives 150.
-        data[0] = Mathf.FloorToInt(d[1] * GameMgr.Me.HpRate);
-        data[1] = data[0];
-        data[2] = Mathf.FloorToInt(d[2] * GameMgr.Me.AtkRate);
-        data[3] = Mathf.FloorToInt(d[3] * GameMgr.Me.DefRate);
+        data[eNowHP] = Mathf.FloorToInt(d[1] * GameMgr.Me.HpRate);
+        data[eMaxHP] = data[eNowHP];
+        data[eAtk] = Mathf.FloorToInt(d[2] * GameMgr.Me.AtkRate);
+        data[eDef] = Mathf.FloorToInt(d[3] * GameMgr.Me.DefRate);
         NowPos = new Vector3(15, -4.5f, 15);
         startFrame = ac.Frame;
         timeMove.x = 0;
@@ -56,7 +56,7 @@ public class KuangRe : Enemy
             timeThrowBomb.x -= timeThrowBomb.y;
             Vector3 throwPos = nPos + new Vector3(0, 2, 0);
             // Bombs land 5 to 8 units left and 2 to 8 units up from the throw point.
-            GameMgr.Me.AddBullet(throwPos, throwPos + new Vector3(-GD.RandomFloat(5, 8), GD.RandomFloat(2, 8), 0), 2, data[2]);
+            GameMgr.Me.AddBullet(throwPos, throwPos + new Vector3(-GD.RandomFloat(5, 8), GD.RandomFloat(2, 8), 0), 2, data[eAtk]);
         }
 
         if (nPos.x < 6)
@@ -118,10 +118,10 @@ public class KuangRe : Enemy
             toBombPlayer.z = 0f;
             if (toBombPlayer.magnitude < 3 && StageMgr.Me.PlayerGrabStep == 0)
             {
-                GameMgr.Me.PlayerHit(data[2]);
+                GameMgr.Me.PlayerHit(data[eAtk]);
             }
             Debug.Log("Close Attack boom!");
-            data[0] = 0;
+            data[eNowHP] = 0;
             nPos = new Vector3(-20, 0, 0);
         }
     }

@@ -96,7 +96,7 @@ public class Lang : Enemy
         {
             ChangeState(CharaState.stNone);
             ClearMe();
-            data[0] = 0;
+            data[eNowHP] = 0;
         }
     }
     void OnTriggerEnter(Collider other)
@@ -106,7 +106,7 @@ public class Lang : Enemy
         if (other.name == "Player"&& flagAtkEnd==false)
         {
             flagAtkEnd = true;
-            GameMgr.Me.PlayerHit(Mathf.FloorToInt(data[2]));
+            GameMgr.Me.PlayerHit(Mathf.FloorToInt(data[eAtk]));
             Debug.Log("Hit player");
         }
     }

@@ -121,7 +121,7 @@ public class PangDun : Enemy
         if (tStep > atkStep && sign == 0)
         {
             Debug.Log("Get hit now.step:" + tStep);
-            StageMgr.Me.PlayerHitCombo(data[2] / 10);
+            StageMgr.Me.PlayerHitCombo(data[eAtk] / 10);
         }
         atkStep = tStep;
 	}
@@ -134,7 +134,7 @@ public class PangDun : Enemy
             if (sign == 0)
             {
                 StageMgr.Me.ReleasePlayer();
-                StageMgr.Me.PlayerHit(data[2], -rootTm.forward);
+                StageMgr.Me.PlayerHit(data[eAtk], -rootTm.forward);
             }
 		}
 	}

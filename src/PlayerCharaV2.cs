@@ -127,10 +127,10 @@ public class PlayerCharaV2 : Chara
 		// spawn.
 		timeInvincible.x = 1.5f;
 		timeInvincible.y = 1.5f;
-		data[0] = PlayerInfo.Me.NowMhpValue;
-		data[1] = PlayerInfo.Me.NowMhpValue;
-		data[2] = PlayerInfo.Me.NowAtkValue;
-		data[3] = PlayerInfo.Me.NowDefValue;
+		data[eNowHP] = PlayerInfo.Me.NowMhpValue;
+		data[eMaxHP] = PlayerInfo.Me.NowMhpValue;
+		data[eAtk] = PlayerInfo.Me.NowAtkValue;
+		data[eDef] = PlayerInfo.Me.NowDefValue;
 		
 		charaEn.x = PlayerInfo.Me.NowStaminaValue;
 		charaEn.y = PlayerInfo.Me.NowStaminaValue;
@@ -152,7 +152,7 @@ public class PlayerCharaV2 : Chara
 		// No input while grabbed or frozen, or once HP is gone.
 		if (grabStep > 0)
 			return;
-		if (data[0] < 1)
+		if (data[eNowHP] < 1)
 			return;
 		// A swipe must keep moving within 0.5 s of touch-down or it stops being accepted.
 		if (timeWaitAttack.x < timeWaitAttack.y) {
@@ -491,13 +491,13 @@ public class PlayerCharaV2 : Chara
         	// Defence can reduce a hit to 1 but never to 0.
         	if (damage < 1)
         		damage = 1;
-        	data[0] -= damage;
+        	data[eNowHP] -= damage;
             ResPool.Me.AddBattleEfx(3, nPos + new Vector3(GD.RandomFloat(-1, 1), GD.RandomFloat(1.5f, 3), -5));
 			// While grabbed, invincibility is skipped so crush ticks keep landing.
 			if (grabStep == 0)
 				Invincible();
 			flagBlink = true;
-			if (data[0] <= 0) {
+			if (data[eNowHP] <= 0) {
 				deadPos = nPos;
 				deadHiPos = deadPos + new Vector3(-5f, 4, 0);
 				deadP = MoveMgr.GetParabolaP(ref deadPos, ref deadHiPos);
@@ -512,7 +512,7 @@ public class PlayerCharaV2 : Chara
 			} else if (grabStep == 0) {
 	        	ChangeState(CharaState.stGetHit);
 			}
-            float tHp = data[0] * 1f / data[1];
+            float tHp = data[eNowHP] * 1f / data[eMaxHP];
             if (HpEvent != null) {
             	HpEvent(tHp);
             }
@@ -530,7 +530,7 @@ public class PlayerCharaV2 : Chara
 	public void Revive()
 	{
 		HitBody.enabled = true;
-		data[0] = data[1];
+		data[eNowHP] = data[eMaxHP];
 		PageBattle.ResetMt();
 
 		if (HpEvent != null) {
@@ -559,7 +559,7 @@ public class PlayerCharaV2 : Chara
     //受击结束
     public void GetHitEnd()
     {
-		if (data[0] > 0)
+		if (data[eNowHP] > 0)
         	ChangeState(CharaState.stStand);
     }
 

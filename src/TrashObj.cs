@@ -75,7 +75,7 @@ public class TrashObj : Enemy {
 	}	
 	/// <summary>
 	/// "tong" and "mao" drop parts and give a 50% chance of 10 or 100 money; any other name
-	/// explodes and hurts the player by data[2].
+	/// explodes and hurts the player by data[eAtk].
 	/// </summary>
 	protected override void DieProcess (ref float rate){
         if (DropItemName == "tong")
@@ -106,7 +106,7 @@ public class TrashObj : Enemy {
         else
         {
             var boom = ResPool.Me.AddBattleEfx(18, nPos - new Vector3(0, 0.5f, 0));
-            StageMgr.Me.PlayerHit(data[2]);
+            StageMgr.Me.PlayerHit(data[eAtk]);
         }
 	}
 	
@@ -120,8 +120,8 @@ public class TrashObj : Enemy {
 			timeMove.x=timeMove.y;
 			ChangeState(CharaState.stNone);
 			ClearMe();
-			// Zero in data[0] is written after ClearMe, so ClearMe cannot reset it.
-			data[0]=0;
+			// Zero in data[eNowHP] is written after ClearMe, so ClearMe cannot reset it.
+			data[eNowHP]=0;
 		}
 		nPos=MoveMgr.MoveHermit(ref fromPos,ref toPos,ref timeMove);			 
 		
