@@ -51,7 +51,7 @@ public class BlueNinja : Enemy {
 		if(rate > 0.8f && !attackBox.enabled)
 		{
 			EnableAttack();
-			ResPool.Me.AddBattleEfx(4, nPos + new Vector3(-1.5f, 0, -2));
+			ResPool.Me.AddBattleEfx(ResPool.EfxBladeSlash, nPos + new Vector3(-1.5f, 0, -2));
 			fallStartY = nPos.y;
 			ChangeState(CharaState.stFall);
 		}
@@ -73,9 +73,9 @@ public class BlueNinja : Enemy {
 
 	protected override void DieProcess(ref float rate){
 		SoundMnger.Me.PlaySoundEffect((int)SoundName.sndPuff);
-		EfxObj efx = ResPool.Me.AddBattleEfx(20, nPos);
+		EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartA, nPos);
 		(efx as PartDropper).VelocityUp();
-		efx = ResPool.Me.AddBattleEfx(21, nPos);
+		efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartB, nPos);
 		(efx as PartDropper).VelocityDown();
 	}
 

@@ -91,7 +91,7 @@ public class Bomb : BulletObj {
 		// is then parked off screen at (-13, 0, 15).
 		if (timeBomb.x > timeBomb.y * 3) {
 			flagLive = false;
-			ResPool.Me.AddBattleEfx(18, Pos + new Vector3(0, 0, -2f));
+			ResPool.Me.AddBattleEfx(ResPool.EfxBomb, Pos + new Vector3(0, 0, -2f));
 			
 			Vector3 fp = GameMgr.Me.PlayerPos - Pos;
 			fp.z = 0;

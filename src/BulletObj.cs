@@ -116,7 +116,7 @@ public class BulletObj : MonoBehaviour {
 				if (FlagCanHitGround && pos.y < (-4.5f)) {
 					pos.y = -4.5f;
 					nowSpd = 0;
-					ResPool.Me.AddBattleEfx(0, Pos);
+					ResPool.Me.AddBattleEfx(ResPool.EfxDust, Pos);
 					box.enabled = false;
 				} 
 			} 

@@ -123,7 +123,7 @@ public class Chara : MonoBehaviour
 			nPos.y = y;
 			// The landing effect fires only when y equals the ground target exactly.
 			if(y == (-4.5f + highOffset))
-				ResPool.Me.AddBattleEfx(0, nPos - new Vector3(0, highOffset, 0));
+				ResPool.Me.AddBattleEfx(ResPool.EfxDust, nPos - new Vector3(0, highOffset, 0));
 		}
 		FallProcess(ref stateRate);
 	}

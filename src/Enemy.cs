@@ -147,7 +147,7 @@ public class Enemy : Chara {
         }
         hpBar.SetTo(data[eNowHP] * 1f / data[eMaxHP]);
 		hitCt = 0;
-        ResPool.Me.AddBattleEfx(10, nPos + new Vector3(0,0,-10) + PivotPos);
+        ResPool.Me.AddBattleEfx(ResPool.EfxHitEfxSpark, nPos + new Vector3(0,0,-10) + PivotPos);
 		preDamage = 0;
 		if(data[eNowHP] < 1)
 			ChangeState(CharaState.stDie);

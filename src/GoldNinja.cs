@@ -65,9 +65,9 @@ public class GoldNinja : Enemy {
     {
         SoundMnger.Me.PlaySoundEffect((int)SoundName.sndPuff);
         Vector3 pien = nPos + Vector3.up * 1.5f;
-		EfxObj efx = ResPool.Me.AddBattleEfx(20, pien);
+		EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartA, pien);
 		(efx as PartDropper).VelocityUp();
-		efx = ResPool.Me.AddBattleEfx(21, pien);
+		efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartB, pien);
 		(efx as PartDropper).VelocityDown();
 	}
 
@@ -77,7 +77,7 @@ public class GoldNinja : Enemy {
     public override void GetHits()
     {
         PlayerInfo.Me.Money += money;
-        ResPool.Me.AddBattleEfx(46, nPos + new Vector3(0.5f, 2.2f, 0));
+        ResPool.Me.AddBattleEfx(ResPool.EfxCoins, nPos + new Vector3(0.5f, 2.2f, 0));
         num++;
         if (num >= count)
             ChangeState(CharaState.stDie);

@@ -134,7 +134,7 @@ public class Gui : Enemy
                 // Otherwise landing never triggers.
                 if (yPos == -4.5f)
                 {
-                    ResPool.Me.AddBattleEfx(0, nPos);
+                    ResPool.Me.AddBattleEfx(ResPool.EfxDust, nPos);
                     ChangeState(CharaState.stLanding);
                     flagArmor = false;
                 }
@@ -210,11 +210,11 @@ public class Gui : Enemy
             // runs every frame past rate 0.5.
             if (flagHaveBullet)
             {
-                GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, 0, data[eAtk]);
+                GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, BulletMgr.BulletMace, data[eAtk]);
                 Vector3 vOffsetTemp = new Vector3(0, GD.RandomFloat(-2.0f, 2.0f), 0);
                 // The second mace aims 2 left and 2 above the player and starts up to 2 units off
                 // vertically, so the two throws spread apart.
-                GameMgr.Me.AddBullet(nPos + PivotPos-vOffsetTemp, GameMgr.Me.PlayerPos+new Vector3(-2.0f,2,0), 0, data[eAtk]);
+                GameMgr.Me.AddBullet(nPos + PivotPos-vOffsetTemp, GameMgr.Me.PlayerPos+new Vector3(-2.0f,2,0), BulletMgr.BulletMace, data[eAtk]);
                 maces[0].SetActive(false);
                 maces[1].SetActive(false);
                 flagHaveBullet = false;
@@ -289,8 +289,8 @@ public class Gui : Enemy
     {
         // Moves the effects 2 toward the camera so they draw in front of the body.
         hitPos += new Vector3(0, 0, -2);
-        ResPool.Me.AddBattleEfx(6, hitPos);
-        ResPool.Me.AddBattleEfx(5, hitPos);
+        ResPool.Me.AddBattleEfx(ResPool.EfxHitSpark, hitPos);
+        ResPool.Me.AddBattleEfx(ResPool.EfxHitSun, hitPos);
         SoundMnger.Me.PlaySoundEffect(56);
         ChangeState(CharaState.stDef);
         rayDir.z = 0;
@@ -369,9 +369,9 @@ public class Gui : Enemy
     protected override void DieProcess(ref float rate)
     {
         SoundMnger.Me.PlaySoundEffect(61);
-        PartDropper obj = ResPool.Me.AddBattleEfx(22, nPos + PivotPos) as PartDropper;
+        PartDropper obj = ResPool.Me.AddBattleEfx(ResPool.EfxGuiPartA, nPos + PivotPos) as PartDropper;
         obj.VelocityUp();
-        obj = ResPool.Me.AddBattleEfx(23, nPos) as PartDropper;
+        obj = ResPool.Me.AddBattleEfx(ResPool.EfxGuiPartB, nPos) as PartDropper;
         obj.VelocityDown();
     }
 }

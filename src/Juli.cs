@@ -66,10 +66,10 @@ public class Juli : Enemy
                 // dashes only reactivate them.
                 if (smokeObj == null)
                 {
-                    smokeObj = ResPool.Me.AddBattleEfx(14, nPos);
+                    smokeObj = ResPool.Me.AddBattleEfx(ResPool.EfxMoveSmoke, nPos);
                     smokeObj.transform.parent = rootTm;
                     smokeObj.transform.localPosition = Vector3.zero;
-                    whirlObj = ResPool.Me.AddBattleEfx(16, nPos);
+                    whirlObj = ResPool.Me.AddBattleEfx(ResPool.EfxWhirlWind, nPos);
                     whirlObj.transform.parent = rootTm;
                     whirlObj.transform.localPosition = Vector3.zero;
                     whirlObj.transform.localRotation = Quaternion.Euler(10, 0, 0);
@@ -160,7 +160,7 @@ public class Juli : Enemy
         Debug.Log("4988============================ stone");
         if (flagHaveStone)
         {
-            GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, 1, data[eAtk]);
+            GameMgr.Me.AddBullet(nPos + PivotPos, GameMgr.Me.PlayerPos, BulletMgr.BulletStone, data[eAtk]);
             flagHaveStone = false;
             stone.SetActive(false);
         }
@@ -232,9 +232,9 @@ public class Juli : Enemy
 
     protected override void DieProcess(ref float rate)
     {
-        PartDropper obj = ResPool.Me.AddBattleEfx(24, nPos + PivotPos) as PartDropper;
+        PartDropper obj = ResPool.Me.AddBattleEfx(ResPool.EfxJuliPartA, nPos + PivotPos) as PartDropper;
         obj.VelocityUp();
-        obj = ResPool.Me.AddBattleEfx(25, nPos) as PartDropper;
+        obj = ResPool.Me.AddBattleEfx(ResPool.EfxJuliPartB, nPos) as PartDropper;
         obj.VelocityDown();
     }
 

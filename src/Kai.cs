@@ -309,7 +309,7 @@ public class Kai : Enemy
             {
                 attackBox.enabled = true;
 
-                EfxObj efx = ResPool.Me.AddBattleEfx(17, nPos + new Vector3(0, 0, -3)); //Efx
+                EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxBossSlash, nPos + new Vector3(0, 0, -3)); //Efx
                 // TrackingProcess sets z to 1 when the player is left at striking range, so the
                 // effect is mirrored in x to match.
                 if (transform.localScale.z == 1)
@@ -365,8 +365,8 @@ public class Kai : Enemy
                 hookObj.GrabLogic.FlagCanGrab = true;
 
                 // Two bullets, each aimed 2 units above the body with a random x offset.
-                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), 2, data[eAtk]);
-                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), 2, data[eAtk]);
+                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), BulletMgr.BulletBomb, data[eAtk]);
+                GameMgr.Me.AddBullet(rootTm.position, rootTm.position + Vector3.up * 2 + new Vector3(GD.RandomFloat(-2, 1), 0, 0), BulletMgr.BulletBomb, data[eAtk]);
                 Debug.Log("Shoot");
             }          
         }
@@ -491,7 +491,7 @@ public class Kai : Enemy
             {
                 Vector3 dir = SwordRoot.forward;
                 dir.z = 0;
-                GameMgr.Me.AddBullet(SwordRoot.position, SwordRoot.position - rootTm.forward * 15, 7, data[eAtk]);
+                GameMgr.Me.AddBullet(SwordRoot.position, SwordRoot.position - rootTm.forward * 15, BulletMgr.BulletKaiSpike, data[eAtk]);
                 flagShootSpike = true;
                 spikeSpawned.SetActive(false);
                 shootStep++;
@@ -673,11 +673,11 @@ public class Kai : Enemy
         hitCt = 0;
         if (anchorFix != Vector3.zero)
         { 
-            ResPool.Me.AddBattleEfx(10, rootTm.position + new Vector3(0, 0, -2));
+            ResPool.Me.AddBattleEfx(ResPool.EfxHitEfxSpark, rootTm.position + new Vector3(0, 0, -2));
         }
         else
         {
-            ResPool.Me.AddBattleEfx(10, nPos + new Vector3(0, 0, -10) + PivotPos);
+            ResPool.Me.AddBattleEfx(ResPool.EfxHitEfxSpark, nPos + new Vector3(0, 0, -10) + PivotPos);
         }
 
         preDamage = 0;
@@ -699,10 +699,10 @@ public class Kai : Enemy
     }
     protected override void DieProcess(ref float rate)
 	{
-		EfxObj df = ResPool.Me.AddBattleEfx(38, nPos + PivotPos);
+		EfxObj df = ResPool.Me.AddBattleEfx(ResPool.EfxKaiPartA, nPos + PivotPos);
 		PartDropper pd = df as PartDropper;
 		pd.VelocityUp();
-		df = ResPool.Me.AddBattleEfx(39, nPos);
+		df = ResPool.Me.AddBattleEfx(ResPool.EfxKaiPartB, nPos);
 		pd = df as PartDropper;
 		pd.VelocityDown();
 	}

@@ -206,7 +206,7 @@ public class KaiHook : MonoBehaviour {
 				flagGrabbed = true;
 				
 				tm.position = AttackObj.position;
-				ResPool.Me.AddBattleEfx(15, tm.position);
+				ResPool.Me.AddBattleEfx(ResPool.EfxHookGacha, tm.position);
 				
 				AttackObj.localPosition = Vector3.zero;
 				RopeObj.localPosition = -nPos;

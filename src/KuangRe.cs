@@ -56,7 +56,7 @@ public class KuangRe : Enemy
             timeThrowBomb.x -= timeThrowBomb.y;
             Vector3 throwPos = nPos + new Vector3(0, 2, 0);
             // Bombs land 5 to 8 units left and 2 to 8 units up from the throw point.
-            GameMgr.Me.AddBullet(throwPos, throwPos + new Vector3(-GD.RandomFloat(5, 8), GD.RandomFloat(2, 8), 0), 2, data[eAtk]);
+            GameMgr.Me.AddBullet(throwPos, throwPos + new Vector3(-GD.RandomFloat(5, 8), GD.RandomFloat(2, 8), 0), BulletMgr.BulletBomb, data[eAtk]);
         }
 
         if (nPos.x < 6)
@@ -110,7 +110,7 @@ public class KuangRe : Enemy
         {
             ClearMe();
             
-            ResPool.Me.AddBattleEfx(18, nPos + PivotPos);
+            ResPool.Me.AddBattleEfx(ResPool.EfxBomb, nPos + PivotPos);
             BombDieProcess();
 
             //attack logic
@@ -141,30 +141,30 @@ public class KuangRe : Enemy
     }
     private void BombDieProcess()
     {
-		EfxObj df = ResPool.Me.AddBattleEfx(28, nPos + PivotPos);
+		EfxObj df = ResPool.Me.AddBattleEfx(ResPool.EfxKuangReSuiPart1, nPos + PivotPos);
 		PartDropper pd = df as PartDropper;
 		pd.ChangeVelocity(new Vector3(-1, 0.2f, 0)*0.1f);
-		df = ResPool.Me.AddBattleEfx(29, nPos);
+		df = ResPool.Me.AddBattleEfx(ResPool.EfxKuangReSuiPart2, nPos);
 		pd = df as PartDropper;
 		pd.ChangeVelocity(new Vector3(1, -0.15f, 0)*0.1f);
-		df = ResPool.Me.AddBattleEfx(30, nPos);
+		df = ResPool.Me.AddBattleEfx(ResPool.EfxKuangReSuiPart3, nPos);
 		pd = df as PartDropper;
 		pd.ChangeVelocity(new Vector3(0.3f, 0.5f, 0) * 0.1f);
-		df = ResPool.Me.AddBattleEfx(31, nPos);
+		df = ResPool.Me.AddBattleEfx(ResPool.EfxKuangReSuiPart4, nPos);
 		pd = df as PartDropper;
 		pd.ChangeVelocity(new Vector3(-0.3f, 0.5f, 0) * 0.1f);
-		df = ResPool.Me.AddBattleEfx(32, nPos);
+		df = ResPool.Me.AddBattleEfx(ResPool.EfxKuangReSuiPart5, nPos);
 		pd = df as PartDropper;
 		pd.ChangeVelocity(new Vector3(0.5f, -0.5f, 0) * 0.1f);
         
 	}
 	protected override void DieProcess(ref float rate)
 	{
-		EfxObj df = ResPool.Me.AddBattleEfx(26, nPos + PivotPos);
+		EfxObj df = ResPool.Me.AddBattleEfx(ResPool.EfxKuangRePartA, nPos + PivotPos);
 		PartDropper pd = df as PartDropper;
 		pd.VelocityUp();
 		
-		df = ResPool.Me.AddBattleEfx(27, nPos);
+		df = ResPool.Me.AddBattleEfx(ResPool.EfxKuangRePartB, nPos);
 		pd = df as PartDropper;
 		pd.VelocityDown();
 	}

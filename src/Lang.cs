@@ -113,10 +113,10 @@ public class Lang : Enemy
     protected override void DieProcess(ref float rate)
 	{
 		SoundMnger.Me.PlaySoundEffect(SE.PBall_hithard);
-		EfxObj df = ResPool.Me.AddBattleEfx(33, nPos + PivotPos);
+		EfxObj df = ResPool.Me.AddBattleEfx(ResPool.EfxLangPartA, nPos + PivotPos);
 		PartDropper pd = df as PartDropper;
 		pd.VelocityUp();
-		df = ResPool.Me.AddBattleEfx(34, nPos);
+		df = ResPool.Me.AddBattleEfx(ResPool.EfxLangPartB, nPos);
 		pd = df as PartDropper;
 		pd.VelocityDown();
 	}

@@ -83,7 +83,7 @@ public class NvRen : Enemy
                 toList.Add(to);
 
                 // Damage 0: a warning marker on the same path the real blade will take.
-                GameMgr.Me.AddBullet(from, to, 3, 0);
+                GameMgr.Me.AddBullet(from, to, BulletMgr.BulletLaserRay, 0);
             }
            
             flagSpelling = true;
@@ -94,13 +94,13 @@ public class NvRen : Enemy
         // After the volley, the caster blinks to a random spot and restarts stAttack1, which
         // re-arms the volley window.
         if (rate > 0.8f && !flagSpellEnd) {
-            ResPool.Me.AddBattleEfx(11, NowPos + new Vector3(0, 2f, 0));
+            ResPool.Me.AddBattleEfx(ResPool.EfxTeleport, NowPos + new Vector3(0, 2f, 0));
             // RandomFloat takes its bounds in either order, so (3, -3.5) gives -3.5 to 3.
             NowPos = new Vector3(GD.RandomFloat(-8, 8), GD.RandomFloat(3, -3.5f), 15);
             ChangeState(CharaState.stAttack1);
             flagSpelling = false;
             flagSpellEnd = true;
-            ResPool.Me.AddBattleEfx(9, nPos + new Vector3(-0.3f, -0.5f, 0));
+            ResPool.Me.AddBattleEfx(ResPool.EfxSmoke, nPos + new Vector3(-0.3f, -0.5f, 0));
         }
 
         if (flagJieYin == false && rate <= 0.653f) {
@@ -135,7 +135,7 @@ public class NvRen : Enemy
         {
             Debug.Log("Add a kunai !");
 
-            GameMgr.Me.AddBullet(fromList[i], toList[i], 5, NowAtk);
+            GameMgr.Me.AddBullet(fromList[i], toList[i], BulletMgr.BulletKunai, NowAtk);
             yield return null;
         }
     }
@@ -191,10 +191,10 @@ public class NvRen : Enemy
 	protected override void DieProcess (ref float rate)
 	{
 		SoundMnger.Me.PlaySoundEffect(27);
-		var pt = ResPool.Me.AddBattleEfx(40, nPos + PivotPos) as PartDropper;
+		var pt = ResPool.Me.AddBattleEfx(ResPool.EfxNvRenA, nPos + PivotPos) as PartDropper;
 		pt.VelocityUp();
 		
-		pt = ResPool.Me.AddBattleEfx(41, nPos) as PartDropper;
+		pt = ResPool.Me.AddBattleEfx(ResPool.EfxNvRenB, nPos) as PartDropper;
 		pt.VelocityDown();
 	}
 }

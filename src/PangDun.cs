@@ -181,10 +181,10 @@ public class PangDun : Enemy
 	protected override void DieProcess (ref float rate)
 	{
 		SoundMnger.Me.PlaySoundEffect(25);
-		var pt = ResPool.Me.AddBattleEfx(35, nPos + PivotPos) as PartDropper;
+		var pt = ResPool.Me.AddBattleEfx(ResPool.EfxPangDunA, nPos + PivotPos) as PartDropper;
 		pt.VelocityUp();
 
-		pt = ResPool.Me.AddBattleEfx(36, nPos) as PartDropper;
+		pt = ResPool.Me.AddBattleEfx(ResPool.EfxPangDunB, nPos) as PartDropper;
 		pt.VelocityDown();
 	}
 }

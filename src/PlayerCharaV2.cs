@@ -306,9 +306,9 @@ public class PlayerCharaV2 : Chara
 	{
 		if (flagShowEfx) {
 			if (NowPos.y > -4.5f)
-				ResPool.Me.AddBattleEfx(11, NowPos + new Vector3(0, 3f, 0));
+				ResPool.Me.AddBattleEfx(ResPool.EfxTeleport, NowPos + new Vector3(0, 3f, 0));
 			else
-				ResPool.Me.AddBattleEfx(0, NowPos + new Vector3(0, 0, 0));
+				ResPool.Me.AddBattleEfx(ResPool.EfxDust, NowPos + new Vector3(0, 0, 0));
             SoundMnger.Me.PlaySoundEffect(57);
 		}
 
@@ -318,10 +318,10 @@ public class PlayerCharaV2 : Chara
 		attackLastPos = attackFrom;
         attackTo = attackFrom;
         attackDir = Vector3.zero;
-        ResPool.Me.AddBattleEfx(9, nPos + new Vector3(-0.3f, -0.5f, 0));
+        ResPool.Me.AddBattleEfx(ResPool.EfxSmoke, nPos + new Vector3(-0.3f, -0.5f, 0));
 		if (flagShowEfx) {
-			ResPool.Me.AddBattleEfx(7, nPos);		
-			chargeSteam = ResPool.Me.AddBattleEfx(8, nPos);
+			ResPool.Me.AddBattleEfx(ResPool.EfxChargeRing, nPos);		
+			chargeSteam = ResPool.Me.AddBattleEfx(ResPool.EfxChargeSteam, nPos);
 		}
 		flagAttacking = false;
 		ChangeState(CharaState.stAttack1); 
@@ -384,7 +384,7 @@ public class PlayerCharaV2 : Chara
 				Scale = new Vector3(-1,1,1);
 			// The third hit onward in one slash adds a streak aligned with the slash direction.
 			if(attackHits > 2) {
-				var aid0 = (EfxObj)ResPool.Me.AddBattleEfx(13, nPos);
+				var aid0 = (EfxObj)ResPool.Me.AddBattleEfx(ResPool.EfxMultiHits, nPos);
 				aid0.transform.rotation = Quaternion.LookRotation(attackTo - attackFrom) 
 					* Quaternion.Euler(0, -90, 0);
 			}
@@ -492,7 +492,7 @@ public class PlayerCharaV2 : Chara
         	if (damage < 1)
         		damage = 1;
         	data[eNowHP] -= damage;
-            ResPool.Me.AddBattleEfx(3, nPos + new Vector3(GD.RandomFloat(-1, 1), GD.RandomFloat(1.5f, 3), -5));
+            ResPool.Me.AddBattleEfx(ResPool.EfxPlayerBlood, nPos + new Vector3(GD.RandomFloat(-1, 1), GD.RandomFloat(1.5f, 3), -5));
 			// While grabbed, invincibility is skipped so crush ticks keep landing.
 			if (grabStep == 0)
 				Invincible();
@@ -541,7 +541,7 @@ public class PlayerCharaV2 : Chara
 		rootTm.rotation = Quaternion.identity;
 		ToFall();
 		StartCoroutine(EnRecovery());
-		ResPool.Me.AddBattleEfx(1, nPos + PivotPos);
+		ResPool.Me.AddBattleEfx(ResPool.EfxWoodPuppet, nPos + PivotPos);
 		Debug.Log("mikawari");
 	}
 

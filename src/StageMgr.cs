@@ -759,7 +759,7 @@ public class StageMgr: MonoBehaviour {
 
 		if (Input.GetKeyUp (KeyCode.Space)) {
 			for (int i = 0; i < 1; i++) {
-				bulletMgr.AddBullet (Vector3.zero, new Vector3 (GD.RandomFloat (-1f, 1f), GD.RandomFloat (-1f, 1f), 0f), 6, 1);
+				bulletMgr.AddBullet (Vector3.zero, new Vector3 (GD.RandomFloat (-1f, 1f), GD.RandomFloat (-1f, 1f), 0f), BulletMgr.BulletKaiHook, 1);
 			}
 		}
 

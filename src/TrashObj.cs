@@ -80,32 +80,32 @@ public class TrashObj : Enemy {
 	protected override void DieProcess (ref float rate){
         if (DropItemName == "tong")
         {
-            EfxObj efx = ResPool.Me.AddBattleEfx(42, nPos + PivotPos);
+            EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxTongPartA, nPos + PivotPos);
             ((efx as PartDropper)).VelocityUp();
-            efx = ResPool.Me.AddBattleEfx(43, nPos);
+            efx = ResPool.Me.AddBattleEfx(ResPool.EfxTongPartB, nPos);
             ((efx as PartDropper)).VelocityDown();
             // Random.Range with int bounds excludes the max, so this is a 1 in 2 roll.
             if (UnityEngine.Random.Range(0, 2) == 1)
             {
                 PlayerInfo.Me.Money += 10;
-                ResPool.Me.AddBattleEfx(19, nPos);
+                ResPool.Me.AddBattleEfx(ResPool.EfxOneCoin, nPos);
             }
         }
         else if (DropItemName == "mao")
         {
-            EfxObj efx = ResPool.Me.AddBattleEfx(44, nPos + PivotPos);
+            EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxMaoPartA, nPos + PivotPos);
             (efx as PartDropper).VelocityUp();
-            efx = ResPool.Me.AddBattleEfx(45, nPos);
+            efx = ResPool.Me.AddBattleEfx(ResPool.EfxMaoPartB, nPos);
             (efx as PartDropper).VelocityDown();
             if (UnityEngine.Random.Range(0, 2) == 1)
             {
                 PlayerInfo.Me.Money += 100;
-                ResPool.Me.AddBattleEfx(46, nPos);
+                ResPool.Me.AddBattleEfx(ResPool.EfxCoins, nPos);
             }
         }
         else
         {
-            var boom = ResPool.Me.AddBattleEfx(18, nPos - new Vector3(0, 0.5f, 0));
+            var boom = ResPool.Me.AddBattleEfx(ResPool.EfxBomb, nPos - new Vector3(0, 0.5f, 0));
             StageMgr.Me.PlayerHit(data[eAtk]);
         }
 	}
