@@ -67,13 +67,13 @@ public class Enemy : Chara {
 		typeID = ac.TypeCode;
 		startFrame = ac.Frame;
 		int[] cData = DataTransfer.ODB.GetEnemyData(ac.TypeCode);
-		// HP sits at cData[1], Atk and Def at cData[2] and cData[3] (EnemyTable's columns). HP is
-		// scaled, floored and kept at least 1 so the enemy is Live on spawn, e.g. 10 * 0.95 gives 9.
-		data[eNowHP] = Mathf.FloorToInt(cData[eNowHP + 1] * GameMgr.Me.HpRate);
+		// HP is scaled, floored and kept at least 1 so the enemy is Live on spawn, e.g. 10 * 0.95
+		// gives 9.
+		data[eNowHP] = Mathf.FloorToInt(cData[DataTransfer.EnemyTable.ColHP] * GameMgr.Me.HpRate);
 		if(data[eNowHP] < 1) data[eNowHP] = 1;
 		data[eMaxHP] = data[eNowHP];
-		data[eAtk] = Mathf.FloorToInt(cData[eAtk] * GameMgr.Me.AtkRate);
-		data[eDef] = Mathf.FloorToInt(cData[eDef] * GameMgr.Me.DefRate);
+		data[eAtk] = Mathf.FloorToInt(cData[DataTransfer.EnemyTable.ColAtk] * GameMgr.Me.AtkRate);
+		data[eDef] = Mathf.FloorToInt(cData[DataTransfer.EnemyTable.ColDef] * GameMgr.Me.DefRate);
 		ChangeColor(new Color(0.5f, 0.5f, 0.5f), 0f);
 		attackBox = GetComponent<BoxCollider>();
 		attackBox.enabled = false;

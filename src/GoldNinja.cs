@@ -27,9 +27,9 @@ public class GoldNinja : Enemy {
         NowPos = track.Evaluate(0, timeMove.y);
         flagCanHit = true;
         ChangeState(CharaState.stGetIn);
-        // Payout per hit and hits to kill come from enemy data columns 7 and 3.
-        money = DataTransfer.ODB.GetEnemyData(typeID, 7);
-        count = DataTransfer.ODB.GetEnemyData(typeID, 3);
+        // Payout per hit and hits to kill come from the enemy's Money and Def columns.
+        money = DataTransfer.ODB.GetEnemyData(typeID, DataTransfer.EnemyTable.ColMoney);
+        count = DataTransfer.ODB.GetEnemyData(typeID, DataTransfer.EnemyTable.ColDef);
         num = 0;
         isBack = false;
 	}

@@ -28,10 +28,10 @@ public class KuangRe : Enemy
         int[] d = DataTransfer.ODB.GetEnemyData(ac.TypeCode);
         // HP is scaled and data[eMaxHP] keeps its starting value. For example, base 100 with HpRate
         // 1.5 gives 150.
-        data[eNowHP] = Mathf.FloorToInt(d[1] * GameMgr.Me.HpRate);
+        data[eNowHP] = Mathf.FloorToInt(d[DataTransfer.EnemyTable.ColHP] * GameMgr.Me.HpRate);
         data[eMaxHP] = data[eNowHP];
-        data[eAtk] = Mathf.FloorToInt(d[2] * GameMgr.Me.AtkRate);
-        data[eDef] = Mathf.FloorToInt(d[3] * GameMgr.Me.DefRate);
+        data[eAtk] = Mathf.FloorToInt(d[DataTransfer.EnemyTable.ColAtk] * GameMgr.Me.AtkRate);
+        data[eDef] = Mathf.FloorToInt(d[DataTransfer.EnemyTable.ColDef] * GameMgr.Me.DefRate);
         NowPos = new Vector3(15, -4.5f, 15);
         startFrame = ac.Frame;
         timeMove.x = 0;

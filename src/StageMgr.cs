@@ -322,13 +322,13 @@ public class StageMgr: MonoBehaviour {
 	{
 		killCounter++;
 		int[] enemyStat = DataTransfer.ODB.GetEnemyData (enemyType);
-		// Enemy data slots 6, 7 and 8 hold base exp, money and score, each scaled and floored.
-		killGainExp += Mathf.FloorToInt (enemyStat[6] * DataTransfer.ODB.NowStageExpRate);
-		killGainMoney += Mathf.FloorToInt (enemyStat[7] * DataTransfer.ODB.NowStageMoneyRate);
+		// Base exp, money and score, each scaled and floored.
+		killGainExp += Mathf.FloorToInt (enemyStat[DataTransfer.EnemyTable.ColExp] * DataTransfer.ODB.NowStageExpRate);
+		killGainMoney += Mathf.FloorToInt (enemyStat[DataTransfer.EnemyTable.ColMoney] * DataTransfer.ODB.NowStageMoneyRate);
 		PageBattle.Me.ShowKill (killCounter);
 		PageBattle.Me.ChangeKillAddition ();
 		PageBattle.Me.ChangeComboAddition ();
-		stageScore += Mathf.FloorToInt (enemyStat [8] * PageBattle.Me.GetScoreRate ());
+		stageScore += Mathf.FloorToInt (enemyStat [DataTransfer.EnemyTable.ColScore] * PageBattle.Me.GetScoreRate ());
 		PageBattle.Me.ScoreChange(stageScore);
 	}
 
@@ -639,8 +639,8 @@ public class StageMgr: MonoBehaviour {
         {
 			int skillLevel = PlayerInfo.Me.GetSkillList()[5002];
 			int[] skillDatas = DataTransfer.ODB.GetSkillDatas(5002, skillLevel);
-			// The skill data slot holds a percentage; for example, 50 becomes a factor of 0.5.
-			parryHitFactor = skillDatas[6] * 0.01f;
+			// The Damage column holds a percentage; for example, 50 becomes a factor of 0.5.
+			parryHitFactor = skillDatas[DataTransfer.SkillAttributeTable.ColDamage] * 0.01f;
         }
 	}
 
@@ -850,12 +850,12 @@ public class StageMgr: MonoBehaviour {
 
 	public void UseBattleItem(int[] datas)
 	{
-		pExpRate = GetRate (datas[5]);
-		pAtkRate = GetRate (datas[6]);
-		pDefRate = GetRate (datas[7]);
-		pHpRate = GetRate (datas[8]);
-		pStaminaRate = GetRate (datas[9]);
-		pRageRate = GetRate (datas[10]);
+		pExpRate = GetRate (datas[ItemTable.ColExpFix]);
+		pAtkRate = GetRate (datas[ItemTable.ColAtkFix]);
+		pDefRate = GetRate (datas[ItemTable.ColDefFix]);
+		pHpRate = GetRate (datas[ItemTable.ColHpFix]);
+		pStaminaRate = GetRate (datas[ItemTable.ColStaminaFix]);
+		pRageRate = GetRate (datas[ItemTable.ColRageFix]);
 	}
 
 	private float GetRate(int value)
