@@ -74,9 +74,9 @@ public class Chara : MonoBehaviour
 		data = new int[eTotalCt];
 		// Placeholder stats until a spawn overwrites them. InitMe runs last so subclass settings
 		// override these defaults.
-		data[eNowHP] = eTotalCt;
-		data[eMaxHP] = eTotalCt;
-		data[eAtk] = eTotalCt;
+		data[eNowHP] = 10;
+		data[eMaxHP] = 10;
+		data[eAtk] = 10;
 		data[eDef] = 5;
 		InitMe();
 	}

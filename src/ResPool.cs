@@ -107,7 +107,7 @@ public class ResPool : MonoBehaviour
 
 		for (int i = 0; i < 5; ++i)
 			AddPreEfx (EfxDust);
-		for (int i = 0; i < EfxHitEfxSpark; ++i)
+		for (int i = 0; i < 10; ++i)
 			AddPreEfx (EfxHitEfxSpark);
 
 		for (int i = 0; i < 5; ++i)
