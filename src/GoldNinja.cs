@@ -64,10 +64,10 @@ public class GoldNinja : Enemy {
 	protected override void DieProcess(ref float rate)
     {
         SoundMnger.Me.PlaySoundEffect((int)SoundName.sndPuff);
-        Vector3 pien = nPos + Vector3.up * 1.5f;
-		EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartA, pien);
+        Vector3 efxPos = nPos + Vector3.up * 1.5f;
+		EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartA, efxPos);
 		(efx as PartDropper).VelocityUp();
-		efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartB, pien);
+		efx = ResPool.Me.AddBattleEfx(ResPool.EfxBNinjaPartB, efxPos);
 		(efx as PartDropper).VelocityDown();
 	}
 

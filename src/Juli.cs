@@ -26,7 +26,7 @@ public class Juli : Enemy
     {
         base.InitMe();
         stateUpdates.Add(CharaState.stRun, RunProcess);
-        stateUpdates.Add(CharaState.stTaunt, TauteProcess);
+        stateUpdates.Add(CharaState.stTaunt, TauntProcess);
         stateUpdates.Add(CharaState.stRunNoStone, RunProcess);
         scrSize = 16;
         PivotPos = new Vector3(0, 3, 0);
@@ -116,7 +116,7 @@ public class Juli : Enemy
         ChangeState(CharaState.stRunNoStone);
     }
     
-    void TauteProcess()
+    void TauntProcess()
     {
         if (stateRate > 0.7f)
         {

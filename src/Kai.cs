@@ -53,7 +53,7 @@ public class Kai : Enemy
         stateUpdates.Add(CharaState.stSkyFall, SkyFallProcess);
         stateUpdates.Add(CharaState.stGrabAtk, GrabAtkProcess);
         stateUpdates.Add(CharaState.stKaiMove, MoveProcess);
-        stateUpdates.Add(CharaState.stFinalSwitch, FinalSwitchPreocess);
+        stateUpdates.Add(CharaState.stFinalSwitch, FinalSwitchProcess);
         stateUpdates.Add(CharaState.stKaiTracking, TrackingProcess);
         PivotPos = Vector3.zero;
         barPosOffset = new Vector3(-1.25f, 4.5f, 0);
@@ -116,7 +116,7 @@ public class Kai : Enemy
             }
             else
             {
-                DesideAtk();
+                DecideAtk();
             }
         }
     }
@@ -147,10 +147,10 @@ public class Kai : Enemy
             case 0:
                 transform.localPosition = NowPos - ArmRoot.position;
                 Vector3 hookTargetPos = new Vector3(4, 5, 15) ;
-                Vector3 tv3 = hookTargetPos - ArmRoot.position;
+                Vector3 throwDir = hookTargetPos - ArmRoot.position;
                 // z is zeroed so the throw stays in the 2D play plane.
-                tv3.z = 0;
-                hookObj.InitMe(null, ArmRoot.position, tv3, 5, 20);
+                throwDir.z = 0;
+                hookObj.InitMe(null, ArmRoot.position, throwDir, 5, 20);
                 hookObj.KaiTm = HookRoot;
                 getinStep++;
                 timeMove.x = 0;
@@ -214,7 +214,7 @@ public class Kai : Enemy
     /// attackCircleCt advances only in mode 1. Calls with it at 0, 1 and 2 attack; the fourth call
     /// resets it and returns to stKaiSwitch.
     /// </summary>
-    private void DesideAtk()
+    private void DecideAtk()
     {
         if (attackCircleCt > 2)
         {
@@ -257,8 +257,8 @@ public class Kai : Enemy
         {
             if (nowState == CharaState.stGetIn || nowState == CharaState.stKaiLeaveScreen)
             {
-                Vector3 t1 = hookObj.AttackObj.position - hookObj.RopeObj.position;
-                ArmRoot.rotation = Quaternion.LookRotation(t1, Vector3.right) * Quaternion.Euler(0, 90, 0);
+                Vector3 ropeDir = hookObj.AttackObj.position - hookObj.RopeObj.position;
+                ArmRoot.rotation = Quaternion.LookRotation(ropeDir, Vector3.right) * Quaternion.Euler(0, 90, 0);
             }
         }
     }
@@ -396,7 +396,7 @@ public class Kai : Enemy
             GrabCounter = 0;
             rootTm.rotation = Quaternion.LookRotation(Vector3.right);
             ResetAnchor();
-            DesideAtk();
+            DecideAtk();
             return ;
         }
         if (hookObj.FlagGrabbed)
@@ -459,10 +459,10 @@ public class Kai : Enemy
         else if (shootStep == 2)
         {
             //rotate to target
-            Vector3 v3_rief = ArmRoot.position - GameMgr.Me.PlayerPos;
-            v3_rief.z = 0;
-            Vector3 cross = Vector3.Cross(rootTm.forward, v3_rief.normalized);
-            float angle = Vector3.Angle(rootTm.forward, v3_rief.normalized);
+            Vector3 aimDir = ArmRoot.position - GameMgr.Me.PlayerPos;
+            aimDir.z = 0;
+            Vector3 cross = Vector3.Cross(rootTm.forward, aimDir.normalized);
+            float angle = Vector3.Angle(rootTm.forward, aimDir.normalized);
             // The turn is 1 degree per frame, so aiming speed depends on frame rate. It stops
             // within 1 degree.
             if (Mathf.Abs(angle) > 1)
@@ -503,7 +503,7 @@ public class Kai : Enemy
             {
                 shootStep = 0;
                 ResetAnchor();
-                DesideAtk();
+                DecideAtk();
             }
 
         }
@@ -571,10 +571,10 @@ public class Kai : Enemy
         {
             hookObj.transform.position = ArmRoot.position;
             Vector3 hookTargetPos = new Vector3(NowPos.x - 5, 5, 15);
-            Vector3 tv3 = hookTargetPos - ArmRoot.position;
-            tv3.z = 0;
+            Vector3 throwDir = hookTargetPos - ArmRoot.position;
+            throwDir.z = 0;
             hookObj.RopeMaxLength = 0;
-            hookObj.InitMe(null, ArmRoot.position, tv3, 5, 30);
+            hookObj.InitMe(null, ArmRoot.position, throwDir, 5, 30);
         }
         else if (hookObj.FlagGrabbed)
         {
@@ -601,7 +601,7 @@ public class Kai : Enemy
         {
             grabAtkStep = 0;
             ResetAnchor();
-            DesideAtk();
+            DecideAtk();
         }
     }
     private void WaitProcess()
@@ -633,13 +633,13 @@ public class Kai : Enemy
     /// <summary>
     /// 設定移動初始值 
     /// </summary>
-    /// <param name="tv3"></param>
-    private void MoveTo(Vector3 tv3)
+    /// <param name="target"></param>
+    private void MoveTo(Vector3 target)
     {
         timeMove.x = 0;
         timeMove.y = 1;
         moveFrom = nPos;
-        moveTarget = tv3;
+        moveTarget = target;
         ChangeState(CharaState.stKaiMove);
     }
     private void MoveProcess()
@@ -687,7 +687,7 @@ public class Kai : Enemy
             ChangeState(CharaState.stDie);
         else if (data[eNowHP] < data[eMaxHP] * 0.3f && flagFinalStep == false)
         {            
-            //final setp
+            //final step
             ResetAnchor();
             flagFinalStep = true;
             hookObj.RegainHook();
@@ -706,7 +706,7 @@ public class Kai : Enemy
 		pd = df as PartDropper;
 		pd.VelocityDown();
 	}
-    private void FinalSwitchPreocess()
+    private void FinalSwitchProcess()
     {
         if (stateRate < 0.5f)
         {
@@ -730,13 +730,13 @@ public class Kai : Enemy
     {
         // Moves at most 0.3 units per frame toward the player. Within 2 units the z mirroring is
         // the opposite of the approach rule, and Attack1Process reads it.
-        Vector3 v3_rif = StageMgr.Me.PlayerPos - nPos;
-        float speed = v3_rif.magnitude;
+        Vector3 toPlayer = StageMgr.Me.PlayerPos - nPos;
+        float speed = toPlayer.magnitude;
         if (speed > 0.3f)
         {
             speed = 0.3f;
         }
-        if (v3_rif.x < 0)
+        if (toPlayer.x < 0)
         {
             transform.localScale = new Vector3(1, 1, -1);
         }
@@ -745,9 +745,9 @@ public class Kai : Enemy
             transform.localScale = Vector3.one;
         }
 
-        if (v3_rif.magnitude < 2)
+        if (toPlayer.magnitude < 2)
         {
-            if (v3_rif.x < 0)
+            if (toPlayer.x < 0)
             {
                 transform.localScale = Vector3.one;
             }
@@ -759,7 +759,7 @@ public class Kai : Enemy
         }
         else
         {
-            nPos += v3_rif.normalized*speed;
+            nPos += toPlayer.normalized*speed;
         }
 
     }

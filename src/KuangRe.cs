@@ -62,17 +62,17 @@ public class KuangRe : Enemy
         if (nPos.x < 6)
         {
             ChangeState(CharaState.stAttack1);
-            suisideState = 0f;
-            Vector3 v3_rif = GameMgr.Me.PlayerPos - nPos;
-            if (v3_rif.x < 0)
+            suicideState = 0f;
+            Vector3 faceDir = GameMgr.Me.PlayerPos - nPos;
+            if (faceDir.x < 0)
             {
-                v3_rif = new Vector3(0, 0, -1);
+                faceDir = new Vector3(0, 0, -1);
             }
             else
             {
-                v3_rif = new Vector3(0, 0, 1);
+                faceDir = new Vector3(0, 0, 1);
             }
-            RotToDir(v3_rif, 0.5f);
+            RotToDir(faceDir, 0.5f);
             // The leap's second point is halfway to the player in x, 2 units above the start.
             Vector3 pos2 = nPos + (GameMgr.Me.PlayerPos - nPos) * 0.5f;
             pos2.y = nPos.y + 2;
@@ -82,12 +82,12 @@ public class KuangRe : Enemy
             timeMove.y = 0.5f;
         }
     }
-    private float suisideState;
+    private float suicideState;
     protected override void Attack1Process(ref float rate)
     {
         if (GD.GlobleSpd == 0) return;
         // The leap lasts at most three times 0.5 s, or ends early when CheckCatch detonates.
-        if (suisideState < 1 && timeMove.x < timeMove.y * 3)
+        if (suicideState < 1 && timeMove.x < timeMove.y * 3)
         {
             timeMove.x += Time.deltaTime;
             nPos = track.Evaluate(timeMove);
@@ -130,13 +130,13 @@ public class KuangRe : Enemy
         if ((nPos - GameMgr.Me.PlayerPos).magnitude < 2.0f)
         {
             ChangeState(CharaState.stBao);
-            suisideState = 1;
+            suicideState = 1;
         }
         // Reaching ground height also detonates.
         if (nPos.y <= -4.5f)
         {
             ChangeState(CharaState.stBao);
-            suisideState = 1;
+            suicideState = 1;
         }
     }
     private void BombDieProcess()

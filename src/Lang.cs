@@ -47,19 +47,19 @@ public class Lang : Enemy
             timeMove.x = 0;
             timeMove.y = 0.75f;
         }
-        // Turns at x ±30. SwiftDir also calls ClearMe.
+        // Turns at x ±30. SwitchDir also calls ClearMe.
         if (nPos.x < -30)
         {
             nPos.x = -30;
-            SwiftDir();
+            SwitchDir();
         }
         else if (nPos.x > 30)
         {
             nPos.x = 30;
-            SwiftDir();
+            SwitchDir();
         }
     }
-    private void SwiftDir()
+    private void SwitchDir()
     {
         if (runDir == Vector3.left)
         {

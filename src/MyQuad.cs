@@ -233,14 +233,14 @@ public class MyQuad : MonoBehaviour {
 		// vertex 0's side. Both cut points are added to both halves.
 		for(int i = 0, count = meshPoints.Length; i < count; i ++){
 			//规范化方向向量
-			Vector3 nomalVec = Vector3.Cross((meshPoints[i] - cut1), cutPointVC).normalized;
+			Vector3 normalVec = Vector3.Cross((meshPoints[i] - cut1), cutPointVC).normalized;
 			//判断方向是否相同
 			if(i == 0){
-				benchmarkDir = nomalVec;
+				benchmarkDir = normalVec;
 			}
 			//不计算在切割线上的点
-			if(!IsEqual(nomalVec, Vector3.zero)) {
-				if (IsEqual(nomalVec, benchmarkDir)){
+			if(!IsEqual(normalVec, Vector3.zero)) {
+				if (IsEqual(normalVec, benchmarkDir)){
 					//同平面点。
 					cutV1.Add(meshPoints [i]);
 				}else{			

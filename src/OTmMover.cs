@@ -252,8 +252,8 @@ public class OTmMover : MonoBehaviour {
 		Vector3 para = new Vector3( originPos.x, yPos, originPos.z );
 		ActMoveTo( para, inTime );
 	}
-	public void ActZMoveTo( float yPos, float inTime ){
-		Vector3 para = new Vector3( originPos.x, originPos.y, yPos );
+	public void ActZMoveTo( float zPos, float inTime ){
+		Vector3 para = new Vector3( originPos.x, originPos.y, zPos );
 		ActMoveTo( para, inTime );
 	}
 	

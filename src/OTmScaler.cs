@@ -151,16 +151,16 @@ public class OTmScaler : MonoBehaviour {
 		
 	}
 	
-	public void ActXScaleTo( float xPos, float inTime ){
-		Vector3 para = new Vector3( xPos, nowScale.y, nowScale.z );
+	public void ActXScaleTo( float xScale, float inTime ){
+		Vector3 para = new Vector3( xScale, nowScale.y, nowScale.z );
 		ActScaleTo( para, inTime );
 	}
-	public void ActYScaleTo( float yPos, float inTime ){
-		Vector3 para = new Vector3( nowScale.x, yPos, nowScale.z );
+	public void ActYScaleTo( float yScale, float inTime ){
+		Vector3 para = new Vector3( nowScale.x, yScale, nowScale.z );
 		ActScaleTo( para, inTime );
 	}
-	public void ActZScaleTo( float yPos, float inTime ){
-		Vector3 para = new Vector3( nowScale.x, nowScale.y, yPos );
+	public void ActZScaleTo( float zScale, float inTime ){
+		Vector3 para = new Vector3( nowScale.x, nowScale.y, zScale );
 		ActScaleTo( para, inTime );
 	}
 	

@@ -384,8 +384,8 @@ public class PlayerCharaV2 : Chara
 				Scale = new Vector3(-1,1,1);
 			// The third hit onward in one slash adds a streak aligned with the slash direction.
 			if(attackHits > 2) {
-				var aid0 = (EfxObj)ResPool.Me.AddBattleEfx(ResPool.EfxMultiHits, nPos);
-				aid0.transform.rotation = Quaternion.LookRotation(attackTo - attackFrom) 
+				EfxObj streak = ResPool.Me.AddBattleEfx(ResPool.EfxMultiHits, nPos);
+				streak.transform.rotation = Quaternion.LookRotation(attackTo - attackFrom) 
 					* Quaternion.Euler(0, -90, 0);
 			}
 		
@@ -656,11 +656,11 @@ public class PlayerCharaV2 : Chara
 		// The death arc runs from nPos toward (-5, +4) but x is kept within -5..8 so the body
 		// stays in view.
 		nPos.x = Mathf.Clamp(nPos.x, -5, 8f);
-		Vector2 tDate = timeMove;
+		Vector2 timeRoll = timeMove;
 		// Rotation to 90° takes twice the arc time.
-		tDate.y *= 2;
-		if (tDate.x < tDate.y) {			
-			rootTm.localRotation = Quaternion.Euler(new Vector3(0,0,90*GD.GetInterRate(tDate,1)));
+		timeRoll.y *= 2;
+		if (timeRoll.x < timeRoll.y) {			
+			rootTm.localRotation = Quaternion.Euler(new Vector3(0,0,90*GD.GetInterRate(timeRoll,1)));
 		}
 	}
 }

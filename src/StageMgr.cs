@@ -870,14 +870,14 @@ public class StageMgr: MonoBehaviour {
 
 	public void SpawnPlayer()
 	{
-		Transform player = Instantiate (Resources.Load<GameObject> ("Player")).transform;
-		player.name = "Player";
-		player.parent = GameMgr.Me.RootTm;
-		this.player = player.GetChild (0).gameObject.GetComponent<PlayerCharaV2> ();
-		this.player.HpEvent += PageBattle.UpdateHP;
-		this.player.EnEvent += PageBattle.UpdateStamina;
+		Transform playerTm = Instantiate (Resources.Load<GameObject> ("Player")).transform;
+		playerTm.name = "Player";
+		playerTm.parent = GameMgr.Me.RootTm;
+		player = playerTm.GetChild (0).gameObject.GetComponent<PlayerCharaV2> ();
+		player.HpEvent += PageBattle.UpdateHP;
+		player.EnEvent += PageBattle.UpdateStamina;
 		// z = 15 places the player on the plane that CheckAttack uses.
-		player.localPosition = new Vector3 (-5.06f, -4.5f, 15f);
+		playerTm.localPosition = new Vector3 (-5.06f, -4.5f, 15f);
 	}
 
 	public void AddEnemyNew(int typeCode, Vector3 spawnPos)
@@ -946,8 +946,8 @@ public class StageMgr: MonoBehaviour {
 		}
 		string prefabName = DataTransfer.ODB.GetEnemyModName (sa.TypeCode);
 		GameObject pref = Resources.Load<GameObject> ("Prefabs/Enemy/" + prefabName);
-		Transform player = Instantiate (pref).transform;
-		Enemy newE = player.GetChild (0).GetComponent<Enemy> ();
+		Transform enemyTm = Instantiate (pref).transform;
+		Enemy newE = enemyTm.GetChild (0).GetComponent<Enemy> ();
 		newE.Spawn (sa);
 		enemyList [typeCode].Add (newE);
 	}
@@ -959,8 +959,8 @@ public class StageMgr: MonoBehaviour {
 		}
 		string prefabName = DataTransfer.ODB.GetEnemyModName (tCode);
 		GameObject pref = Resources.Load<GameObject> ("Prefabs/Enemy/" + prefabName);
-		Transform player = Instantiate (pref).transform;
-		Enemy newE = player.GetChild (0).GetComponent<Enemy> ();
+		Transform enemyTm = Instantiate (pref).transform;
+		Enemy newE = enemyTm.GetChild (0).GetComponent<Enemy> ();
 		// Pre-spawned enemies are not counted in nowEnemyCount; only SpawnEnemy raises it.
 		newE.PreSpawn (tCode);
 		enemyList [tCode].Add (newE);
