@@ -97,7 +97,7 @@ public class Bomb : BulletObj {
 			fp.z = 0;
 			if (fp.magnitude < 3f && StageMgr.Me.PlayerGrabStep == 0) {
 				Debug.Log("get bomb hit");
-				GameMgr.Me.PlayerHit( Mathf.FloorToInt(atk));
+				GameMgr.Me.PlayerHit(atk);
 			}
 			
 			Pos = new Vector3(-13f, 0, 15f);

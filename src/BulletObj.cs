@@ -92,8 +92,6 @@ public class BulletObj : MonoBehaviour {
 	protected virtual void CheckHitGround() {
 		if (!FlagCanHitGround) return;
 		
-		Vector3 lPos = Pos;
-		
 		if (Pos.y < -4.5f) {
 			nowSpd = 0;
 			

@@ -14,10 +14,6 @@ public class EfxObj : MonoBehaviour
     public float LiveTime = 3f;
     protected Vector3 timeSelfDestroy;
 
-    public EfxObj()
-    {
-    }
-
     public bool FlagLive
     {
         get { return flagLive; }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,10 +36,10 @@ public class GameLayerRndObj : MonoBehaviour
 	
 	void SpawnObj()
 	{
-        Transform sf = Instantiate(ObjList[UnityEngine.Random.Range(0, ObjList.Length)]).transform;
+        Transform sf = Instantiate(ObjList[Random.Range(0, ObjList.Length)]).transform;
         sf.parent = tm;
         // The gap is a random integer from Distance/4 up to Distance-1, e.g. 5..19 for 20.
-        xFrom += UnityEngine.Random.Range(Distance>>2,Distance);
+        xFrom += Random.Range(Distance>>2,Distance);
         sf.localPosition = new Vector3(xFrom, 0f, 0f);
 
         spawnList.Add(sf);		

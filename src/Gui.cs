@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -98,7 +97,7 @@ public class Gui : Enemy
 
             ChangeColor(Color.gray, 0.2f);
 
-            int atkCnt = UnityEngine.Random.Range(0, 2);
+            int atkCnt = Random.Range(0, 2);
 
             flagFirstHit = 0;
             flagGoldBody = false;
@@ -169,7 +168,7 @@ public class Gui : Enemy
         // Leaves 10 units to the left, rises to a random height of 1 to 3, and goes back to the
         // far plane z 25.
         pt.x = nPos.x - 10;
-        pt.y = 1 + UnityEngine.Random.Range(0, 3);
+        pt.y = 1 + Random.Range(0, 3);
         pt.z = 25;
         track = new Parabora(nPos, pt);
         timeMove.x = 0;

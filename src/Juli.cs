@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -188,7 +187,7 @@ public class Juli : Enemy
 
     public void DecideNext()
     {
-        if (UnityEngine.Random.Range(0, 2) == 1)
+        if (Random.Range(0, 2) == 1)
         {
             // Picks a random run direction after landing; groundSpd is either -1 or 1.
             groundSpd = -1;

@@ -489,8 +489,6 @@ public class Kai : Enemy
         {
             if (flagShootSpike == false && stateRate > 0.65f)
             {
-                Vector3 dir = SwordRoot.forward;
-                dir.z = 0;
                 GameMgr.Me.AddBullet(SwordRoot.position, SwordRoot.position - rootTm.forward * 15, BulletMgr.BulletKaiSpike, data[eAtk]);
                 flagShootSpike = true;
                 spikeSpawned.SetActive(false);
@@ -669,7 +667,7 @@ public class Kai : Enemy
         if (hpBar.FlagShow == false)
             hpBar.FlagShow = true;
         // Fraction of the starting HP; for example 450 of 1000 gives 0.45.
-        hpBar.SetTo((float)data[eNowHP] * 1.0f / data[eMaxHP]);
+        hpBar.SetTo(data[eNowHP] * 1f / data[eMaxHP]);
         hitCt = 0;
         if (anchorFix != Vector3.zero)
         { 

@@ -172,7 +172,6 @@ public class KaiHook : MonoBehaviour {
 		// Past the maximum length the rope starts to retract. A RopeMaxLength of 0 or less means
 		// no limit.
 		if (RopeMaxLength > 0f && nowRopeLength > RopeMaxLength) {
-			RopeMaxLength = RopeMaxLength;
 			ropeSpd = -backSpd;
 		}
 		

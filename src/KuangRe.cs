@@ -9,9 +9,6 @@ public class KuangRe : Enemy
     public GameObject Bomb;
     public GameObject SuisideBoom;
     private Vector2 timeThrowBomb;
-    public KuangRe()
-    {
-    }
     public override void InitMe()
     {
         base.InitMe();
@@ -36,7 +33,7 @@ public class KuangRe : Enemy
         startFrame = ac.Frame;
         timeMove.x = 0;
         timeMove.y = 1;
-        attackBox = base.GetComponent<BoxCollider>();
+        attackBox = GetComponent<BoxCollider>();
         attackBox.enabled = false;
         timeThrowBomb.x = 0;
         timeThrowBomb.y = 1.5f;

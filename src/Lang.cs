@@ -9,9 +9,6 @@ public class Lang : Enemy
     private int moveSpd = 10;
     private Vector3 runDir;
     private bool flagAtkEnd;
-    public Lang()
-    {
-    }
     public override void InitMe()
     {
         base.InitMe();
@@ -43,7 +40,7 @@ public class Lang : Enemy
         {
             ChangeState(CharaState.stAttack1);
             flagAtkEnd = false;
-            track = new Parabora(nPos, GameMgr.Me.PlayerPos + new Vector3(0, 0, 0));
+            track = new Parabora(nPos, GameMgr.Me.PlayerPos);
             timeMove.x = 0;
             timeMove.y = 0.75f;
         }
@@ -106,7 +103,7 @@ public class Lang : Enemy
         if (other.name == "Player"&& flagAtkEnd==false)
         {
             flagAtkEnd = true;
-            GameMgr.Me.PlayerHit(Mathf.FloorToInt(data[eAtk]));
+            GameMgr.Me.PlayerHit(data[eAtk]);
             Debug.Log("Hit player");
         }
     }

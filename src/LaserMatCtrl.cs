@@ -28,8 +28,7 @@ public class LaserMatCtrl : MonoBehaviour
 	}
 	
    IEnumerator RunAni()
-   {  float r=StartXOffset;
-	   yield return null;
+   {  yield return null;
    }
 
 

@@ -128,7 +128,7 @@ public static class MoveMgr
     {
         // Air drag is 2.5 units per second along x, half the ground value, both scaled by
         // GlobleSpd.
-        return new Vector3(Time.deltaTime * 2.5f * GD.GlobleSpd, 0, 0); ;
+        return new Vector3(Time.deltaTime * 2.5f * GD.GlobleSpd, 0, 0);
     }
     public static Vector3 GetGroundDragOffset()
     {

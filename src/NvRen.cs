@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TalroDor;
 
 /// <summary>
 /// Flying caster that telegraphs a volley of falling blades with harmless markers, then drops the

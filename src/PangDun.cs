@@ -43,8 +43,6 @@ public class PangDun : Enemy
 	protected override void StandProcess (ref float rate)
 	{
 		if (nPos.x < jumpX) {
-			var aim = GameMgr.Me.PlayerPos - nPos;
-			aim *= 0.5f;
 			track = new Parabora(nPos, new Vector3(nPos.x + GD.RandomFloat(-1f, 1f), 
                                                    nPos.y + 3f,
                                                    15));

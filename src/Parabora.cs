@@ -87,9 +87,8 @@ public struct Parabora{
 		return Evaluate( time.x, time.y );
 	}
 	public Vector3 Evaluate( float passedTime, float inTime ){
-		float rate = GD.GetInterRate( passedTime, inTime, 1 );
-		// Only plain passedTime/inTime is used; zero inTime divides by zero.
-		rate = passedTime / inTime;
+		// Zero inTime divides by zero.
+		float rate = passedTime / inTime;
 		
 		return Evaluate( rate );
 	}

@@ -1,4 +1,3 @@
-using TalroDor;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using TalroDor;
 using UnityEngine;
 
 public class PartDropper : EfxObj

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Step in a path search: the node reached and the index of the entry it was reached from.
 /// </summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
-using System.Collections.Generic;
 using TalroDor;
 
 //角色
@@ -308,7 +306,7 @@ public class PlayerCharaV2 : Chara
 			if (NowPos.y > -4.5f)
 				ResPool.Me.AddBattleEfx(ResPool.EfxTeleport, NowPos + new Vector3(0, 3f, 0));
 			else
-				ResPool.Me.AddBattleEfx(ResPool.EfxDust, NowPos + new Vector3(0, 0, 0));
+				ResPool.Me.AddBattleEfx(ResPool.EfxDust, NowPos);
             SoundMnger.Me.PlaySoundEffect(57);
 		}
 

@@ -38,7 +38,7 @@ public class Quad : MonoBehaviour {
 						 new Vector3 (uvSize.x, -uvSize.y, 0)};
 
 		// 交点检测
-		Vector3 p1, p2, cut1, cut2, cut3, cut4;
+		Vector3 cut1, cut2, cut3, cut4;
 		bool b12, b34, b13, b24;
 		b12 = GetIntersectPoint (v [0], v [1], start, end, out cut1);
 		b34 = GetIntersectPoint (v [2], v [3], start, end, out cut2);
@@ -196,7 +196,7 @@ public class Quad : MonoBehaviour {
 	{
 		Vector3 [] p = mf.mesh.vertices;
 		// 交点
-		Vector3 p1, p2, cut1, cut2, cut3, cut4;
+		Vector3 cut1, cut2, cut3, cut4;
 		bool b12, b34, b13, b24;
 		b12 = GetIntersectPoint (p [3], p [2], start, end, out cut1);
 		b34 = GetIntersectPoint (p [0], p [1], start, end, out cut2);

@@ -44,7 +44,7 @@ public class SpriteFrameAni : MonoBehaviour {
 		if (flagLoop) {
 			StartCoroutine(FrameAni());
 		} else {
-			Destroy(this.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }

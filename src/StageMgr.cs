@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 // battle mgr control stage : created when start and destroyed when end battle
@@ -141,9 +140,7 @@ public class StageMgr: MonoBehaviour {
 
 	public void LoadStage(int index) {
 
-		Dictionary<string, object> eventValues = new Dictionary<string, object>();
-		eventValues.Add ("StageLevel", index);
-		TalkingDataGA.onEvent("Battle", new string[]{"Battle"}, new string[]{eventValues["StageLevel"].ToString()});
+		TalkingDataGA.onEvent("Battle", new string[]{"Battle"}, new string[]{index.ToString()});
 
 		Debug.Log ("StageIndex:" + index);
 		// clear if needed
@@ -424,7 +421,7 @@ public class StageMgr: MonoBehaviour {
 			// Uses the frame before assignment; the trash direction and rotation are rerolled once
 			// every 30 frames.
 			if (nowFrame % 30 == 0) {
-				trashDirect = UnityEngine.Random.Range (0, 4);
+				trashDirect = Random.Range (0, 4);
 				trashRot = new Vector3 (
 					GD.RandomFloat (-10f, 10f), 
 					GD.RandomFloat (-10f, 10f), 
@@ -438,7 +435,7 @@ public class StageMgr: MonoBehaviour {
 				if (timeEnd.x < timeEnd.y) {
 					timeEnd.x += Time.deltaTime;
 					if (timeEnd.x > timeEnd.y) {
-						GameOver (11 + UnityEngine.Random.Range (0, 2));
+						GameOver (11 + Random.Range (0, 2));
 					}
 				} else if (nowEnemyCount == 0 && gameResult == 0) {
 					timeEnd.x = 0f;
@@ -533,8 +530,6 @@ public class StageMgr: MonoBehaviour {
 		endPos.z = 15f;
 		Vector3 direct = (endPos - startPos).normalized;
 		float dis = (endPos - startPos).magnitude;
-		endPos.z = 0f;
-		endPos.z = 15f;
 		Ray hitRay = new Ray (startPos, direct);
 		foreach (KeyValuePair<int ,List<Enemy>> kv in enemyList) {
 			List<Enemy> oldL = kv.Value;
@@ -682,7 +677,7 @@ public class StageMgr: MonoBehaviour {
 		if (flagPlaying) {
 			if (selectEnemy != null)
             {
-				selectEnemy.ChangeColor((Color)Color32s.CenterColor, 0f);
+				selectEnemy.ChangeColor(Color32s.CenterColor, 0f);
 				selectEnemy = null;
             }
 		}
@@ -719,7 +714,7 @@ public class StageMgr: MonoBehaviour {
 				Ray ray = GameMgr.Me.Cam.ScreenPointToRay(TalroDor.InputMgr.SecFirstPos(0));
 				// click empty
 				if (selectEnemy != null) {
-					selectEnemy.ChangeColor((Color)Color32s.CenterColor, 0f);
+					selectEnemy.ChangeColor(Color32s.CenterColor, 0f);
 					selectEnemy = null;
 				}
 				foreach (KeyValuePair<int ,List<Enemy>> kv in enemyList) {
@@ -728,7 +723,7 @@ public class StageMgr: MonoBehaviour {
 						// override the selection.
 						if (kv.Value [i].BBox.IntersectRay (ray)) {
 							selectEnemy = kv.Value [i];
-							kv.Value [i].ChangeColor((Color)Color32s.White, 0f);
+							kv.Value [i].ChangeColor(Color32s.White, 0f);
 							break;
 						}
 					}

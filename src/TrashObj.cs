@@ -36,7 +36,7 @@ public class TrashObj : Enemy {
 			case 1:dirVec=new Vector3(-20,0,0);break;
 			case 2:dirVec=new Vector3(0,20,0);break;
 			case 3:dirVec=new Vector3(0,-20,0);break;			
-		};		
+		}		
 		// It starts 20 units off along dirVec and flies back to HighPt, e.g. direction 0 spawns at
 		// HighPt + (20,0,0).
 		fromPos=ac.HighPt+dirVec;
@@ -81,11 +81,11 @@ public class TrashObj : Enemy {
         if (DropItemName == "tong")
         {
             EfxObj efx = ResPool.Me.AddBattleEfx(ResPool.EfxTongPartA, nPos + PivotPos);
-            ((efx as PartDropper)).VelocityUp();
+            (efx as PartDropper).VelocityUp();
             efx = ResPool.Me.AddBattleEfx(ResPool.EfxTongPartB, nPos);
-            ((efx as PartDropper)).VelocityDown();
+            (efx as PartDropper).VelocityDown();
             // Random.Range with int bounds excludes the max, so this is a 1 in 2 roll.
-            if (UnityEngine.Random.Range(0, 2) == 1)
+            if (Random.Range(0, 2) == 1)
             {
                 PlayerInfo.Me.Money += 10;
                 ResPool.Me.AddBattleEfx(ResPool.EfxOneCoin, nPos);
@@ -97,7 +97,7 @@ public class TrashObj : Enemy {
             (efx as PartDropper).VelocityUp();
             efx = ResPool.Me.AddBattleEfx(ResPool.EfxMaoPartB, nPos);
             (efx as PartDropper).VelocityDown();
-            if (UnityEngine.Random.Range(0, 2) == 1)
+            if (Random.Range(0, 2) == 1)
             {
                 PlayerInfo.Me.Money += 100;
                 ResPool.Me.AddBattleEfx(ResPool.EfxCoins, nPos);
@@ -105,7 +105,7 @@ public class TrashObj : Enemy {
         }
         else
         {
-            var boom = ResPool.Me.AddBattleEfx(ResPool.EfxBomb, nPos - new Vector3(0, 0.5f, 0));
+            ResPool.Me.AddBattleEfx(ResPool.EfxBomb, nPos - new Vector3(0, 0.5f, 0));
             StageMgr.Me.PlayerHit(data[eAtk]);
         }
 	}

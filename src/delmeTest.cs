@@ -13,9 +13,9 @@ public class delmeTest : MonoBehaviour {
         // Space spawns a slice of this object's sprite.
         if (Input.GetKeyUp(KeyCode.Space))
         {
-            GameObject g = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/SliceTemplate")) as GameObject;
+            GameObject g = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/SliceTemplate"));
             Quad q = g.GetComponent<Quad>();
-            q.InitMe(this.GetComponent<SpriteRenderer>().sprite, new Vector3(-1, 0, 0), new Vector3(1, 1, 1));
+            q.InitMe(GetComponent<SpriteRenderer>().sprite, new Vector3(-1, 0, 0), new Vector3(1, 1, 1));
         }
 	}
 }
