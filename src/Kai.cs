@@ -253,7 +253,7 @@ public class Kai : Enemy
     /// </summary>
     void LateUpdate()
     {
-        if (hookObj.State != KaiHook.HookState.Drop)
+        if (hookObj.State != KaiHook.StateIdle)
         {
             if (nowState == CharaState.stGetIn || nowState == CharaState.stKaiLeaveScreen)
             {
@@ -345,14 +345,14 @@ public class Kai : Enemy
     private int GrabCounter;
     /// <summary>
     /// Grab attack. Near the end of the animation the hook is thrown once per attempt, up to 5
-    /// times. Each attempt ends when the hook is back in Drop: a catch leads to stGrabAtk, a miss
+    /// times. Each attempt ends when the hook is back idle: a catch leads to stGrabAtk, a miss
     /// to stKaiHookBack, which re-enters this state.
     /// </summary>
     protected override void Attack2Process(ref float rate)
     {
         if (rate > 0.96f)
         {
-            if (flagEjected == false && hookObj.State == KaiHook.HookState.Drop && GrabCounter < 5)
+            if (flagEjected == false && hookObj.State == KaiHook.StateIdle && GrabCounter < 5)
             {
                 Vector3 dir = -HookRoot.right;
                 dir.z = 0;
@@ -370,7 +370,7 @@ public class Kai : Enemy
                 Debug.Log("Shoot");
             }          
         }
-        if (flagEjected == true && hookObj.State == KaiHook.HookState.Drop && GrabCounter < 6)
+        if (flagEjected == true && hookObj.State == KaiHook.StateIdle && GrabCounter < 6)
         {           
             // A nonzero PlayerGrabStep counts as a catch; zero counts as a miss.
             if (StageMgr.Me.PlayerGrabStep > 0)
@@ -390,7 +390,7 @@ public class Kai : Enemy
 
                 
         }
-        if (GrabCounter == 5 && hookObj.State == KaiHook.HookState.Drop)
+        if (GrabCounter == 5 && hookObj.State == KaiHook.StateIdle)
         {
             Debug.Log("Error here");
             GrabCounter = 0;
@@ -565,7 +565,7 @@ public class Kai : Enemy
             return;
         AddForce(Vector3.down * Time.deltaTime * 0.1f);
         rootTm.rotation = Quaternion.Lerp(rootTm.rotation, Quaternion.LookRotation(Vector3.right), 0.1f);  
-        if (hookObj.FlagGrabbed == false && hookObj.State == KaiHook.HookState.Drop)
+        if (hookObj.FlagGrabbed == false && hookObj.State == KaiHook.StateIdle)
         {
             hookObj.transform.position = ArmRoot.position;
             Vector3 hookTargetPos = new Vector3(NowPos.x - 5, 5, 15);

@@ -15,8 +15,6 @@ public class KaiHook : MonoBehaviour {
 	public const int StateIdle = 0;
 	public const int StateGrabbing = 1;
 	public const int StateGrabbed = 2;
-	// Kai calls the idle state Drop: only then may the hook be thrown.
-	public static class HookState { public const int Drop = StateIdle; }
 	
 	private int state;
 	
