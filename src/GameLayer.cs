@@ -39,16 +39,16 @@ public class GameLayer : MonoBehaviour
         // total width of all tiles, e.g. three tiles of width 20 move it +60.
         if (bgList[1].localPosition.x < 0f)
         {
-            Transform tt = bgList[0];
+            Transform firstTile = bgList[0];
             float xOffset = 0f;
             for (int i = 0; i <= lastOne; i++)
             {
                 xOffset += bgSizeList[i];
             }
-            tt.localPosition = new Vector3(tt.localPosition.x + xOffset, tt.localPosition.y, 0f);
+            firstTile.localPosition = new Vector3(firstTile.localPosition.x + xOffset, firstTile.localPosition.y, 0f);
 
             bgList.RemoveAt(0);
-            bgList.Add(tt);
+            bgList.Add(firstTile);
 
             // The size list is rotated with the tile list so each width stays paired with its
             // tile.

@@ -36,13 +36,13 @@ public class GameLayerRndObj : MonoBehaviour
 	
 	void SpawnObj()
 	{
-        Transform sf = Instantiate(ObjList[Random.Range(0, ObjList.Length)]).transform;
-        sf.parent = tm;
+        Transform prop = Instantiate(ObjList[Random.Range(0, ObjList.Length)]).transform;
+        prop.parent = tm;
         // The gap is a random integer from Distance/4 up to Distance-1, e.g. 5..19 for 20.
         xFrom += Random.Range(Distance>>2,Distance);
-        sf.localPosition = new Vector3(xFrom, 0f, 0f);
+        prop.localPosition = new Vector3(xFrom, 0f, 0f);
 
-        spawnList.Add(sf);		
+        spawnList.Add(prop);		
 	}
 
     void Update()

@@ -524,7 +524,7 @@ public class StageMgr: MonoBehaviour {
 
 	public int CheckAttack(Vector3 startPos, Vector3 endPos, Vector3 firstPos)
 	{
-		int killCt = 0;
+		int hitCount = 0;
 		// The ray and the boxes are flattened onto the plane z = 15, where the player is placed.
 		startPos.z = 15f;
 		endPos.z = 15f;
@@ -562,7 +562,7 @@ public class StageMgr: MonoBehaviour {
 					}
 					// weak
 					if (ebweak.IntersectRay (hitRay, out outLen) && outLen <= dis) {
-						killCt++;
+						hitCount++;
 						oldL [i].FlagFirstHit = 3;
 						int predData = oldL [i].AddPreHit (PlayerInfo.Me.NowAtkValue, true, hitRay.direction, hitFactor);
 						if (predData > 0) {
@@ -579,7 +579,7 @@ public class StageMgr: MonoBehaviour {
 					// check if already add.
 					if (oldL [i].FlagFirstHit != 3) {
 						if (eb.IntersectRay (hitRay, out outLen) && outLen <= dis) {
-							killCt++;
+							hitCount++;
 							oldL [i].FlagFirstHit = 2;
 							int predData = oldL [i].AddPreHit (PlayerInfo.Me.NowAtkValue, false, hitRay.direction, hitFactor);
 							if (predData > 0) {
@@ -597,7 +597,7 @@ public class StageMgr: MonoBehaviour {
 				}
 			}
 		}
-		return killCt;
+		return hitCount;
 	}
 
 	public void PerformAttack()
