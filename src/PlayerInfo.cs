@@ -330,31 +330,31 @@ public class PlayerInfo : MonoBehaviour
 		int enL = CharaEnhanceLv (pickedChara);
 		int[] d2 = DataTransfer.ODB.GetCharaData (pickedChara, enL);
 		
-		nowMHP = d [2];
-		nowMHP += d2 [9];
+		nowMHP = d [DataTransfer.CharaTable.ColHP];
+		nowMHP += d2 [DataTransfer.CharaTable.ColHpFix];
 		nowMHP += NowWeaponInfo [0];
-		nowMHP = Mathf.FloorToInt (nowMHP*fixRateList[3]);
+		nowMHP = Mathf.FloorToInt (nowMHP*fixRateList[FixHpRate]);
 
-		nowAtk = d [3];
-		nowAtk += d2 [10];
+		nowAtk = d [DataTransfer.CharaTable.ColAtk];
+		nowAtk += d2 [DataTransfer.CharaTable.ColAtkFix];
 		nowAtk += NowWeaponInfo [1];
-		nowAtk = Mathf.FloorToInt (nowAtk*fixRateList[1]);
+		nowAtk = Mathf.FloorToInt (nowAtk*fixRateList[FixAtkRate]);
 
-		nowDef = d [4];
-		nowDef += d2 [11];
+		nowDef = d [DataTransfer.CharaTable.ColDef];
+		nowDef += d2 [DataTransfer.CharaTable.ColDefFix];
 		nowDef += NowWeaponInfo [2];
-		nowDef = Mathf.FloorToInt (nowDef*fixRateList[2]);
+		nowDef = Mathf.FloorToInt (nowDef*fixRateList[FixDefRate]);
 
 		// Stamina gets no fix rate. Stamina recovery uses only the base value scaled by
-		// fixRateList[4].
-		nowStamina = d [5];
+		// FixStaminaRate.
+		nowStamina = d [DataTransfer.CharaTable.ColStamina];
 		nowStamina += NowWeaponInfo [3];
 
-		nowStaminaRecover = Mathf.FloorToInt (d [6]*fixRateList[4]);
+		nowStaminaRecover = Mathf.FloorToInt (d [DataTransfer.CharaTable.ColStaminaRecover]*fixRateList[FixStaminaRate]);
 
-		atkSpCost = d [13];
-		moveSpCost = d [14];
-		skillSpCost = d [15];	
+		atkSpCost = d [DataTransfer.CharaTable.ColAtkSpCost];
+		moveSpCost = d [DataTransfer.CharaTable.ColMoveSpCost];
+		skillSpCost = d [DataTransfer.CharaTable.ColSkillSpCost];	
 
 
 
@@ -461,7 +461,7 @@ public class PlayerInfo : MonoBehaviour
 				_item = itemList[i];
 				d = DataTransfer.ODB.GetItemDatas(_item);
 				for(int j = 0; j<FixCt;j++)
-					fixRateList[j] += d[5+j]*0.01f;
+					fixRateList[j] += d[ItemTable.ColExpFix+j]*0.01f;
 			}
 		}
 		
@@ -482,8 +482,8 @@ public class PlayerInfo : MonoBehaviour
 		// NowAtkValue and NowDefValue, for example 150 -> 1.5.
 		if(flag)
 		{
-			atkFactor = datas[6]*0.01f;
-			defFactor = datas[7]*0.01f;
+			atkFactor = datas[DataTransfer.SkillAttributeTable.ColDamage]*0.01f;
+			defFactor = datas[DataTransfer.SkillAttributeTable.ColDefensive]*0.01f;
 			atkFactor = atkFactor==0?1:atkFactor;
 			defFactor = defFactor==0?1:defFactor;
 		}else
@@ -543,7 +543,7 @@ public class PlayerInfo : MonoBehaviour
 		if(currentLv>=maxLv)
 			return -1;
 		
-		int cost = DataTransfer.ODB.GetCharaData(charaIndex, currentLv+1, 12);
+		int cost = DataTransfer.ODB.GetCharaData(charaIndex, currentLv+1, DataTransfer.CharaTable.ColEnhanceCost);
 		if(Money<cost)
 			return 0;
 		
@@ -607,15 +607,15 @@ public class PlayerInfo : MonoBehaviour
 	void RefreshWeaponInfo()
 	{//改变武器数值
 		int[] d = DataTransfer.ODB.GetWeaponData(weaponList[equipWeapon].ID);
-		// Level 1 is the base, so only levels above 1 add growth: at Lv 3, attack is d[1] + 2 *
-		// d[8] + AtkFix.
+		// Level 1 is the base, so only levels above 1 add growth: at Lv 3, attack is BaseAtk + 2 *
+		// AtkFix from the table + the weapon's own AtkFix.
 		int lv = weaponList[equipWeapon].Lv -1;
 		if(lv<1)
 			lv = 0;
-		weaponInfo[0] = d[3]+lv*d[10]+weaponList[equipWeapon].HpFix;
-		weaponInfo[1] = d[1]+lv*d[8]+weaponList[equipWeapon].AtkFix;
-		weaponInfo[2] = d[2]+lv*d[9]+weaponList[equipWeapon].DefFix;
-		weaponInfo[3] = d[12]+lv*d[13]+weaponList[equipWeapon].StaminaFix;
+		weaponInfo[0] = d[DataTransfer.WeaponTable.ColBaseHp]+lv*d[DataTransfer.WeaponTable.ColHpFix]+weaponList[equipWeapon].HpFix;
+		weaponInfo[1] = d[DataTransfer.WeaponTable.ColBaseAtk]+lv*d[DataTransfer.WeaponTable.ColAtkFix]+weaponList[equipWeapon].AtkFix;
+		weaponInfo[2] = d[DataTransfer.WeaponTable.ColBaseDef]+lv*d[DataTransfer.WeaponTable.ColDefFix]+weaponList[equipWeapon].DefFix;
+		weaponInfo[3] = d[DataTransfer.WeaponTable.ColBaseStamina]+lv*d[DataTransfer.WeaponTable.ColStaminaFix]+weaponList[equipWeapon].StaminaFix;
 		
 		RefreshAbility();
 	}
@@ -628,11 +628,11 @@ public class PlayerInfo : MonoBehaviour
 			return false;
 		
 		// Max level and cost are looked up by the weapon's table ID.
-		int maxLv = DataTransfer.ODB.GetWeaponData(weaponList[index].ID, 5);
+		int maxLv = DataTransfer.ODB.GetWeaponData(weaponList[index].ID, DataTransfer.WeaponTable.ColMaxEnhance);
 		if(weaponList[index].Lv >= maxLv)
 			return false;
 		
-		int cost = DataTransfer.ODB.GetWeaponData(weaponList[index].ID, 11);
+		int cost = DataTransfer.ODB.GetWeaponData(weaponList[index].ID, DataTransfer.WeaponTable.ColEnhanceCost);
 		if(Money < cost)
 			return false;
 
@@ -681,8 +681,8 @@ public class PlayerInfo : MonoBehaviour
 	
 	public void NowCharaInstanceLvUp()
 	{
-		// This tops experience up to the column-1 value for the current level row.
-		int need = DataTransfer.ODB.GetCharaData(pickedChara, NowCharaLv(),1);
+		// This tops experience up to the Exp value for the current level row.
+		int need = DataTransfer.ODB.GetCharaData(pickedChara, NowCharaLv(),DataTransfer.CharaTable.ColExp);
 		
 		NowCharaGainExp(need-charaExpList[pickedChara]);
 	}
@@ -741,7 +741,7 @@ public class PlayerInfo : MonoBehaviour
 		int lv = CharaLv(selectedChara);
 
 
-		return DataTransfer.ODB.GetCharaData (selectedChara, enL+1, 12);
+		return DataTransfer.ODB.GetCharaData (selectedChara, enL+1, DataTransfer.CharaTable.ColEnhanceCost);
 	}
 
 	//--增加物品
@@ -776,7 +776,7 @@ public class PlayerInfo : MonoBehaviour
 		// The item category is the ID divided by 1000: 1234 -> 1. Categories 0, 1 and 6 are kept
 		// in the inventory. IDs of 10000 and above are currency (10000 is coins, 10001 is
 		// diamonds). Other categories are shown, and categories 3 and 4 pay out money or diamonds.
-		int itype = itemID/evClear;
+		int itype = itemID/1000;
 		if(itype==1||itype==0||itype==6)
 		{
 			if(itemList.ContainsKey(itemID))
@@ -809,11 +809,11 @@ public class PlayerInfo : MonoBehaviour
 			PageGain.Me.AddOne(GetItemIcon(itemID), DataTransfer.ODB.GetItemName(itemID));
 			if(itype == 3)
 			{
-				Money += DataTransfer.ODB.GetItemData(itemID, 12);
+				Money += DataTransfer.ODB.GetItemData(itemID, ItemTable.ColMoneyFix);
 			}
 			else if(itype == 4)
 			{
-				Diamond += DataTransfer.ODB.GetItemData(itemID, 13);
+				Diamond += DataTransfer.ODB.GetItemData(itemID, ItemTable.ColDiamondFix);
 			}
 		}
 	}
@@ -826,7 +826,7 @@ public class PlayerInfo : MonoBehaviour
 		}
 		else
 		{
-			return ResPool.Me.GameItemSprites[ DataTransfer.ODB.GetWeaponData(itemID, 14)];
+			return ResPool.Me.GameItemSprites[ DataTransfer.ODB.GetWeaponData(itemID, DataTransfer.WeaponTable.ColIconIndex)];
 		}
 	}
 
@@ -838,7 +838,7 @@ public class PlayerInfo : MonoBehaviour
 		}
 		else
 		{
-			return ResPool.Me.GameItemSprites[ DataTransfer.ODB.GetWeaponData(itemID, 15)];
+			return ResPool.Me.GameItemSprites[ DataTransfer.ODB.GetWeaponData(itemID, DataTransfer.WeaponTable.ColPicIndex)];
 		}
 	}
 	
@@ -864,8 +864,8 @@ public class PlayerInfo : MonoBehaviour
 	//购买物品
 	public int BuyItem(int id)
 	{//0:成功 -1:缺钱 -2缺钻 -3达到上限
-		int cost = DataTransfer.ODB.GetItemData(id, 1);
-		int spendType = DataTransfer.ODB.GetItemData(id, 2);
+		int cost = DataTransfer.ODB.GetItemData(id, ItemTable.ColPrice);
+		int spendType = DataTransfer.ODB.GetItemData(id, ItemTable.ColSpendType);
 		
 		int flag = Spend(cost, spendType);
 		SoundMnger.Me.PlaySoundEffect(46);
@@ -873,7 +873,7 @@ public class PlayerInfo : MonoBehaviour
 		{//--成功购买-----
 			// Categories 2 to 4 take effect at once through UseInstanceItem instead of going to
 			// the inventory.
-			int item = id/evClear;
+			int item = id/1000;
 			if(item==2||item==3||item==4)
 			{
 				if(PageGain.Me == null)
@@ -882,7 +882,7 @@ public class PlayerInfo : MonoBehaviour
 				}
 				
 				//根据购买获取的物品选项弹出界面
-				PageGain.Me.AddOne(ResPool.Me.GameItemSprites[DataTransfer.ODB.GetItemData(id,3)], DataTransfer.ODB.GetItemName(id));
+				PageGain.Me.AddOne(ResPool.Me.GameItemSprites[DataTransfer.ODB.GetItemData(id,ItemTable.ColIconIndex)], DataTransfer.ODB.GetItemName(id));
 				UseInstanceItem(id);
 			}
 			else
@@ -900,9 +900,9 @@ public class PlayerInfo : MonoBehaviour
 	public void UseInstanceItem(int itemId)
 	{
 		int[] d = DataTransfer.ODB.GetItemDatas(itemId);
-		Money+=d[12];
-		Diamond+=d[13];
-		ActionPt+=d[11];
+		Money+=d[ItemTable.ColMoneyFix];
+		Diamond+=d[ItemTable.ColDiamondFix];
+		ActionPt+=d[ItemTable.ColShoesFix];
 	}
 	
 	/// <summary>
@@ -935,8 +935,8 @@ public class PlayerInfo : MonoBehaviour
 	//--武器
 	public int BuyWeapon(int wpID)
 	{//0成功 -1:缺钱 -2缺钻 -3达到上限
-		int cost = DataTransfer.ODB.GetWeaponData(wpID, 6);
-		int spendType = DataTransfer.ODB.GetWeaponData(wpID, 7);
+		int cost = DataTransfer.ODB.GetWeaponData(wpID, DataTransfer.WeaponTable.ColPrice);
+		int spendType = DataTransfer.ODB.GetWeaponData(wpID, DataTransfer.WeaponTable.ColSpendType);
 		
 		int flag = Spend(cost, spendType);
 		if(flag == 0)
@@ -954,7 +954,7 @@ public class PlayerInfo : MonoBehaviour
 			WeaponInfo wp = new WeaponInfo(wpID[i].ToString()+",1,0,0,0,0");
 			weaponList.Add(wp);
 			SoundMnger.Me.PlaySoundEffect(45);
-			PageGain.Me.AddOne(ResPool.Me.GameItemSprites[DataTransfer.ODB.GetWeaponData(wpID[i],14)], DataTransfer.ODB.GetWeaponName(wpID[i]));
+			PageGain.Me.AddOne(ResPool.Me.GameItemSprites[DataTransfer.ODB.GetWeaponData(wpID[i],DataTransfer.WeaponTable.ColIconIndex)], DataTransfer.ODB.GetWeaponName(wpID[i]));
 		}
 	}
 	
@@ -966,7 +966,7 @@ public class PlayerInfo : MonoBehaviour
 			WeaponInfo wp = new WeaponInfo(desc[i]);
 			weaponList.Add(wp);
 			SoundMnger.Me.PlaySoundEffect(46);
-			PageGain.Me.AddOne(ResPool.Me.GameItemSprites[DataTransfer.ODB.GetWeaponData(wp.ID,14)], DataTransfer.ODB.GetWeaponName(wp.ID));
+			PageGain.Me.AddOne(ResPool.Me.GameItemSprites[DataTransfer.ODB.GetWeaponData(wp.ID,DataTransfer.WeaponTable.ColIconIndex)], DataTransfer.ODB.GetWeaponName(wp.ID));
 		}
 	}
 	
@@ -977,7 +977,7 @@ public class PlayerInfo : MonoBehaviour
 		Dictionary<int, int> flist = new Dictionary<int, int>();
 		foreach(KeyValuePair<int, int> pair in itemList)
 		{
-			if(pair.Key/evClear == itype)
+			if(pair.Key/1000 == itype)
 			{
 				flist.Add(pair.Key, pair.Value);
 			}
@@ -1050,7 +1050,7 @@ public class PlayerInfo : MonoBehaviour
 	/// </summary>
 	public void LevelEnd(int result)
 	{
-		if(result < 11)//输了
+		if(result < (int)GameOverType.Win)//输了
 		{
 			if(lastPassLevelID != -1)
 			{
