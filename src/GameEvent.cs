@@ -1,6 +1,4 @@
 using System;
-using UnityEngine;
-using TalroDor;
 
 /// <summary>
 /// The condition array is checked at the time given by When before Do runs with p1.
@@ -20,8 +18,4 @@ public class GameEvent
     public string p1;
 
     public bool FlagRepeat;
-	
-    public GameEvent()
-    {
-    }
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>
 /// Persistent singleton that owns the camera and input setup, the guide flag, the screen changes
@@ -147,7 +145,7 @@ public class GameMgr : MonoBehaviour
 
     public void StartLevel()
     {
-        GameObject stageGo = Instantiate(StageMgrObj) as GameObject;
+        Instantiate(StageMgrObj);
         StageMgr.Me.PlayMe();
     }
     /// <summary>
@@ -389,7 +387,7 @@ public class GameMgr : MonoBehaviour
     public void ToGamePage(int Level)
     {
         // Random.Range with ints excludes the upper bound, so the track is 2 or 3.
-        SoundMnger.Me.PlayBGM(2 + UnityEngine.Random.Range(0, 2), 1);
+        SoundMnger.Me.PlayBGM(2 + Random.Range(0, 2), 1);
 
       
         PageInfoTitle.Me.FlagLock = false;

@@ -21,15 +21,6 @@ public class ItemTable : OTable
     public const int ColDiamondFix = 13;
     public const int ColMaxCount = 14;
     private int[] itemCtList;
-    /// <summary>
-    /// Init db path,table sql
-    /// </summary>
-    public ItemTable()
-        : base()
-    {
-
-    }
-
     public int GetItemCount(int itype)
     {
         // itype is the item ID divided by 1000, in the range 0 to 6.
@@ -61,6 +52,6 @@ public class ItemTable : OTable
         // would be outside the array.
         itemCtList = new int[7];
         for (int i = 0; i < Table.Count; i++)
-            itemCtList[Table[i].Datas[0] / 1000]++;
+            itemCtList[Table[i].Datas[ColID] / 1000]++;
     }
 }

@@ -30,9 +30,9 @@ public class OCondition
         // Needs at least four comma-separated integers; fewer fields or text that is not a number
         // throws.
         string[] tStr = v.Split(',');
-        WhichItem = (CheckItem)(int.Parse(tStr[0]));
+        WhichItem = (CheckItem)int.Parse(tStr[0]);
         ItemParam = int.Parse(tStr[1]);
-        Check = (CheckMark)(int.Parse(tStr[2]));
+        Check = (CheckMark)int.Parse(tStr[2]);
         ReqValue = int.Parse(tStr[3]);
     }
 

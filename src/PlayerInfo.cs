@@ -738,7 +738,6 @@ public class PlayerInfo : MonoBehaviour
 	public int GetCharaEnhanceCost(int selectedChara)
 	{
 		int enL = CharaEnhanceLv(selectedChara);
-		int lv = CharaLv(selectedChara);
 
 
 		return DataTransfer.ODB.GetCharaData (selectedChara, enL+1, DataTransfer.CharaTable.ColEnhanceCost);
@@ -1215,7 +1214,6 @@ public class PlayerInfo : MonoBehaviour
 		equipWeapon=PlayerPrefs.GetInt(sl+"EquipWeapon");
 		//--武器
 		weaponInfo = new int[4];
-		int wpCt = DataTransfer.ODB.GetWeaponCount();
 		weaponList = new List<WeaponInfo>();
 		string coun = PlayerPrefs.GetString(sl+"Wps");
 		ss = coun.Split(';');
@@ -1417,8 +1415,6 @@ public class PlayerInfo : MonoBehaviour
 		soundEffectState = 1;
 		
 		isBuyFirstPacks = false;
-		
-		int weaponCt = DataTransfer.ODB.GetWeaponCount();
 		
 		weaponList = new List<WeaponInfo>();
 		weaponList.Add(new WeaponInfo("0,1,0,0,0,0"));

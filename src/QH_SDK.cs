@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using LitJson;
 public class QH_SDK : MonoBehaviour {
 	public static AndroidJavaClass agent;

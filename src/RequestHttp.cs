@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class RequestHttp {
 	public static Dictionary<string,string> data = new Dictionary<string, string>();

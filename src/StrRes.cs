@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class StrRes {
 	/// <summary>
 	/// Messages for resource errors, looked up by index.

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class TalkingDataGA
 {
   public static void onStatic (string appID, string channelId)

@@ -1,6 +1,3 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 public class TDGAAccount
 {
 	public static void setGender(Gender gender)
@@ -37,10 +34,6 @@ public class TDGAItem
 
         QH_SDK.ajo.Call("onPurchase", item, itemNumber, priceInVirtualCurrency);
 	}
-
-	public TDGAItem()
-	{
-	}
 }
 
 public class TDGAMission
@@ -59,10 +52,6 @@ public class TDGAMission
             return;
 
         QH_SDK.ajo.Call("onFailed", missionId, cause);
-	}
-
-	public TDGAMission()
-	{
 	}
 }
 

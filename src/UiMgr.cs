@@ -153,7 +153,7 @@ public class UiMgr : MonoBehaviour {
         }
     }
 
-    public System.Collections.IEnumerator LoadMainPages()
+    public IEnumerator LoadMainPages()
     {
         int pageCount = (int)PageTypes.MainUiEnd;
         loadRate = 0;
@@ -185,11 +185,11 @@ public class UiMgr : MonoBehaviour {
         loadRate = 100;
     }
 
-    public System.Collections.IEnumerator LoadBattlePages()
+    public IEnumerator LoadBattlePages()
     {
         int pageCount = (int)PageTypes.TotalCount;
         loadRate = 0;
-        // With 31 page types and MainUiEnd at 22 this is 100 / 5 = 20 per page.
+        // With 29 page types and MainUiEnd at 22 this is 100 / 3 = 33 per page.
         int loadPer = 100 / (pageCount - ((int)PageTypes.MainUiEnd + 1) - 3);
         
         for (int i = (int)PageTypes.MainUiEnd + 1; i < pageCount; ++i)
@@ -277,7 +277,7 @@ public class UiMgr : MonoBehaviour {
         {
             ShowMask();
         }
-		var a = GameObject.Instantiate(PageList[(int)newPageEnum]) as GameObject;
+		var a = GameObject.Instantiate(PageList[(int)newPageEnum]);
 		var c = a.GetComponent<IPage>();
         // A prefab with no IPage is left in the scene but never stacked.
         if (c == null)
@@ -413,7 +413,7 @@ public class UiMgr : MonoBehaviour {
 
     public void ShowInfo(string str, Color c, Vector3 p, float inTime)
     {
-        var tm = GameObject.Instantiate(infoTxt) as GameObject;
+        var tm = GameObject.Instantiate(infoTxt);
 		var t = tm.GetComponent<InfoTxt>();
         t.Pos = p;
 		// Text rises 150 units from its start point.
