@@ -41,10 +41,10 @@ public class PageSetup : Page {
 		// spot, so a tap mid-slide reverses smoothly.
 		if (PlayerInfo.Me.SoundState == 0) {
 			PlayerInfo.Me.SoundState = 1;
-			SoundMnger.Me.BgmVolumeMultipy = 1;
+			SoundMnger.Me.BgmVolumeMultiply = 1;
 		} else {
 			PlayerInfo.Me.SoundState = 0;
-			SoundMnger.Me.BgmVolumeMultipy = 0;
+			SoundMnger.Me.BgmVolumeMultiply = 0;
 		}
 		soundSwitchNowPos = soundSwitch.localPosition;
 		soundSwitchTarPos = soundSwitchNowPos;
@@ -56,10 +56,10 @@ public class PageSetup : Page {
 		timeSfxSwitch.x = 0;
 		if (PlayerInfo.Me.SoundEffectState == 0) {
 			PlayerInfo.Me.SoundEffectState = 1;
-			SoundMnger.Me.SeVolumeMultipy = 1;
+			SoundMnger.Me.SeVolumeMultiply = 1;
 		} else {
 			PlayerInfo.Me.SoundEffectState = 0;
-			SoundMnger.Me.SeVolumeMultipy = 0;
+			SoundMnger.Me.SeVolumeMultiply = 0;
 		}
 		sfxSwitchNowPos = soundEffectSwitch.localPosition;
 		sfxSwitchTarPos = sfxSwitchNowPos;

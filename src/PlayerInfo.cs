@@ -790,14 +790,14 @@ public class PlayerInfo : MonoBehaviour
 		}
 		else if(itemID>=10000)
 		{//金贝
-			int candt = itemID-10000;
-			Sprite s = ResPool.Me.CapcityIcons[candt];
-			if(candt==0)
+			int currency = itemID-10000;
+			Sprite s = ResPool.Me.CapcityIcons[currency];
+			if(currency==0)
 			{
 				PageGain.Me.AddOne(s, "金币"+ct+"个");
 				Money+=ct;
 			}
-			else if(candt==1)
+			else if(currency==1)
 			{
 				PageGain.Me.AddOne(s, "钻石"+ct+"个");
 				Diamond+=ct;
@@ -1215,8 +1215,8 @@ public class PlayerInfo : MonoBehaviour
 		//--武器
 		weaponInfo = new int[4];
 		weaponList = new List<WeaponInfo>();
-		string coun = PlayerPrefs.GetString(sl+"Wps");
-		ss = coun.Split(';');
+		string wps = PlayerPrefs.GetString(sl+"Wps");
+		ss = wps.Split(';');
 		for(int i = 0; i< ss.Length;i++)
 		{
 			weaponList.Add(new WeaponInfo(ss[i]));
@@ -1232,11 +1232,11 @@ public class PlayerInfo : MonoBehaviour
 				if(ss[i]==string.Empty)
 					break;
 
-				List<int> desct = GD.GetParas(ss[i]);
-				int nodeId = desct[0];
-				for(int x=1; x<desct.Count;x++)
+				List<int> ids = GD.GetParas(ss[i]);
+				int nodeId = ids[0];
+				for(int x=1; x<ids.Count;x++)
 				{
-					CompleteEvent(nodeId, desct[x]);
+					CompleteEvent(nodeId, ids[x]);
 				}
 			}
 		}
@@ -1245,14 +1245,14 @@ public class PlayerInfo : MonoBehaviour
 		charaExpList = new List<int>();
 		charaLvList = new List<int>();
 		charaEnhanceList = new List<int>();
-		string enCe = PlayerPrefs.GetString (sl + "Ce");
-		string enCen = PlayerPrefs.GetString (sl + "Cen");
+		string expStr = PlayerPrefs.GetString (sl + "Ce");
+		string enhanceStr = PlayerPrefs.GetString (sl + "Cen");
 		//--解锁技能
 		flagLanAwake = PlayerPrefs.GetInt(sl+"LA");
 
-		ss = enCe.Split(',');
+		ss = expStr.Split(',');
 		string[] ss2;
-		ss2 = enCen.Split(',');
+		ss2 = enhanceStr.Split(',');
 		// Exactly four characters are read, so "Ce" and "Cen" must each hold at least four
 		// comma-separated integers. Levels are not stored; they are recomputed from experience.
 		for(int i = 0; i<4;i++)

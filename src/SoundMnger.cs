@@ -35,16 +35,16 @@ public class SoundMnger : MonoBehaviour {
 	int nowBgmIndex;
 	int nowBgmLoopFlag;
 	
-	float bgmVolumeMultipy;
-	float seVolumeMultipy;
+	float bgmVolumeMultiply;
+	float seVolumeMultiply;
 	
 	void Awake(){
 		me = this;
 		flagFading = false;
 		fadeTime.y = 1.5f; 
 		// PlayerInfo.Me must exist before this Awake runs.
-		bgmVolumeMultipy = PlayerInfo.Me.SoundState;
-		seVolumeMultipy = PlayerInfo.Me.SoundEffectState;
+		bgmVolumeMultiply = PlayerInfo.Me.SoundState;
+		seVolumeMultiply = PlayerInfo.Me.SoundEffectState;
 		
 		seLoopList = new List<Vector2>();
 		seIndexList = new List<int>();
@@ -68,22 +68,22 @@ public class SoundMnger : MonoBehaviour {
 		}
 	}
 	
-	public float BgmVolumeMultipy{
+	public float BgmVolumeMultiply{
 		get{
-			return bgmVolumeMultipy;
+			return bgmVolumeMultiply;
 		}
 		set{
-			bgmVolumeMultipy = value;
+			bgmVolumeMultiply = value;
 			// Changing the volume stops the music that is playing.
 			audioPlayer.Stop();
 		}
 	}
-	public float SeVolumeMultipy{
+	public float SeVolumeMultiply{
 		get{
-			return seVolumeMultipy;
+			return seVolumeMultiply;
 		}
 		set{
-			seVolumeMultipy = value;
+			seVolumeMultiply = value;
 		}
 	}
 	
@@ -147,7 +147,7 @@ public class SoundMnger : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Plaies the BGM.
+	/// Plays the BGM.
 	/// </summary>
 	/// <param name="index">Index.</param>
 	/// <param name="loopPara">Loop para. == play 1 times</param>
@@ -160,7 +160,7 @@ public class SoundMnger : MonoBehaviour {
 			return;
 		}
 		// Music is off while the multiplier is zero.
-		if( BgmVolumeMultipy == 0 ){
+		if( BgmVolumeMultiply == 0 ){
 			return;
 		}
 		if( audioPlayer.isPlaying == false ){
@@ -198,12 +198,12 @@ public class SoundMnger : MonoBehaviour {
 		if( seCdList[ index ].x < seCdList[ index ].y ){
 			return;
 		}
-		if( seVolumeMultipy  == 0 ){
+		if( seVolumeMultiply  == 0 ){
 			return;
 		}
 		// Sets the source's volume, so it also affects the music on the same source.
-		audioPlayer.volume = seVolumeMultipy; 
-		audioPlayer.PlayOneShot( seList[ index ] ,seVolumeMultipy );
+		audioPlayer.volume = seVolumeMultiply; 
+		audioPlayer.PlayOneShot( seList[ index ] ,seVolumeMultiply );
 		seCdList[ index ].x = 0;
 	}
 	public void PlaySoundEffectLoop( int index ){
@@ -219,7 +219,7 @@ public class SoundMnger : MonoBehaviour {
 		// Loops by playing the clip again once its length has passed, not with the source's loop
 		// flag.
 		seLoopList.Add( new Vector2(0f, seList[ index ].length ) );
-		audioPlayer.PlayOneShot( seList[ index ] , seVolumeMultipy );
+		audioPlayer.PlayOneShot( seList[ index ] , seVolumeMultiply );
 		nowLoopCount++;
 	}
 	public void StopLoop( int index ){
@@ -247,7 +247,7 @@ public class SoundMnger : MonoBehaviour {
 					flagLoop = false;
 				}
 				// Brings the volume back to full after the fade.
-				audioPlayer.volume = bgmVolumeMultipy;
+				audioPlayer.volume = bgmVolumeMultiply;
 				// A next index of -1, set by StopBgm, ends the fade in silence.
 				if( nextBgmIndex > -1 ){
 					audioPlayer.clip = bgmList[ nextBgmIndex ];
@@ -257,7 +257,7 @@ public class SoundMnger : MonoBehaviour {
 			}
 			else{
 				// Linear fade: half way through gives half the volume.
-				audioPlayer.volume = bgmVolumeMultipy * ( 1f- fadeTime.x / fadeTime.y );
+				audioPlayer.volume = bgmVolumeMultiply * ( 1f- fadeTime.x / fadeTime.y );
 			}
 		}
 		
@@ -267,7 +267,7 @@ public class SoundMnger : MonoBehaviour {
 			loopV.x += Time.deltaTime;
 			if( loopV.x > loopV.y ){
 				loopV.x = 0f;
-				audioPlayer.PlayOneShot( seList[ seIndexList[i] ] , seVolumeMultipy );
+				audioPlayer.PlayOneShot( seList[ seIndexList[i] ] , seVolumeMultiply );
 			}
 			// Vector2 is a value type, so the changed copy has to be written back to the list.
 			seLoopList[ i ] = loopV;

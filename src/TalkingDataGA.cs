@@ -46,11 +46,11 @@ public class TalkingDataGA
     QH_SDK.ajo.Call("OnKill");
   }
 
-  public static void onEvent (string eventId, string[] name, string[] conent)
+  public static void onEvent (string eventId, string[] name, string[] content)
   {
 	if (QH_SDK.ajo == null) {
 		return;
 	}
-    QH_SDK.ajo.Call("onEvent", new object[]{eventId, name, conent});
+    QH_SDK.ajo.Call("onEvent", new object[]{eventId, name, content});
   }
 }

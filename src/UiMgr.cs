@@ -277,18 +277,18 @@ public class UiMgr : MonoBehaviour {
         {
             ShowMask();
         }
-		var a = GameObject.Instantiate(PageList[(int)newPageEnum]);
-		var c = a.GetComponent<IPage>();
+		var pageObj = GameObject.Instantiate(PageList[(int)newPageEnum]);
+		var page = pageObj.GetComponent<IPage>();
         // A prefab with no IPage is left in the scene but never stacked.
-        if (c == null)
+        if (page == null)
         {
             return;
         }
 
-        c.ShowMe();
-        c.RefreshMe();
+        page.ShowMe();
+        page.RefreshMe();
         
-        pageStack.Push(c);
+        pageStack.Push(page);
         shiftFlags.Push(newPageShiftType);
     }
 
@@ -379,7 +379,7 @@ public class UiMgr : MonoBehaviour {
             SoundMnger.Me.PlaySoundEffect(42);
         }
         Stack<IPage> tmp = new Stack<IPage>();
-        Stack<PageShiftType> tmp2 = new Stack<PageShiftType>();
+        Stack<PageShiftType> sTmp = new Stack<PageShiftType>();
         // Unlocked pages close; locked ones are kept in their original order.
         while (pageStack.Count > 0)
         {
@@ -391,14 +391,14 @@ public class UiMgr : MonoBehaviour {
             else
             {
                 tmp.Push(pageStack.Pop());
-                tmp2.Push(shiftFlags.Pop());
+                sTmp.Push(shiftFlags.Pop());
             }
         }
 
         while (tmp.Count > 0)
         {
             pageStack.Push(tmp.Pop());
-            shiftFlags.Push(tmp2.Pop());
+            shiftFlags.Push(sTmp.Pop());
         }
 
         if (shiftFlags.Count > 0 && shiftFlags.Peek() == PageShiftType.AddExclusive)
@@ -413,10 +413,10 @@ public class UiMgr : MonoBehaviour {
 
     public void ShowInfo(string str, Color c, Vector3 p, float inTime)
     {
-        var tm = GameObject.Instantiate(infoTxt);
-		var t = tm.GetComponent<InfoTxt>();
-        t.Pos = p;
+        var txtObj = GameObject.Instantiate(infoTxt);
+		var info = txtObj.GetComponent<InfoTxt>();
+        info.Pos = p;
 		// Text rises 150 units from its start point.
-		t.SetMe(str, c, new Vector3(0,150,0) , inTime);
+		info.SetMe(str, c, new Vector3(0,150,0) , inTime);
     }
 }

@@ -190,8 +190,8 @@ public class MainMenuTests
         using (GameRun game = new GameRun())
         {
             game.ToMain().Run("tap ShowSetup", "wait 10", "tap SwitchMusic", "tap SwitchEffect");
-            Assert.Equal(0f, SoundMnger.Me.BgmVolumeMultipy);
-            Assert.Equal(0f, SoundMnger.Me.SeVolumeMultipy);
+            Assert.Equal(0f, SoundMnger.Me.BgmVolumeMultiply);
+            Assert.Equal(0f, SoundMnger.Me.SeVolumeMultiply);
             game.Run("key Equals", "quit");
             PlayerPrefs.SetInt("GuideComplete", 1);
             PlayerPrefs.Save();
@@ -199,7 +199,7 @@ public class MainMenuTests
             {
                 again.ToMain();
                 Assert.Equal(0, again.Show<int>("PlayerInfo.Me.SoundState"));
-                Assert.Equal(0f, SoundMnger.Me.BgmVolumeMultipy);
+                Assert.Equal(0f, SoundMnger.Me.BgmVolumeMultiply);
                 Assert.Null(again.Show<object>("PageGuide.Me"));
                 again.Run("tap ShowSetup", "wait 10", "tap ResetSave");
                 Assert.Equal(100, again.Show<int>("PlayerInfo.Me.Money"));
