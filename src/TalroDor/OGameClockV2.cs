@@ -55,8 +55,8 @@ namespace TalroDor
 		static OGameClockV2()
 		{
 			date = new int[6];
-			date[4] = 1;
-			date[3] = 1;
+			date[Month] = 1;
+			date[Day] = 1;
 			monthDays = new int[12];
 			monthDays[0] = 31;
 			monthDays[1] = 28;
@@ -94,7 +94,7 @@ namespace TalroDor
 		/// </summary>
 		public static void SetNowTime(int yy, int mm, int dd, int hh, int mi, int se)
 		{
-			date[5] = yy;
+			date[Year] = yy;
 			if (yy % 4 == 0)
 			{
 				monthDays[1] = 29;
@@ -104,27 +104,27 @@ namespace TalroDor
 				monthDays[1] = 28;
 			}
 			
-			date[4] = mm;
+			date[Month] = mm;
 			if (mm > 12)
 			{
-				date[4] = 12;
+				date[Month] = 12;
 			}
 			if (mm < 1)
 			{
-				date[4] = 1;
+				date[Month] = 1;
 			}
-			date[3] = dd;
+			date[Day] = dd;
 			if (dd < 1)
 			{
-				date[3] = 1;
+				date[Day] = 1;
 			}
-			if (dd > monthDays[date[4] - 1])
+			if (dd > monthDays[date[Month] - 1])
 			{
-				date[3] = monthDays[date[4] - 1];
+				date[Day] = monthDays[date[Month] - 1];
 			}
-			date[2] = hh % 24;
-			date[1] = mi % 60;
-			date[0] = se % 60;
+			date[Hour] = hh % 24;
+			date[Minute] = mi % 60;
+			date[Second] = se % 60;
 			
 		}
 		
@@ -136,28 +136,28 @@ namespace TalroDor
 		/// </summary>
 		static void SecondPassed()
 		{
-			while (date[0] > 59)
+			while (date[Second] > 59)
 			{
 				minutePassList();
-				date[0] -= 60;
+				date[Second] -= 60;
 			}
 		}
 		static void MinutePassed()
 		{
-			date[1]++;
-			if (date[1] > 59)
+			date[Minute]++;
+			if (date[Minute] > 59)
 			{
 				hourPassList();
-				date[1] -= 60;
+				date[Minute] -= 60;
 			}
 		}
 		static void HourPassed()
 		{
-			date[2]++;
-			if (date[2] > 23)
+			date[Hour]++;
+			if (date[Hour] > 23)
 			{
 				dayPassList();
-				date[2] -= 24;
+				date[Hour] -= 24;
 			}
 		}
 		/// <summary>
@@ -165,26 +165,26 @@ namespace TalroDor
 		/// </summary>
 		static void DayPassed()
 		{
-			date[3]++;
-			if (date[3] > monthDays[date[4] - 1])
+			date[Day]++;
+			if (date[Day] > monthDays[date[Month] - 1])
 			{
 				monthPassList();
-				date[3] = 1;
+				date[Day] = 1;
 			}
 		}
 		static void MonthPassed()
 		{
-			date[4]++;
-			if (date[4] > 12)
+			date[Month]++;
+			if (date[Month] > 12)
 			{
 				yearPassList();
-				date[4] -= 12;
+				date[Month] -= 12;
 			}
 		}
 		static void YearPassed()
 		{
-			date[5]++;
-			if (date[5] % 4 == 0)
+			date[Year]++;
+			if (date[Year] % 4 == 0)
 			{
 				monthDays[1] = 29;
 			}
@@ -235,7 +235,7 @@ namespace TalroDor
 		{
 			if (secs > 0)
 			{
-				date[0] += secs;
+				date[Second] += secs;
 				secondPassList();
 			}
 		}
@@ -246,19 +246,19 @@ namespace TalroDor
 		public static void PassMonth()
 		{
 			monthPassList();
-			if (date[3] > monthDays[date[4] - 1])
+			if (date[Day] > monthDays[date[Month] - 1])
 			{
-				date[3] = monthDays[date[4] - 1];
+				date[Day] = monthDays[date[Month] - 1];
 			}
 			
 		}
 		public static void PassSeason()
 		{
-			date[4] += 4;
+			date[Month] += 4;
 			bool yearF = false;
-			if (date[4] > 12)
+			if (date[Month] > 12)
 			{
-				date[4] -= 12;
+				date[Month] -= 12;
 				yearF = true;
 				yearPassList();
 			}
