@@ -130,11 +130,10 @@ namespace TalroDor
 			get { return flagAcceptInput; }
 		}
 		/// <summary>
-		/// Builds the text only; nameRect is not used for drawing here.
+		/// Builds the text only.
 		/// </summary>
 		public static string ShowDebugGUI()
 		{
-			Rect nameRect = new Rect((float)5f, (float)5f, (float)600, (float)20f);
 			string debugStr = string.Empty;
 			debugStr += "Now have touched: " + NowHaveTouch + " TouchCount: " + NowTouchCount + "\r\n";
 			debugStr += "ScreenFix x: " + scrFix.x + " y: " + scrFix.y;
@@ -148,8 +147,7 @@ namespace TalroDor
 				debugStr += "        OffsetToFirstPos: " + touchSections[i].OffsetPosToStart+"\r\n";
 				debugStr += "        DownTime: " + touchSections[i].DownTime+"\r\n";
 			}
-			float tzoom = GetTwoTouchZoom();
-			debugStr += "ZoomValue: "+tzoom+"\r\n";
+			debugStr += "ZoomValue: "+GetTwoTouchZoom()+"\r\n";
 			if (nowTouchCount > 1)
 			{
 				debugStr += "One:" + touchSections[0].OffsetPosToStart + "\r\n";
@@ -311,8 +309,7 @@ namespace TalroDor
 			{
 				float nowDiss = FixTouchDis(touchSections[0].NowTouchPos - touchSections[1].NowTouchPos).magnitude;
 				float lastDiss = FixTouchDis(touchSections[0].LastTouchPos - touchSections[1].LastTouchPos).magnitude;
-				float changedDiss = nowDiss - lastDiss;
-				return changedDiss;//+-
+				return nowDiss - lastDiss;//+-
 			}
 			return 0f;
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Mono.Data.Sqlite;
 using System.Xml;
 using System.IO;
 

@@ -207,9 +207,7 @@ namespace TalroDor
 		{
 			get
 			{
-				int[] ints = new int[6];
-				ints = date;
-				return ints;
+				return date;
 				
 			}
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Mono.Data.Sqlite;
 using System.Xml;
 using System.IO;
 namespace TalroDor{
@@ -40,8 +39,7 @@ namespace TalroDor{
 		}
 		public OInt2RowData GetInt2ListByIndex( int id ){
 			// Throws ArgumentOutOfRangeException for an index outside the list.
-			OInt2RowData newRow = int2List[ id ].CopyMe(); 
-			return newRow;
+			return int2List[ id ].CopyMe();
 		}
 		
 		/// <summary>

@@ -330,12 +330,11 @@ namespace TalroDor
 		private void FixCutLine()
 		{
 			flagNewDivide = false;
-			Vector3 diffV = nowVel;
 			nowTurnPt = nowTurnPt2;
 			// The angle between travel and contact normal is doubled, so turns under 90° and
 			// sharper turns take different mitre constructions. For example, a dot product of 0.8
 			// gives acos ≈ 36.9° and 73.7° after doubling, so the first branch runs.
-			float angHandlded = Mathf.Acos( Vector3.Dot(diffV.normalized, contactNormal) ) * 2;
+			float angHandlded = Mathf.Acos( Vector3.Dot(nowVel.normalized, contactNormal) ) * 2;
 			if(Mathf.Abs(angHandlded) < Degree90)
 			{
 				// 兩者角度小於90商不需要特別。

@@ -176,7 +176,7 @@ namespace TalroDor
 			TextAsset textFileData = (TextAsset)Resources.Load(filename, typeof(TextAsset));
 			
 			MemoryStream stream;
-			stream = new MemoryStream((byte[])textFileData.bytes);
+			stream = new MemoryStream(textFileData.bytes);
 			
 			XmlDocument parseXmlDoc = new XmlDocument();
 			// A null resolver stops the parser from fetching external DTDs or entities while
@@ -319,10 +319,6 @@ namespace TalroDor
 	
 	public class ODataBase : OTable
 	{
-		public ODataBase()
-		{
-		}
-		
 		// Push these datas into table if it doesn't exist
 		// The structure assume the ID is put into datas[colID], please be carefull
 		public void PushRowData(int[] datas, int colID, string nameString, string descString)
