@@ -21,7 +21,7 @@ namespace TalroDor
 		private List<Vector3> Rights;		// 向右的量
 		private List<float> Distances;		// 相連的點之間的距離
 		private float totalDistance;		// 整段路的總長
-		private static Vector3 cemeteryPostion = new Vector3(0, 0, 4096);
+		private static Vector3 cemeteryPosition = new Vector3(0, 0, 4096);
 		
 		private static float	Degree90 = 90 * Mathf.Deg2Rad;
 		
@@ -334,8 +334,8 @@ namespace TalroDor
 			// The angle between travel and contact normal is doubled, so turns under 90° and
 			// sharper turns take different mitre constructions. For example, a dot product of 0.8
 			// gives acos ≈ 36.9° and 73.7° after doubling, so the first branch runs.
-			float angHandlded = Mathf.Acos( Vector3.Dot(nowVel.normalized, contactNormal) ) * 2;
-			if(Mathf.Abs(angHandlded) < Degree90)
+			float angHandled = Mathf.Acos( Vector3.Dot(nowVel.normalized, contactNormal) ) * 2;
+			if(Mathf.Abs(angHandled) < Degree90)
 			{
 				// 兩者角度小於90商不需要特別。
 				
@@ -674,7 +674,7 @@ namespace TalroDor
 			// view without changing the part counts.
 			for(int i = 0 ; i < Positions.Count ; i ++)
 			{
-				Positions[i] = cemeteryPostion;
+				Positions[i] = cemeteryPosition;
 			}
 			UpdateVertices();
 		}

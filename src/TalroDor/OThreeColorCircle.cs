@@ -3,12 +3,12 @@ using UnityEngine;
 namespace TalroDor{
 	internal class OThreeColor{
 		public Vector3 AmbiColor = Vector3.zero;
-		public Vector3 LigthColor = Vector3.zero;
+		public Vector3 LightColor = Vector3.zero;
 		public Vector3 DarkColor = Vector3.zero;
 		
 		public OThreeColor( Vector3 ambi, Vector3 light, Vector3 dark ){
 			AmbiColor = ambi;
-			LigthColor = light;
+			LightColor = light;
 			DarkColor = dark;
 		}
 		
