@@ -36,8 +36,8 @@ namespace TalroDor{
 			// Throws ArgumentOutOfRangeException if the row index is past the end of FixerList.
 			return FixerList[ GetRowByID(id, idColIndex) ];
 		}
-		public OFixerStringList GetFixerListByIndex( int id ){
-			return FixerList[ id ];
+		public OFixerStringList GetFixerListByIndex( int index ){
+			return FixerList[ index ];
 		}
 		
 		

@@ -253,16 +253,16 @@ namespace TalroDor
 		public static void PassSeason()
 		{
 			date[Month] += 4;
-			bool yearF = false;
+			bool yearPassed = false;
 			if (date[Month] > 12)
 			{
 				date[Month] -= 12;
-				yearF = true;
+				yearPassed = true;
 				yearPassList();
 			}
 			if (seasonPassList != null)
 			{
-				seasonPassList(yearF);
+				seasonPassList(yearPassed);
 			}
 		}
 		

@@ -29,17 +29,17 @@ namespace TalroDor{
 		}
 		public OInt2RowData GetInt2ListFromID( int id, int idColIndex ){
 			// GetRowByID is called again on the return line; both calls take the same arguments.
-			int id2 = GetRowByID( id, idColIndex);
+			int rowIndex = GetRowByID( id, idColIndex);
 			// Guards only the upper bound; a negative row index still throws.
-			if( id2 < int2List.Count ){
+			if( rowIndex < int2List.Count ){
 				// Returns a copy made by CopyMe rather than the stored entry.
 				return int2List[ GetRowByID(id, idColIndex) ].CopyMe();
 			}
 			return null;
 		}
-		public OInt2RowData GetInt2ListByIndex( int id ){
+		public OInt2RowData GetInt2ListByIndex( int index ){
 			// Throws ArgumentOutOfRangeException for an index outside the list.
-			return int2List[ id ].CopyMe();
+			return int2List[ index ].CopyMe();
 		}
 		
 		/// <summary>

@@ -196,23 +196,23 @@ namespace TalroDor
 			// Double quotes inside the name are doubled so that it stays a single SQLite
 			// identifier.
 			string sqlQueryString = "select * from \"" + tableName.Replace("\"", "\"\"") + "\"";
-			SqliteDataReaderHelper moleculeReader;
+			SqliteDataReaderHelper reader;
 			
 			using(Database db = new Database())
 			{
-				moleculeReader = new SqliteDataReaderHelper(db.ExecuteQuery(sqlQueryString));
+				reader = new SqliteDataReaderHelper(db.ExecuteQuery(sqlQueryString));
 				// A single buffer is reused across rows. Each GetRowDatas call copies it into a
 				// new list, so earlier rows are not overwritten.
 				int[] intDatas = new int[colList.Length];
-				while (moleculeReader.Read())
+				while (reader.Read())
 				{
 					for(int i = 0 ; i < colList.Length ; i ++)
 					{
-						intDatas[i] = moleculeReader.GetInt(colList[i]);
+						intDatas[i] = reader.GetInt(colList[i]);
 					}
 					
-					string name = moleculeReader.GetString(nameString);
-					string desc = moleculeReader.GetString(descString);
+					string name = reader.GetString(nameString);
+					string desc = reader.GetString(descString);
 					Table.Add(GetRowDatas(intDatas, name, desc));
 				}
 			}
