@@ -5,7 +5,7 @@ public class MapNode : MonoBehaviour
 {
 	public const int stHide = 0;
 	public const int stOpen = 1;
-	public const int stCleard = 2;
+	public const int stCleared = 2;
 	public const int stComplete = 3;
 	public const int typeVillage = 0;
 	public const int typeBattle = 1;

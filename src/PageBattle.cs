@@ -186,12 +186,11 @@ public class PageBattle : Page {
 	#endregion
 	#region 技能
 	public void UseSkill(int index) {
-		// The slot holds an index into the skill list, and the skill list maps that index to a
-		// level. Field 4 of the skill data is the cooldown and field 3 is the duration, both in
-		// hundredths of a second.
-		int skillIndex = PlayerInfo.Me.GetSkillSlotInfo()[index];
-		int id = PlayerInfo.Me.GetSkillList()[skillIndex];
-		int[] skillDatas = DataTransfer.ODB.GetSkillDatas(skillIndex, id);
+		// The slot holds a skill ID, and the skill list maps that ID to a level. Field 4 of the
+		// skill data is the cooldown and field 3 is the duration, both in hundredths of a second.
+		int skillID = PlayerInfo.Me.GetSkillSlotInfo()[index];
+		int level = PlayerInfo.Me.GetSkillList()[skillID];
+		int[] skillDatas = DataTransfer.ODB.GetSkillDatas(skillID, level);
 		StartCoroutine(SkillTime(skillDatas));
 		StartCoroutine(SkillBtnEffect(index, skillDatas[4] * 0.01f));
 		StageMgr.Me.SkillCounter++;

@@ -81,7 +81,7 @@ public class PageGuide : Page
 
 
     #region methods
-    public void ShowHandes(Vector3 pos,float rot)
+    public void ShowHands(Vector3 pos,float rot)
     {
         Mask.gameObject.SetActive(true);
         Hand.gameObject.SetActive(true);
@@ -90,7 +90,7 @@ public class PageGuide : Page
         Hand.transform.localRotation = Quaternion.Euler(0,0,rot);
     }
 
-    public void HideHandes()
+    public void HideHands()
     {
         Hand.gameObject.SetActive(false);
         Circle.gameObject.SetActive(false);
@@ -158,11 +158,11 @@ public class PageGuide : Page
     {
         if (subStep == 0)
         {
-            ShowHandes(PageMain.Me.GameBtn.GetComponent<RectTransform>().localPosition,0);
+            ShowHands(PageMain.Me.GameBtn.GetComponent<RectTransform>().localPosition,0);
         }
         else
         {
-            HideHandes();
+            HideHands();
             GameMgr.Me.ToMapPage();
             return true;
         }
@@ -173,12 +173,12 @@ public class PageGuide : Page
     {
         if (subStep == 0)
         {
-            ShowHandes(MapEvent.Me.GetNodeUiPosition(1),0);
+            ShowHands(MapEvent.Me.GetNodeUiPosition(1),0);
             GameMgr.Me.GameCam.FlagCanOperate = false;
         }
         else if (subStep == 1)
         {
-            HideHandes();
+            HideHands();
             
             MapEvent.Me.MoveToGuideLevel();
             return true;
@@ -191,11 +191,11 @@ public class PageGuide : Page
     {
         if (subStep == 0)
         {
-            ShowHandes(PageLevelInfo.Me.startLevelBtn.transform.localPosition,0);
+            ShowHands(PageLevelInfo.Me.startLevelBtn.transform.localPosition,0);
         }
         else
         {
-            HideHandes();
+            HideHands();
             UiMgr.Me.ShowPage(PageTypes.Loading,PageShiftType.Add);
             PageLoading.Me.Loading(PageLoading.GamePartBattle);
             return true;
@@ -216,7 +216,7 @@ public class PageGuide : Page
             ShowTalk(StrRes.GMsgBattle[subStep]);
             if (subStep == 2)
             {
-                ShowHandes(new Vector3(0, 0, 0), 0);
+                ShowHands(new Vector3(0, 0, 0), 0);
             }
         }
         else if (subStep == 3)
@@ -224,7 +224,7 @@ public class PageGuide : Page
             // Sub-step 3 lets the character run its demo move and resumes the stage.
             PlayerCharaV2.Me.FlagDemoMove = true;
             StageMgr.Me.PlayMe();
-            HideHandes();
+            HideHands();
         }
         else
         {
@@ -246,7 +246,7 @@ public class PageGuide : Page
         {
             PlayerCharaV2.Me.FlagDemoSlide = true;
             DemoSlideHand.SetActive(false);
-            HideHandes();
+            HideHands();
             Mask.gameObject.SetActive(true);
             StageMgr.Me.PlayMe();
         }
@@ -292,12 +292,12 @@ public class PageGuide : Page
     {
         if (subStep == 0)
         {
-            ShowHandes(new Vector3(-867,-451,0),0);
+            ShowHands(new Vector3(-867,-451,0),0);
             GameMgr.Me.GameCam.FlagCanOperate = false;
         }
         else
         {
-            HideHandes();
+            HideHands();
             GameMgr.Me.ToMainPage();
         }
         return false;
@@ -308,19 +308,19 @@ public class PageGuide : Page
     {
         if (subStep == 0)
         {
-            ShowHandes(new Vector3(824,-440,0),0);
+            ShowHands(new Vector3(824,-440,0),0);
         }
         else if (subStep == 1)
         {
             UiMgr.Me.ShowPage(PageTypes.Chara, PageShiftType.AddExclusive);
             FloatMe();
-            ShowHandes(PageChara.Me.EnhanceBtn.GetComponent<RectTransform>().localPosition,0);
+            ShowHands(PageChara.Me.EnhanceBtn.GetComponent<RectTransform>().localPosition,0);
             ShowTalk(StrRes.GMsgEnhanceDesc);
         }
         else if(subStep == 2)
         {
             PageChara.Me.EnhanceChara();
-            HideHandes();
+            HideHands();
             ShowTalk(StrRes.GMsgEnhance);
         }
         else if(subStep == 3)

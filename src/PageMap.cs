@@ -32,8 +32,8 @@ public class PageMap : Page {
 		InitMe();
 		me = this;
 
-		GameObject node = Instantiate(mapBg);
-		nodeMgr = node.GetComponent<MapEvent>();
+		GameObject map = Instantiate(mapBg);
+		nodeMgr = map.GetComponent<MapEvent>();
 		GameMgr.Me.GameCam.ShowRotEffect();
 
 		// Nodes are set up after the camera effect starts, from the map data held by ODB.

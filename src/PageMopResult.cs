@@ -16,10 +16,10 @@ public class PageMopResult : Page {
 	protected override void InitMe() {
 		base.InitMe();
 
-		int nodeID = PlayerInfo.Me.PosNode.LevelID;
+		int levelID = PlayerInfo.Me.PosNode.LevelID;
 
 		int gainExp, gainMoney;
-		DataTransfer.ODB.GetStageReward(nodeID, out gainExp, out gainMoney);
+		DataTransfer.ODB.GetStageReward(levelID, out gainExp, out gainMoney);
 		//---經驗值
 		StartCoroutine(stageExp.ShowMe(gainExp, 0.4f));
 		//---獎勵金額
