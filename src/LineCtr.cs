@@ -55,7 +55,7 @@ public class LineCtr : MonoBehaviour
         bbox.center = new Vector3(0, 0, lineLength * 0.5f);
         bbox.size = new Vector3(lineWidth * 2, 0.1f, lineLength);
 
-        flagBlocked = (lineState == 0);
+        flagBlocked = (lineState == LineStateHide);
 
         if (flagBlocked)
             SetWay(0);

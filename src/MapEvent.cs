@@ -14,7 +14,7 @@ using TalroDor;
 public class MapEvent : MonoBehaviour
 {
     // The guide points at this node and MoveToGuideLevel walks there.
-    const int GuideNodeID = 1;
+    public const int GuideNodeID = 1;
     const float StepTime = 0.5f;
     const float WayShowTime = 0.5f;
     // A release further than this from the press (1920x1080 units) is a drag, not a tap.

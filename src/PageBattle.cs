@@ -186,13 +186,13 @@ public class PageBattle : Page {
 	#endregion
 	#region 技能
 	public void UseSkill(int index) {
-		// The slot holds a skill ID, and the skill list maps that ID to a level. Field 4 of the
-		// skill data is the cooldown and field 3 is the duration, both in hundredths of a second.
+		// The slot holds a skill ID, and the skill list maps that ID to a level. The skill data's
+		// cooldown and duration are both in hundredths of a second.
 		int skillID = PlayerInfo.Me.GetSkillSlotInfo()[index];
 		int level = PlayerInfo.Me.GetSkillList()[skillID];
 		int[] skillDatas = DataTransfer.ODB.GetSkillDatas(skillID, level);
 		StartCoroutine(SkillTime(skillDatas));
-		StartCoroutine(SkillBtnEffect(index, skillDatas[4] * 0.01f));
+		StartCoroutine(SkillBtnEffect(index, skillDatas[DataTransfer.SkillAttributeTable.ColCD] * 0.01f));
 		StageMgr.Me.SkillCounter++;
 	}
 	IEnumerator SkillBtnEffect(int index,float cd) {
@@ -216,8 +216,8 @@ public class PageBattle : Page {
 	/// </summary>
 	IEnumerator SkillTime(int[] datas) {
 		PlayerInfo.Me.UseSkillInStage(datas, true);
-		float time = datas[3] * 0.01f;
-		int id = datas[1];
+		float time = datas[DataTransfer.SkillAttributeTable.ColDuration] * 0.01f;
+		int id = datas[DataTransfer.SkillAttributeTable.ColSkillID];
 		switch (id) {
 			case 5001:
 				PlayerCharaV2.Me.Invincible(time);
@@ -235,7 +235,7 @@ public class PageBattle : Page {
 				StartCoroutine(Highlight());
 				break;
 			case 5007:
-				skillAddition = datas[8] * 0.01f;
+				skillAddition = datas[DataTransfer.SkillAttributeTable.ColFactor] * 0.01f;
 				break;
 		}
 		yield return new WaitForSeconds(time);

@@ -173,7 +173,7 @@ public class PageGuide : Page
     {
         if (subStep == 0)
         {
-            ShowHands(MapEvent.Me.GetNodeUiPosition(1),0);
+            ShowHands(MapEvent.Me.GetNodeUiPosition(MapEvent.GuideNodeID),0);
             GameMgr.Me.GameCam.FlagCanOperate = false;
         }
         else if (subStep == 1)

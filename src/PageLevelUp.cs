@@ -18,7 +18,7 @@ public class PageLevelUp : Page
     }
 
     public GrowNumShower[] nums; 
-    int[] colList = {2,3,4,5};
+    int[] colList = {DataTransfer.CharaTable.ColHP,DataTransfer.CharaTable.ColAtk,DataTransfer.CharaTable.ColDef,DataTransfer.CharaTable.ColStamina};
 
     public Text fromLvTxt, toLvTxt;
 
@@ -45,8 +45,8 @@ public class PageLevelUp : Page
 
         for (int i = 0; i < nums.Length; ++ i)
         {
-            // Stat columns 2 to 5 of the character data feed the four displays in order; nums must
-            // not exceed four.
+            // The HP, Atk, Def and Stamina columns of the character data feed the four displays in
+            // order; nums must not exceed four.
             nums[i].ShowGrow(from[colList[i]], to[colList[i]],i);
         }
     }

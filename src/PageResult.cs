@@ -78,7 +78,7 @@ public class PageResult : Page {
 		//--金錢=金錢*(1+台長的經驗係數)*最大連線數*0.1
 		int id = PlayerInfo.Me.NowPickedChara;
 		//---台長的紀念品增加比率
-		int rateMoney = DataTransfer.ODB.GetCharaData(id, PlayerInfo.Me.CharaLv(id), 16);
+		int rateMoney = DataTransfer.ODB.GetCharaData(id, PlayerInfo.Me.CharaLv(id), DataTransfer.CharaTable.MoneyFactor);
 		// Example: money 40, bonus 25, max combo 10 gives round(40 * 1.25 * 10 * 0.1) = 50; zero
 		// combo gives zero money.
 		cFactor[2] = Mathf.RoundToInt(cFactor[2] * (1 + rateMoney * 0.01f) * cFactor[4] * 0.1f);

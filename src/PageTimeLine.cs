@@ -42,7 +42,7 @@ public class PageTimeLine : Page
             UnityEngine.UI.Text label = btn.transform.GetChild(0).gameObject.GetComponent<UnityEngine.UI.Text>();
             // Enemy ids start at 1 while button indices start at 0; Substring needs names of at
             // least three characters.
-            label.text = ODB.GetEnemyModName(i + 1).Substring(0, 3) + ODB.GetEnemyData(i + 1, 1);
+            label.text = ODB.GetEnemyModName(i + 1).Substring(0, 3) + ODB.GetEnemyData(i + 1, EnemyTable.ColHP);
             btn.GetComponent<PickClick>().Index = i;
         }
 
