@@ -152,9 +152,6 @@ public class LineCtr : MonoBehaviour
     }
     private IEnumerator UpdateWay()
     {
-        Vector3[] verts = mf.mesh.vertices;
-        Vector2[] uvs = mf.mesh.uv;
-
         while (timeWay.x < timeWay.y)  // until tick equals to time
         {
             timeWay.x += Time.deltaTime;

@@ -320,7 +320,7 @@ public class PageBattle : Page {
 	/// New bars start free and parked at x = -2000 so they stay off screen until handed out.
 	/// </summary>
 	void AddHpBar(){
-		GameObject gm = GameObject.Instantiate(BattleHpBar) as GameObject;
+		GameObject gm = GameObject.Instantiate(BattleHpBar);
 		BarFiller hp = gm.GetComponent<BarFiller>();
 		hpBars.Add(hp);
 		liveFlags.Add(false);

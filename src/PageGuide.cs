@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using System;
 
 /// <summary>
 /// Tutorial driver: each step maps to a handler that is re-run with a growing sub-step on each tap

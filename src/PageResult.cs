@@ -137,7 +137,7 @@ public class PageResult : Page {
 		newRecordPos = newRecordTm.localPosition;
 		newRecord.gameObject.SetActive(false);
 		rotZ = new float[3];
-		rotZ[0] = 0; ;
+		rotZ[0] = 0;
 		rotZ[1] = 16.5f;
 		rotZ[2] = -16.5f;
 	}
