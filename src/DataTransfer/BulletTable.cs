@@ -34,7 +34,7 @@ namespace DataTransfer{
 
         //First get bullet id ,get bullet .prefab 
         public string GetBulletModel(int id){
-            return GetNameFromID(id,0);		                            
+            return GetNameFromID(id,ColID);		                            
         }
 
         //Finally get bullet datas

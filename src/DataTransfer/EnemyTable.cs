@@ -52,7 +52,7 @@ namespace DataTransfer{
         }
         //Get poolName
         public string GetEnemyModName(int id){
-            return GetNameFromID(id,0);			
+            return GetNameFromID(id,ColID);			
         }
     }
 }

@@ -44,11 +44,11 @@ namespace DataTransfer{
         }
 
         public string GetEventName(int id){            
-            return GetNameFromID(id,0);			
+            return GetNameFromID(id,ColID);			
         }
 
         public OCondition GetCondition(int id){
-            string des=GetDescFromID(id,0);
+            string des=GetDescFromID(id,ColID);
             XmlSerializer x=new XmlSerializer(typeof(OCondition));
             StringReader sr=new StringReader(des);
             XmlReaderSettings settings=new XmlReaderSettings();

@@ -71,7 +71,7 @@ namespace DataTransfer{
         public static int GetEnemyData(int id,int col)
         {
             // Lookup uses column 0 as the ID key.
-            return enemyTable.GetDataFromID(id,0,col);
+            return enemyTable.GetDataFromID(id,EnemyTable.ColID,col);
         }	
        
 	   public static string GetEnemyModName(int id){

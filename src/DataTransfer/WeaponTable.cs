@@ -44,17 +44,17 @@ namespace DataTransfer
 
         public string GetName(int id)
         {
-            return GetNameFromID(id,0);
+            return GetNameFromID(id,ColID);
         }
 
         public string GetDesc(int id)
         {
-            return GetDescFromID(id,0);
+            return GetDescFromID(id,ColID);
         }
 
         public int[] GetAllDatas(int id)
         {
-            return GetAllDataByID(id, 0);
+            return GetAllDataByID(id, ColID);
         }
     }
 }
