@@ -43,7 +43,6 @@ namespace DataTransfer{
                     mn.Pos.z = 0;
                     mn.TypeCode = sqliteReader.GetInt("TypeCode");
                     mn.LevelID = sqliteReader.GetInt("LevelID");
-                    mn.Links = new int[4];
                     string link = sqliteReader.GetString("Links");
                     // Links is stored as "3,7,12"; an empty string means no links.
                     if (link != string.Empty)
