@@ -1,5 +1,4 @@
 using TalroDor;
-using UnityEngine;
 namespace DataTransfer{
     /// <summary>
     /// Character property table

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TalroDor;
 namespace DataTransfer{    
    /// <summary>
    /// All tables load in the static constructor on first use of ODB, so GameMgr.Me.DbName must be

@@ -1,6 +1,5 @@
 using TalroDor;
 using System.Collections.Generic;
-using UnityEngine;
 namespace DataTransfer{
 	public class SkillAttributeTable : OTable
 	{
