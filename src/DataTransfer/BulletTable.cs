@@ -14,11 +14,6 @@ namespace DataTransfer{
         public const int ColHP = 3;
         public const int ColGravity = 4;
 
-        public BulletTable() : base()
-        {
-            
-        }
-
         //Load all data from sqlite db
         public void LoadData()
         {

@@ -41,10 +41,6 @@ namespace DataTransfer{
         public const int MoneyFactor=16;
         public const int BSwordSaint=0;
 
-        public CharaTable() : base()
-        {
-        }
-
         public void LoadData(string charaName)
         {            
             // Each character has its own table named after it, with one row per level.

@@ -21,14 +21,6 @@ namespace DataTransfer{
         public const int ColMoney = 7;
         public const int ColScore = 8;
 
-        /// <summary>
-        /// Init db path,table sql
-        /// </summary>
-        public EnemyTable() : base()
-        {
-            
-        }
-
         public void LoadData()
         {
             // The order must match the Col constants; "Name" supplies the pool name.

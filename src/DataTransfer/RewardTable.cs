@@ -8,11 +8,6 @@ namespace DataTransfer{
         public const int ColID = 0;
         private List<List<ItemInfo>> itemList;
 
-        public RewardTable() : base()
-        {
-
-        }
-
         public List<ItemInfo> GetRewardItem(int id)
         {
             // id is the row position in load order, not the stored ID.

@@ -34,11 +34,6 @@ namespace DataTransfer{
    {
        private List<ScenarioData> datas=new List<ScenarioData>();
        public const int ColID = 0;
-       public ScenarioTable() : base()
-       {
-           
-       }
-
        public void LoadData()
        {
            string sql="select * from Scenario";

@@ -8,11 +8,6 @@ namespace DataTransfer{
         public const int ColID = 0;
          private List<List<ItemInfo>> itemList;
 
-        public SigninTable() : base()
-        {
-
-        }
-
         public List<ItemInfo> GetSignInItem(int id)
         {
             // Looked up by load position, not by the ID column.

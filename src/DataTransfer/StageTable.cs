@@ -50,10 +50,6 @@ namespace DataTransfer
         string sqlEditPoints = "UPDATE {0} SET StartPtX='{2}', StartPtY='{3}', HighPtX='{4}', HighPtY='{5}'  WHERE ID={1};";
         string sqlDeleteEnemy= "DELETE FROM {0} WHERE ID = '{1}'";
 
-        public StageTable() : base()
-        {
-        }
-
         public int TotalStageCount
         {
             get { return stageCt; }

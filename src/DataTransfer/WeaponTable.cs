@@ -27,10 +27,6 @@ namespace DataTransfer
         public const int ColIconIndex = 14;
         public const int ColPicIndex = 15;
 
-        public WeaponTable() : base()
-        {
-        }
-
         public void LoadData()
         {
             // The order of this array sets the Col* indices, e.g. "Price" is at position 6, which
