@@ -38,10 +38,10 @@ public class ItemIcon : MonoBehaviour
 		}
 		else//特殊道具
 		{
-			int xt = itemID - 10000;
-			IconImage.sprite = ResPool.Me.CapcityIcons[xt];
+			int iconIndex = itemID - 10000;
+			IconImage.sprite = ResPool.Me.CapcityIcons[iconIndex];
 			// Special item 2 uses a larger, non-square image size.
-			if (xt == 2)
+			if (iconIndex == 2)
 			{
 				IconImage.rectTransform.sizeDelta = new Vector2(190f, 160f);
 			}

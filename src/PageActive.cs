@@ -92,9 +92,9 @@ public class PageActive : Page {
 		PlayerInfo.Me.livenessList[6] = 1;
 		// Picks one of reward sets 0, 1 or 2; the upper bound is exclusive.
 		int reward = Random.Range(0,3);
-		List<ItemInfo> ii = ODB.GetActiveRewards(reward);
-		for(int i=0;i<ii.Count;i++){
-			PlayerInfo.Me.GainItem(ii[i].itemID,ii[i].itemCt);
+		List<ItemInfo> rewards = ODB.GetActiveRewards(reward);
+		for(int i=0;i<rewards.Count;i++){
+			PlayerInfo.Me.GainItem(rewards[i].itemID,rewards[i].itemCt);
 		}
 		box.sprite = openBox;
 		box.rectTransform.sizeDelta = new Vector2(400,400);

@@ -159,18 +159,18 @@ public class PageChara : Page,IPageSelectIcon {
 		int curEnhance = PlayerInfo.Me.CharaEnhanceLv(selectedChara);
 		int[] curEnhanceInfo = DataTransfer.ODB.GetCharaData(selectedChara,curEnhance);
 		int[] weaponInfo=PlayerInfo.Me.NowWeaponInfo;
-		// Enhance fields 9 to 11 add to stat fields 2 to 4. The array returned is changed in
-		// place.
-		thisLevel[2] += curEnhanceInfo[9];
-		thisLevel[3] += curEnhanceInfo[10];
-		thisLevel[4] += curEnhanceInfo[11];
-		// The four abilities show fields 2 to 5 next to weapon fields 0 to 3.
+		// The enhance level's HP, attack and defence fixes add to the level's stats. The array
+		// returned is changed in place.
+		thisLevel[DataTransfer.CharaTable.ColHP] += curEnhanceInfo[DataTransfer.CharaTable.ColHpFix];
+		thisLevel[DataTransfer.CharaTable.ColAtk] += curEnhanceInfo[DataTransfer.CharaTable.ColAtkFix];
+		thisLevel[DataTransfer.CharaTable.ColDef] += curEnhanceInfo[DataTransfer.CharaTable.ColDefFix];
+		// The four abilities show HP, attack, defence and stamina next to weapon fields 0 to 3.
 		for(int i=0;i<4;i++){
 			//动画显示属性
 			if(isOriginValue){
-				AbilityList[i].InitMe(thisLevel[2+i],weaponInfo[i],0.3f);
+				AbilityList[i].InitMe(thisLevel[DataTransfer.CharaTable.ColHP+i],weaponInfo[i],0.3f);
 			}else{
-				AbilityList[i].SetMe(thisLevel[2+i],weaponInfo[i],0.3f);
+				AbilityList[i].SetMe(thisLevel[DataTransfer.CharaTable.ColHP+i],weaponInfo[i],0.3f);
 			}
 		}
 	}
@@ -257,16 +257,14 @@ public class PageChara : Page,IPageSelectIcon {
 		// Index 0 is the default skill and never offers an upgrade.
 		if(index>0){
 			//强化
-			Dictionary<int,int> q=PlayerInfo.Me.GetSkillList();
-			if(q.ContainsKey(id)){
-				skillDesc.text = DataTransfer.ODB.GetSkillDesc(id,q[id]);
-				int max = DataTransfer.ODB.GetItemData(id,14);
-				if(q[id]>=max){
+			Dictionary<int,int> skillLevels=PlayerInfo.Me.GetSkillList();
+			if(skillLevels.ContainsKey(id)){
+				skillDesc.text = DataTransfer.ODB.GetSkillDesc(id,skillLevels[id]);
+				int max = DataTransfer.ODB.GetItemData(id,ItemTable.ColMaxCount);
+				if(skillLevels[id]>=max){
 					skillUpgrade.SetMe(0,0);
 				}else{
-					int[] skillDatas = DataTransfer.ODB.GetSkillDatas(id,q[id]);
-					int money = skillDatas[5];
-					skillUpgrade.SetMe(0,money);
+					skillUpgrade.SetMe(0,DataTransfer.ODB.GetSkillDatas(id,skillLevels[id])[DataTransfer.SkillAttributeTable.ColUpCost]);
 				}
 				skillUpgrade.gameObject.SetActive(true);
 			}
@@ -290,13 +288,12 @@ public class PageChara : Page,IPageSelectIcon {
 			PlayerInfo.Me.GetSkillList()[id]++;
 			int level = PlayerInfo.Me.GetSkillList()[id];
 			skillDesc.text = DataTransfer.ODB.GetSkillDesc(id,level);
-			int max = DataTransfer.ODB.GetItemData(id,14);
+			int max = DataTransfer.ODB.GetItemData(id,ItemTable.ColMaxCount);
 			//按钮置灰
 			if(level>=max){
 				skillUpgrade.SetMe(0,0);
 			}else{
-				int money2 = DataTransfer.ODB.GetSkillDatas(id,level)[5];
-				skillUpgrade.SetMe(0,money2);
+				skillUpgrade.SetMe(0,DataTransfer.ODB.GetSkillDatas(id,level)[DataTransfer.SkillAttributeTable.ColUpCost]);
 			}
 		}
 	}

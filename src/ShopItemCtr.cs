@@ -118,13 +118,13 @@ public class ShopItemCtr : MonoBehaviour
 		name.text = DataTransfer.ODB.GetItemName(itemID);
 		// Stored descriptions hold a literal backslash-n, which becomes a real line break here.
 		desc.text = DataTransfer.ODB.GetItemDesc(itemID).Replace("\\n","\n");
-		int valueRes = DataTransfer.ODB.GetItemData(itemID, 2);
-		cost = DataTransfer.ODB.GetItemData(itemID, 1);
+		int spendType = DataTransfer.ODB.GetItemData(itemID, ItemTable.ColSpendType);
+		cost = DataTransfer.ODB.GetItemData(itemID, ItemTable.ColPrice);
 		costNum.text = cost.ToString();
         // Currency codes 0 to 2 have their own icon; any higher code uses icon 1.
-        if (valueRes<3)
+        if (spendType<3)
         {
-            resIcon.sprite = ResPool.Me.ResIcons[valueRes];
+            resIcon.sprite = ResPool.Me.ResIcons[spendType];
         }
         else//蓝钻价格
         {

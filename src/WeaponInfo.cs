@@ -39,17 +39,15 @@ public class WeaponInfo {
 
     public static string GetMe(int wpID, int[] datas)
     {
-        string str = string.Empty;
-        str = wpID.ToString() + ",";
+        string str = wpID.ToString() + ",";
         // New weapons always start at level 1.
         str += "1,";
         // The bonus is from 0 up to 30 percent of the base value, upper bound excluded; a base of
         // 50 gives 0 to 14. A base below 4 always gives 0.
-        str += Random.Range(0,Mathf.FloorToInt(datas[1] * 0.3f)).ToString() + ",";
-        str += Random.Range(0,Mathf.FloorToInt(datas[2] * 0.3f)).ToString() + ",";
-        str += Random.Range(0,Mathf.FloorToInt(datas[3] * 0.3f)).ToString() + ",";
-        // Stamina's base value is at index 12 of the data array.
-        str += Random.Range(0,Mathf.FloorToInt(datas[12] * 0.3f)).ToString();
+        str += Random.Range(0,Mathf.FloorToInt(datas[DataTransfer.WeaponTable.ColBaseAtk] * 0.3f)).ToString() + ",";
+        str += Random.Range(0,Mathf.FloorToInt(datas[DataTransfer.WeaponTable.ColBaseDef] * 0.3f)).ToString() + ",";
+        str += Random.Range(0,Mathf.FloorToInt(datas[DataTransfer.WeaponTable.ColBaseHp] * 0.3f)).ToString() + ",";
+        str += Random.Range(0,Mathf.FloorToInt(datas[DataTransfer.WeaponTable.ColBaseStamina] * 0.3f)).ToString();
 
         return str;
     }

@@ -73,21 +73,20 @@ public class WeaponShower : MonoBehaviour {
 		iconArea.sizeDelta = new Vector2((wpCount + itemCount)*230,iconArea.sizeDelta.y);
 		ItemIcon ic;
 		for(int i=0;i<wpCount;i++){
-			ic = ((GameObject)Instantiate(ItemIconObj)).GetComponent<ItemIcon>();
+			ic = Instantiate(ItemIconObj).GetComponent<ItemIcon>();
 			ic.InitMe(iconArea,targetPage,i,weaponList[i].ID,weaponList[i].Lv<1);
 			// The 115 offset centres each 230-wide slot, so slot i spans i*230 to (i+1)*230.
 			ic.transform.localPosition = new Vector3(115 + i*230,0f,0f);
 			icons.Add(ic);
 		}
-		int c = wpCount;
 		itemList = itemIdList;
 		if(itemIdList != null){
 			for(int i=0;i<itemIdList.Count;i++){
-				ic = ((GameObject)Instantiate(ItemIconObj)).GetComponent<ItemIcon>();
+				ic = Instantiate(ItemIconObj).GetComponent<ItemIcon>();
 				// Item icons continue the index after the weapons, so one index space covers both
 				// and Select splits it at the weapon count.
 				ic.InitMe(iconArea,targetPage,wpCount + i,itemIdList[i],false);
-				ic.transform.localPosition = new Vector3(115 + (c + i)*230,0f,0f);
+				ic.transform.localPosition = new Vector3(115 + (wpCount + i)*230,0f,0f);
 				icons.Add(ic);
 			}
 		}
@@ -98,9 +97,9 @@ public class WeaponShower : MonoBehaviour {
 		// Indexes below the weapon count are weapons; the rest map into itemList at newIndex minus
 		// that count.
 		if(newIndex < weaponList.Count){
-			WeaponInfo now = weaponList[newIndex];
-			int wpLv = now.Lv;
-			int wpID = now.ID;
+			WeaponInfo weapon = weaponList[newIndex];
+			int wpLv = weapon.Lv;
+			int wpID = weapon.ID;
 			// Level below 1 means the weapon is not owned yet.
 			bool flagLock = (wpLv < 1);
 			itemPic.SetupMe(PlayerInfo.Me.GetItemPic(wpID),flagLock);
@@ -110,29 +109,29 @@ public class WeaponShower : MonoBehaviour {
 			enhanceActionBtn.gameObject.SetActive(!flagLock);
 			weaponName.text = ODB.GetWeaponName(wpID);
 			weaponDesc.text = ODB.GetWeaponDesc(wpID);
-			int maxEn = ODB.GetWeaponData(now.ID,5);
+			int maxEn = ODB.GetWeaponData(weapon.ID,WeaponTable.ColMaxEnhance);
 			// At the maximum enhance level the button shows a cost of 0.
 			if(wpLv >= maxEn){
-				enhanceActionBtn.SetMe(ODB.GetWeaponData(now.ID,7),0);
+				enhanceActionBtn.SetMe(ODB.GetWeaponData(weapon.ID,WeaponTable.ColSpendType),0);
 			}else if(EquipBtn != null){
-				enhanceActionBtn.SetMe(ODB.GetWeaponData(now.ID,7),ODB.GetWeaponData(now.ID,11));
+				enhanceActionBtn.SetMe(ODB.GetWeaponData(weapon.ID,WeaponTable.ColSpendType),ODB.GetWeaponData(weapon.ID,WeaponTable.ColEnhanceCost));
 			}else{
-				int price = ODB.GetWeaponData(now.ID,6);
-				int type = ODB.GetWeaponData(now.ID,7);
+				int price = ODB.GetWeaponData(weapon.ID,WeaponTable.ColPrice);
+				int type = ODB.GetWeaponData(weapon.ID,WeaponTable.ColSpendType);
 				enhanceActionBtn.SetMe(type,price);
 				enhanceActionBtn.ChangeSpendType(type);
 				EnhanceBtn.onClick.RemoveAllListeners();
 				SetupBtnResponse(type,price);
 			}
-			UpdateWpForce(ref now);
+			UpdateWpForce(ref weapon);
 			
 			// Parenting the border to the icon keeps it on that icon as the strip moves.
 			PickBorder.SetParent(icons[newIndex].transform);
 			PickBorder.localPosition = Vector3.zero;
 		}else{
 			int id = itemList[newIndex - weaponList.Count];
-			int type = ODB.GetItemData(id,2);
-			int price = ODB.GetItemData(id,1);
+			int type = ODB.GetItemData(id,ItemTable.ColSpendType);
+			int price = ODB.GetItemData(id,ItemTable.ColPrice);
 			PickBorder.SetParent(icons[newIndex].transform);
 			PickBorder.localPosition = Vector3.zero;
 			itemPic.SetupMe(PlayerInfo.Me.GetItemPic(id),false);
@@ -172,17 +171,17 @@ public class WeaponShower : MonoBehaviour {
 		if(baseLv < 0){
 			baseLv = 0;
 		}
-		if(wpData[1] != 0){
-			forceDesc.Add(0,wpData[1] + wpData[8]*baseLv + wpInfo.AtkFix);
+		if(wpData[WeaponTable.ColBaseAtk] != 0){
+			forceDesc.Add(0,wpData[WeaponTable.ColBaseAtk] + wpData[WeaponTable.ColAtkFix]*baseLv + wpInfo.AtkFix);
 		}
-		if(wpData[2] != 0){
-			forceDesc.Add(1,wpData[2] + wpData[9]*baseLv + wpInfo.DefFix);
+		if(wpData[WeaponTable.ColBaseDef] != 0){
+			forceDesc.Add(1,wpData[WeaponTable.ColBaseDef] + wpData[WeaponTable.ColDefFix]*baseLv + wpInfo.DefFix);
 		}
-		if(wpData[3] != 0){
-			forceDesc.Add(2,wpData[3] + wpData[10]*baseLv + wpInfo.HpFix);
+		if(wpData[WeaponTable.ColBaseHp] != 0){
+			forceDesc.Add(2,wpData[WeaponTable.ColBaseHp] + wpData[WeaponTable.ColHpFix]*baseLv + wpInfo.HpFix);
 		}
-		if(wpData[12] != 0){
-			forceDesc.Add(3,wpData[12] + wpData[13]*baseLv + wpInfo.StaminaFix);
+		if(wpData[WeaponTable.ColBaseStamina] != 0){
+			forceDesc.Add(3,wpData[WeaponTable.ColBaseStamina] + wpData[WeaponTable.ColStaminaFix]*baseLv + wpInfo.StaminaFix);
 		}
 		for(int i=0;i<wpForces.Length;i++){
 			wpForces[i].gameObject.SetActive(false);
@@ -213,12 +212,12 @@ public class WeaponShower : MonoBehaviour {
 	}
 	private void UpdateEnhanceBtn(){
 		WeaponInfo wp = PlayerInfo.Me.GetWeapon(nowItemIndex);
-		int maxEn = ODB.GetWeaponData(wp.ID,5);
-		int spendType = ODB.GetWeaponData(wp.ID,7);
+		int maxEn = ODB.GetWeaponData(wp.ID,WeaponTable.ColMaxEnhance);
+		int spendType = ODB.GetWeaponData(wp.ID,WeaponTable.ColSpendType);
 		if(wp.Lv >= maxEn){
 			enhanceActionBtn.SetMe(spendType,0);
 		}else{
-			enhanceActionBtn.SetMe(spendType,ODB.GetWeaponData(wp.ID,11));
+			enhanceActionBtn.SetMe(spendType,ODB.GetWeaponData(wp.ID,WeaponTable.ColEnhanceCost));
 		}
 	}
 	public void EquipItem(){
