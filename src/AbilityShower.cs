@@ -75,8 +75,7 @@ public class AbilityShower : MonoBehaviour
 	{
 		while (GD.TimePass(ref timeNumAni))
 		{
-			int newfix=GD.ShowNumAni(nFixNum,tFixNum,timeNumAni);
-			ShowNum(GD.ShowNumAni(nBaseNum,tBaseNum,timeNumAni), newfix);
+			ShowNum(GD.ShowNumAni(nBaseNum,tBaseNum,timeNumAni), GD.ShowNumAni(nFixNum,tFixNum,timeNumAni));
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 		// Snaps to the exact targets and stores them as the new start values for the next

@@ -12,8 +12,6 @@ public class BarFiller : MonoBehaviour {
 	
 	public ParticleSystem lvupEfx;
 	
-	private Vector2 timeFill;
-	
 	public Vector3 Pos {
 		set {
 			this.transform.localPosition = value;
@@ -51,7 +49,6 @@ public class BarFiller : MonoBehaviour {
 	}
 	
 	private int fillSpd;
-	private int circle;
 	
 	/// <summary>
 	/// The target counts whole wraps: newRate 0.4 with overCt 2 gives 2.4, so the bar fills twice
@@ -60,7 +57,6 @@ public class BarFiller : MonoBehaviour {
 	public void FillTo(float newRate, int overCt, int spd) {
 		fillSpd = spd;
 		tarRate = newRate + overCt;
-		circle = overCt;
 		Hlight.gameObject.SetActive(true);
 		
 		toLv = PlayerInfo.Me.NowCharaLv();

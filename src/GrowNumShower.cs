@@ -15,7 +15,6 @@ public class GrowNumShower : MonoBehaviour
 	public GameObject arrowRoot;
 	public GameObject flashEfx;
 
-	int oldValue;
 	int newValue;
 	
 	/// <summary>
@@ -23,7 +22,6 @@ public class GrowNumShower : MonoBehaviour
 	/// </summary>
 	public void ShowGrow(int bValue, int nValue,float wt)
 	{
-		oldValue = bValue;
 		newValue = nValue;
 		lastNum.SetValue(bValue);
 		// newNum shows the difference, which later counts down to 0 while lastNum counts up.

@@ -1,8 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
-using DataTransfer;
-using System.Collections.Generic;
 
 public class PageDraw : Page {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TalroDor;
 
 /// <summary>
 /// Equipment screen with tabbed sub-pages; the weapon shower lists the player's weapons and starts
@@ -18,8 +17,6 @@ public class PageEquip : Page,IPageSelectIcon
         get{return PageTypes.Equip;}
     }
 
-    private int nowItemIndex;
-
     public Button EnhanceBtn;
     public Button EquipBtn;
     public ItemPic itemPic;
@@ -34,7 +31,6 @@ public class PageEquip : Page,IPageSelectIcon
     public Transform equipCircle;
     public GameObject enhanceEfx;
 
-    System.Collections.Generic.List<ItemIcon> icons;
     //========================================================
     protected override void InitMe ()
     {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TalroDor;
 
 /// <summary>
 /// Header bar with character portrait, level, experience and the three currencies, kept live

@@ -1,5 +1,4 @@
 using System.Collections;
-using TalroDor;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -112,7 +111,7 @@ public class PageMain : Page {
 
 	//---箱子動畫
 	IEnumerator EffectAni() {
-		float myTime = 0;
+		float myTime;
 		float useTime = Time.time;
 		float speed = 2;
 		while (true) {

@@ -1,6 +1,3 @@
-using UnityEngine;
-using DataTransfer;
-
 /// <summary>
 /// Bundle purchase page; items and price are set in the inspector.
 /// </summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 public class PageSetup : Page {
 	const float switchTime = 0.3f;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DataTransfer;
-using UnityEngine;
 using UnityEngine.UI;
 
 //---每日簽到
