@@ -259,7 +259,7 @@ public class PageBattle : Page {
 		}
 	}
 	IEnumerator Highlight() {
-		float rate = 0f;
+		float rate;
 		float useTime = Time.time;
 		float speed = 8;
 		// Runs until SkillTime puts isSpCost back to true.
@@ -277,7 +277,7 @@ public class PageBattle : Page {
 	IEnumerator OutLine() {
 		Material mat = PlayerCharaV2.Me.smr.material;
 		mat.SetColor("_RimColor", Color.yellow);
-		float rate = 0f;
+		float rate;
 		float useTime = Time.time;
 
 		float speed = 4;

@@ -1,5 +1,4 @@
 using System.Collections;
-using TalroDor;
 using UnityEngine;
 using UnityEngine.UI;
 

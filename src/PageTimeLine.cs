@@ -74,7 +74,7 @@ public class PageTimeLine : Page
 
     public void SetStageTime(string newTime)
     {
-        int time = 1;
+        int time;
         // Text that does not parse leaves the stage time and slider unchanged.
         if (int.TryParse(newTime, out time))
         {
