@@ -64,6 +64,17 @@ public class BattleTests
         get { return Field<Dictionary<int, List<Enemy>>>(StageMgr.Me, "enemyList"); }
     }
 
+    /// <summary>Gui (type 3), spawned by the stage's own spawn action on the battle plane.</summary>
+    static Enemy SpawnGui()
+    {
+        DataTransfer.StageAction spawn = new DataTransfer.StageAction();
+        spawn.ID = 99;
+        spawn.TypeCode = 3;
+        spawn.HighPt = new Vector3(0f, -1f, 15f);
+        StageMgr.Me.SpawnEnemy(spawn);
+        return Enemies[3][0];
+    }
+
     [Fact]
     public void TheTutorialsDemoSlashesKillOneNinjaThenTwoAtOnceAndTheStageIsWon()
     {
@@ -344,12 +355,7 @@ public class BattleTests
         using (GameRun game = GameRun.Returning())
         {
             Fight(game, 1);
-            DataTransfer.StageAction gui = new DataTransfer.StageAction();
-            gui.ID = 99;
-            gui.TypeCode = 3;
-            gui.HighPt = new Vector3(0f, -1f, 15f);
-            StageMgr.Me.SpawnEnemy(gui);
-            Enemy e = Enemies[3][0];
+            Enemy e = SpawnGui();
             // Gui: HP 40, Def 3 (Stage1 scales by 100 %); hits pool until GetHits takes them off
             Assert.Equal(3, e.NowDef);
             Assert.Equal(10 - 3, e.AddPreHit(10, false, Vector3.left, 1f));
@@ -410,12 +416,7 @@ public class BattleTests
         using (GameRun game = GameRun.Returning())
         {
             Fight(game, 1);
-            DataTransfer.StageAction spawn = new DataTransfer.StageAction();
-            spawn.ID = 99;
-            spawn.TypeCode = 3;
-            spawn.HighPt = new Vector3(0f, -1f, 15f);
-            StageMgr.Me.SpawnEnemy(spawn);
-            Gui gui = (Gui)Enemies[3][0];
+            Gui gui = (Gui)SpawnGui();
             game.Run("wait 1");
             float y = gui.NowPos.y;
             // a slash across the armour box standing on his left hand
